@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class ControlsRadioButton : MenuButton
+{
+    public enum ButtonMode {Controller, Classic, Modern, Custom}
+
+    public ButtonMode           mButtonMode;
+    public ControlsRadioButton  mController;
+
+    public override void Startup()
+    {
+        // Solo deber√≠a ocurrir una sola vez
+        bool    isCaseOne = GameConfiguration.GetBool(Cursor.kCasualCursorString);
+        // At startup, the button whose mode matches the stored cursor setting moves the selector
+        // onto itself.
+        if ((isCaseOne && mButtonMode == ButtonMode.Modern) || 
+            (!isCaseOne && mButtonMode == ButtonMode.Classic))
+        {
+            mController.SetMode(this);
+            Cursor.SetCurrentCursor(!isCaseOne);
+        }
+    }
+     
+    public override void Execute()
+    {
+        if (mButtonMode == ButtonMode.Controller)
+            return;
+        mController.SetMode(this);
+    }
+
+    /// <summary>
+    /// Whichever button is passed in, this always stores ControlMode 2 and sets the cursor to
+    /// false.
+    /// </summary>
+    public void SetMode(ControlsRadioButton button)
+    {       
+        transform.position = button.transform.position;
+        GameConfiguration.SetInt("ControlMode", 2);
+        Cursor.SetCurrentCursor(false);
+    }
+}
