@@ -1,0 +1,77 @@
+// Stand-in for the Unity engine's immediate-mode GUI, gizmos and canvas (plain, no drawing/physics/sound output).
+
+namespace UnityEngine
+{
+	public partial class GUIStyle
+	{
+		public GUIStyle()
+		{
+		}
+	}
+
+	public partial class GUILayoutOption
+	{
+	}
+
+	// Nothing is drawn and nothing can be clicked.
+	public static partial class GUI
+	{
+		private static Color sBackgroundColor = Color.white;
+
+		public static Color backgroundColor { get { return sBackgroundColor; } set { sBackgroundColor = value; } }
+
+		public static bool Button(Rect position, string text)
+		{
+			return false;
+		}
+
+		public static void DrawTexture(Rect position, Texture image)
+		{
+		}
+	}
+
+	public static partial class GUILayout
+	{
+		public static void BeginArea(Rect screenRect)
+		{
+		}
+
+		public static void EndArea()
+		{
+		}
+
+		public static void Label(string text, params GUILayoutOption[] options)
+		{
+		}
+	}
+
+	public static partial class Gizmos
+	{
+		private static Color sColor = Color.white;
+
+		public static Color color { get { return sColor; } set { sColor = value; } }
+
+		public static void DrawLine(Vector3 from, Vector3 to)
+		{
+		}
+
+		public static void DrawWireSphere(Vector3 center, float radius)
+		{
+		}
+
+		public static void DrawWireCube(Vector3 center, Vector3 size)
+		{
+		}
+
+		public static void DrawIcon(Vector3 center, string name, bool allowScaling)
+		{
+		}
+	}
+
+	public partial class Canvas : Behaviour
+	{
+		public Canvas()
+		{
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// A fresh engine stand-in for each test: no objects, time at zero, an empty data folder of its own.
+public abstract class EngineTest : IDisposable
+{
+	protected readonly string mDataPath;
+
+	protected EngineTest()
+	{
+		mDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		EngineHost.Reset(mDataPath);
+	}
+
+	public virtual void Dispose()
+	{
+		EngineHost.Reset(null);
+		try { Directory.Delete(mDataPath, true); } catch (IOException) { }
+	}
+}
