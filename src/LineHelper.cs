@@ -46,23 +46,23 @@ public class LineHelper
 	}
 
 	/// <summary>
-	/// Returns a plain distance, not its square.
+	/// Returns the squared distance from p to the segment ab.
 	/// </summary>
 	public static float GetPointSegmentSquaredDistance(Vector2 a, Vector2 b, Vector3 p)
 	{
 		Vector2 vp = new Vector2(p.x, p.y);
 		float length = Vector2.SqrMagnitude(b - a);
 		if (length == 0)
-			return Vector2.Distance(vp, a);
+			return Vector2.SqrMagnitude(vp - a);
 
         float t = Vector2.Dot(vp - a, b-a) / length;
         if (t < 0)
-			return Vector2.Distance(vp, a);
+			return Vector2.SqrMagnitude(vp - a);
         if (t > 1)
-			return Vector2.Distance(vp, b);
+			return Vector2.SqrMagnitude(vp - b);
 
         Vector2 inter = a + t * (b - a);
-		return Vector2.Distance(vp, inter);
+		return Vector2.SqrMagnitude(vp - inter);
 	}
 	
 	/// <summary>

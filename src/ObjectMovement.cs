@@ -24,6 +24,7 @@ public class ObjectMovement
 		mDestination = destination;
 		
 		mStartSpeed = mvSpeed = speed;
+		mvAcceleration = acceleration;
 		mvStartDirection = destination - t.position;
 		if (!includeZAxis)
 			mvStartDirection.z = 0;

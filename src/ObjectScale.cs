@@ -23,6 +23,7 @@ public class ObjectScale
 		mvStartDirection = scale - t.localScale.x >= 0;
 		mvSpeed = mvStartDirection ? speed : -speed;		
 		mStartSpeed = mvSpeed;
+		mvAcceleration = mvStartDirection ? acceleration : -acceleration;
 		mDirection = mvStartDirection;
 		mvStartTime = Time.time;
 	}	

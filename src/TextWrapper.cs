@@ -114,6 +114,10 @@ public class TextWrapper
                     }
                     else if (next < (text.Length - 1) && !Char.IsWhiteSpace(text[next + 1]))
                         next--;
+
+                    // A word longer than the width is cut at the width.
+                    if (next <= pos)
+                        next = pos + width;
                 }
 
                 sb.Append(text, pos, next - pos);

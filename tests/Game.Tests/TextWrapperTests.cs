@@ -16,5 +16,6 @@ public class TextWrapperTests
 	{
 		Assert.Equal("one\ntwo", TextWrapper.CharacterWrap("one\ntwo", 10));
 		Assert.Equal("the quick\n brown fox", TextWrapper.CharacterWrap("the quick brown fox", 11));
+		Assert.Equal("abcde\nfghij\nkl", TextWrapper.CharacterWrap("abcdefghijkl", 5));
 	}
 }
