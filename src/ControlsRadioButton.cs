@@ -29,13 +29,12 @@ public class ControlsRadioButton : MenuButton
     }
 
     /// <summary>
-    /// Whichever button is passed in, this always stores ControlMode 2 and sets the cursor to
-    /// false.
+    /// Stores the chosen button's ControlMode and sets the classic cursor for the classic button.
     /// </summary>
     public void SetMode(ControlsRadioButton button)
     {       
         transform.position = button.transform.position;
-        GameConfiguration.SetInt("ControlMode", 2);
-        Cursor.SetCurrentCursor(false);
+        GameConfiguration.SetInt("ControlMode", (int)button.mButtonMode);
+        Cursor.SetCurrentCursor(button.mButtonMode == ButtonMode.Classic);
     }
 }

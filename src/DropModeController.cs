@@ -168,11 +168,11 @@ public class DropModeController : MonoBehaviour {
                     text.Commit();
                 }
 
-                // A release over an accepted zone selects it, then the release check below also
-                // cancels in the same frame.
+                // A release over an accepted zone selects it; the drop script ends the mode.
                 if (InputManager.IsLeftButtonReleased())
                 {
                     mDropModeScript.Select(hoveredZone);
+                    return;
                 }
 
                 hoveringAccepted = true;
@@ -189,8 +189,7 @@ public class DropModeController : MonoBehaviour {
             }
         }
 
-        // Any release ends the mode with cancel, so Select must finish its work or start its
-        // callbacks before this.
+        // A release anywhere else ends the mode with cancel.
         if (InputManager.IsLeftButtonReleased())
         {
             mDropModeScript.Cancel();

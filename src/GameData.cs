@@ -76,10 +76,12 @@ public class GameData : MonoBehaviour
 	public void Startup()
 	{
 
-		// A second GameData removes its own component but still becomes sInstance; the previous
-		// instance's GameObject stays alive.
+		// A second GameData removes its own component; the previous instance stays.
 		if(sInstance != null)
+		{
 			DestroyImmediate( this );
+			return;
+		}
 		sInstance = this;
 	
 		InitCarriedObjects();
@@ -733,12 +735,12 @@ public class GameData : MonoBehaviour
 			objectsString = mCarriedObjects[0].ToString();
 
 			// Only logs; the value is saved as is whatever the inventory reports.
-			if(mCarriedObjects[0] != -1 && Inventory.sInstance.GotObject( 0 ))
+			if(mCarriedObjects[0] != -1 && Inventory.sInstance.GotObject( mCarriedObjects[0] ))
 					PrintDebug.Line("Wrong inventory data " + 0);
 						
 			for(int i = 1; i < mCarriedObjects.Length; i++)
 			{
-				if(mCarriedObjects[i] != -1 && Inventory.sInstance.GotObject( i ))
+				if(mCarriedObjects[i] != -1 && Inventory.sInstance.GotObject( mCarriedObjects[i] ))
 					PrintDebug.Line("Wrong inventory data " + i);
 
 				objectsString = objectsString + " " + mCarriedObjects[i];

@@ -266,9 +266,6 @@ public class IZonesManager
 				{
 					// Remove null entries as we go
 					mInteractiveZones.RemoveAt( i );
-					// The i++ cancels the --i of the loop only when the removed entry was the last
-					// one. Otherwise the entry that slid into slot i is skipped.
-					i++;
 				}
 			}
 			else if( mInteractiveZones[ i ].mID.ToLower().Contains( id ) && DialogAction.IsCorrectNPC( mInteractiveZones[ i ] ) )

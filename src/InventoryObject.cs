@@ -508,7 +508,7 @@ public class InventoryObject {
 					if( ((CharacterAction)simultaneousActions[i]).mBoolean )
 						return true;
 			
-			result = IsCombination( simultaneousActions[i].mNextActions );
+			result = IsExpansion( simultaneousActions[i].mNextActions );
 		}
 		
 		return result;

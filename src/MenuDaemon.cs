@@ -106,7 +106,7 @@ public class MenuDaemon : MonoBehaviour {
     void Awake()
     {
         // A later duplicate returns here without registering itself or persisting.
-        if (GetInstance()!=null&&GetInstance().transform.root!=this) return;
+        if (GetInstance()!=null&&GetInstance().transform.root!=transform.root) return;
         sInstance = this;
         GameConfiguration.GetInstance();
         DontDestroyOnLoad(transform.gameObject);

@@ -360,12 +360,12 @@ public class SoundReference : MonoBehaviour
 			yield break;
 		}
 
-		// Rises linearly from 0 to Volume over mFadeIn seconds; e.g. Volume 0.6 and mFadeIn 2
+		// Rises linearly from 0 to Volume (an AudioSource stops at 1) over mFadeIn seconds; e.g. Volume 0.6 and mFadeIn 2
 		// gives 0.3 per second.
 		float speed = soundConfig.Volume / soundConfig.mFadeIn;
 		soundConfig.mAudioSource.volume = 0f;
 		
-		while (soundConfig.mAudioSource.volume < soundConfig.Volume)
+		while (soundConfig.mAudioSource.volume < Mathf.Min(1f, soundConfig.Volume))
 		{
 			soundConfig.mAudioSource.volume += speed * Time.deltaTime;
 

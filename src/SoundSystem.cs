@@ -432,11 +432,6 @@ public class SoundSystem : MonoBehaviour
 	{
 		AudioClip previousClip = mAudioSource.clip;
 
-		if (p.mLock)
-		{
-			Lock();
-		}
-
 		if (mAudioSource.isPlaying && p.fadeOutTime != 0.0f)
 		{
 			// Stops FadeOut from cancelling this coroutine through CustomStopAllCoroutines while
@@ -455,7 +450,9 @@ public class SoundSystem : MonoBehaviour
 
 		if (p.fadeInTime != 0.0f)
 		{
+			mpTemporalStopCoroutinesLock = true;
 			FadeIn(p.fadeInTime, mNormalVolume, p.clip);
+			mpTemporalStopCoroutinesLock = false;
 		}
 		else
 		{
@@ -463,6 +460,12 @@ public class SoundSystem : MonoBehaviour
 			mAudioSource.clip = p.clip;
 			mAudioSource.loop = p.mLoop;
 			mAudioSource.Play();
+		}
+
+		// Locked once its own fades have started, which a lock would refuse.
+		if (p.mLock)
+		{
+			Lock();
 		}
 
 		// Looping events never unlock or restore; the caller must Unlock and switch tracks itself.
