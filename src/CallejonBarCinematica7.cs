@@ -114,7 +114,7 @@ public class CallejonBarCinematica7 : MonoBehaviour
 		mMattBrocha.gameObject.SetActive(true);
 		mMattBrocha.GetComponent<Renderer>().enabled = true;
 		
-		float time = mMattBrocha.GetComponent<MoveObject>().Move();
+		float time = mMattBrocha.GetComponent<MoveObject>().Move(null);
 		
 		mMattBrocha.GetComponent<tk2dAnimatedSprite>().Play();
 		mMattCarteraBrocha.Play();

@@ -109,7 +109,7 @@ public class CallejonBarIntroScript : MonoBehaviour
 		if (SoundSystem.sInstance != null)
 		{
 			float time = SoundSystem.sInstance.GetComponent<AudioSource>().time;
-			SoundSystem.sInstance.MusicEvent(AudioSetup.GetNextTrack(), 0f, 0.2f, pan: false, loop: false, force: true);
+			SoundSystem.sInstance.MusicEvent(AudioSetup.GetNextTrack(), 0f, 0.2f, lockIt: true, loop: false);
 			SoundSystem.sInstance.GetComponent<AudioSource>().time = time;
 		}
 		// The player character is hidden and disabled for the whole intro; the cutscene drives
@@ -163,7 +163,7 @@ public class CallejonBarIntroScript : MonoBehaviour
 		{
 			yield return null;
 		}
-		Inventory.SetInstanceLockedStatus(status: false, reset: true);
+		Inventory.SetInstanceLockedStatus(status: false, lockIt: true);
 		Cursor.SetInstanceStatus(status: false);
 		CharacterController2D.sInstance.SetStatus(status: false);
 		InputManager.Lock(1);
@@ -313,7 +313,7 @@ public class CallejonBarIntroScript : MonoBehaviour
 	{
 		((Component)mMattBrocha).gameObject.SetActive(value: false);
 		((Component)mMattCarteraBrocha).gameObject.SetActive(value: false);
-		IZonesManager.SetZoneVisibility("cartera_matt_intro_suelo", visible: true);
+		IZonesManager.SetZoneVisibility("cartera_matt_intro_suelo", visibility: true);
 		IZonesManager.SetZoneStatus("cartera_matt_intro_suelo", status: true);
 	}
 
@@ -363,7 +363,7 @@ public class CallejonBarIntroScript : MonoBehaviour
 		((Component)mRandalMira).gameObject.SetActive(value: false);
 		((Component)mRandalMiraArriba).gameObject.SetActive(value: true);
 		((Component)mMattPuerta).gameObject.SetActive(value: false);
-		IZonesManager.SetZoneVisibility("cartera_matt_intro_suelo", visible: false);
+		IZonesManager.SetZoneVisibility("cartera_matt_intro_suelo", visibility: false);
 		IZonesManager.SetZoneStatus("cartera_matt_intro_suelo", status: false);
 	}
 
@@ -372,9 +372,9 @@ public class CallejonBarIntroScript : MonoBehaviour
 		AlterRandalMiraZones();
 		// Notifications are off while item 140 is added, so the pickup shows no popup during the
 		// cutscene.
-		Inventory.GetInstance().SetNotificationStatus(status: false);
+		Inventory.GetInstance().SetNotificationStatus(visible: false);
 		Inventory.GetInstance().CarryObject(140, null);
-		Inventory.GetInstance().SetNotificationStatus(status: true);
+		Inventory.GetInstance().SetNotificationStatus(visible: true);
 		StartCoroutine("End");
 	}
 

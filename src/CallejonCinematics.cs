@@ -94,7 +94,7 @@ public class CallejonCinematics : MonoBehaviour
 			if (!mvSustoExecuted && elapsedTime >= mSustoSeconds)
 			{
 				mvSustoExecuted = true;
-				CharacterController2D.GetCharacter().SetVisiblity(visible: false);
+				CharacterController2D.GetCharacter().SetVisiblity(show: false);
 				((Component)mRandalSusto).GetComponent<Renderer>().enabled = true;
 				mRandalSusto.animationCompleteDelegate = SustoComplete;
 				SoundReference.Play("Randal susto");
@@ -113,7 +113,7 @@ public class CallejonCinematics : MonoBehaviour
 
 	public void SustoComplete(tk2dAnimatedSprite sprite, int id)
 	{
-		CharacterController2D.GetCharacter().SetVisiblity(visible: true);
+		CharacterController2D.GetCharacter().SetVisiblity(show: true);
 		((Component)mRandalSusto).GetComponent<Renderer>().enabled = false;
 		mvSustoAnimComplete = true;
 	}
@@ -121,7 +121,7 @@ public class CallejonCinematics : MonoBehaviour
 	public void DarBigote(MessageInfo.MessageParameters parameters)
 	{
 		mvCallback = parameters.mCallback;
-		IZonesManager.SetZoneVisibility("Rod_7", visible: false);
+		IZonesManager.SetZoneVisibility("Rod_7", visibility: false);
 		IZonesManager.SetZoneStatus("Rod_7", status: false);
 		((Component)mRodSprite).gameObject.SetActive(value: true);
 		((Component)mRodSprite).GetComponent<Renderer>().enabled = true;
@@ -134,7 +134,7 @@ public class CallejonCinematics : MonoBehaviour
 	{
 		if (frame.eventInfo == "cogerBigote")
 		{
-			CharacterController2D.GetCharacter().FastPuppetSwitch(enablePuppet: false);
+			CharacterController2D.GetCharacter().FastPuppetSwitch(puppetMode: false);
 			CharacterController2D.GetCharacter().PickUp(CharacterAnimationManager.EventMode.MED_BACK_RIGHT_PICKUP, PickupCallback);
 			StartCoroutine("SoundCogerDelay");
 			Inventory.GetInstance().CarryObject(847);
@@ -153,7 +153,7 @@ public class CallejonCinematics : MonoBehaviour
 
 	public void PickupCallback()
 	{
-		CharacterController2D.GetCharacter().FastPuppetSwitch(enablePuppet: true);
+		CharacterController2D.GetCharacter().FastPuppetSwitch(puppetMode: true);
 		// PickupCallback and BigoteEnd can arrive in either order; whichever comes second fires
 		// mvCallback. The flag is never reset, so this works for one hand-over only.
 		if (mvExecutionControl)
@@ -168,7 +168,7 @@ public class CallejonCinematics : MonoBehaviour
 
 	public void BigoteEnd(tk2dAnimatedSprite sprite, int id)
 	{
-		IZonesManager.SetZoneVisibility("Rod_7", visible: true);
+		IZonesManager.SetZoneVisibility("Rod_7", visibility: true);
 		IZonesManager.SetZoneStatus("Rod_7", status: true);
 		((Component)mRodSprite).GetComponent<Renderer>().enabled = false;
 		((Component)mRodSprite).gameObject.SetActive(value: false);

@@ -202,7 +202,7 @@ public class EpilogoAnimations : MonoBehaviour {
     public void RunMattComeCereales(MessageInfo.MessageParameters parameters) {
         // The achievement is only granted when hints were never turned on.
         if(!GameData.IsSetVariable( HintsSystem.kHintsActive ))
-            SteamManager.UnlockAchievement( SteamManager.Achievement.guardian_guay );
+            SteamManager.UnlockAchievement( (int)SteamManager.Achievement.ACH_11_HINT_BOOK_NOT_USED );
 
         mMattComiendoCereales.animationEventDelegate = ComerEvents;
         // Returns at once; the eating events keep running in the background.

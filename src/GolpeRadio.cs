@@ -96,6 +96,6 @@ public class GolpeRadio : MonoBehaviour
 		// Returns input, cursor and inventory after the line has been spoken.
 		InputManager.FreeLock();
 		Cursor.SetInstanceLockedStatus(true);
-		Inventory.SetInstanceLockedStatus(true);
+		Inventory.SetInstanceLockedStatus(true, false);
     }
 }

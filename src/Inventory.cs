@@ -361,7 +361,7 @@ public class Inventory : MonoBehaviour {
 	}
 
 	void ClosedOpenMenuCallback() {
-		MenuDaemon.ShowMenuAt((int)MenuDaemon.mMenuID.OPTIONS_MENU);
+		MenuDaemon.ShowMenuAt(2);
 	}
 
 	

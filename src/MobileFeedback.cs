@@ -20,7 +20,7 @@ public class MobileFeedback : MonoBehaviour
     // STATIC METHODS
     //==========================================================================
 
-    public static void ShowFeedback(IEvent.EventMode mode, string text, float time)
+    public static void ShowFeedback(IEvent.EventMode mode, string text = "", float time = 2.0f)
     {
         // If no instance has awoken yet, the feedback is silently dropped.
         if (sInstance == null) return;

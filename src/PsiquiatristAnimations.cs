@@ -60,7 +60,7 @@ public class PsiquiatristAnimations : MonoBehaviour {
 
 	public void ShowTestCallback()
 	{
-		CinematicsTheater.RunScript("RunRoscharchTest");
+		CinematicsTheater.RunScript("RunRoscharchTest", null);
 	}
 
 	public void ShowImage()

@@ -71,7 +71,7 @@ public class StartupCarcel : MonoBehaviour {
         mTextPrefab.Commit();
 
         mSoundSystem.Unlock();
-        mSoundSystem.PlayMusicOnceFade(0.2f, mMusic);
+        mSoundSystem.PlayMusicOnceFade(0.2f, mMusic, null);
 
         yield return new WaitForSeconds(6f);
 

@@ -67,7 +67,7 @@ public class StartupDespertador : MonoBehaviour {
         mTextPrefab.Commit();
         
 		mSoundSystem.Unlock();
-		mSoundSystem.PlayMusicOnceFade (0.2f, mMusic);
+		mSoundSystem.PlayMusicOnceFade (0.2f, mMusic, null);
 
 		yield return new WaitForSeconds(6f);
 

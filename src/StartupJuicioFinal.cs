@@ -55,7 +55,7 @@ public class StartupJuicioFinal : MonoBehaviour
         mTextPrefab.Commit();
 
         mSoundSystem.Unlock();
-        mSoundSystem.PlayMusicOnceFade(0.2f, mMusic);
+        mSoundSystem.PlayMusicOnceFade(0.2f, mMusic, null);
 
         yield return new WaitForSeconds(6f);
 

@@ -26,7 +26,7 @@ public class ThiefEscaping : MonoBehaviour
     {
         yield return new WaitForSeconds(mThiefDelay);
 
-        var om = new ObjectMovement(transform, mEndPosition, mSpeed);
+        var om = new ObjectMovement(transform, mEndPosition, mSpeed, 0f);
         GetComponent<tk2dAnimatedSprite>().Play();
         // Play the step sounds
         SoundReference.Play("PasosLadron");

@@ -95,7 +95,12 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c))
 						found.Add(c);
 			}
-			return found.ToArray();
+			// An array of the type asked for, so that callers' `as T[]` works as in Unity.
+			if (!typeof(Object).IsAssignableFrom(type))
+				return found.ToArray();
+			Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(typed);
+			return typed;
 		}
 
 		internal static Type FindType(string name)

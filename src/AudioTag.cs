@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks a sound source with the volume setting it follows (same values as
+/// SoundReference.SourceType).
+/// </summary>
+public class AudioTag : MonoBehaviour
+{
+	public enum SourceType
+	{
+		AMBIENT,
+		FX,
+		MUSIC,
+		VOICE,
+	}
+
+	public SourceType mType = SourceType.FX;
+}
