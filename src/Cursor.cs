@@ -8,7 +8,7 @@ using UnityEngine;
 public class Cursor : MonoBehaviour
 {
 	#region CONSTANTS
-	public static string kCasualCursorString = "CasualCursor";
+	public static string kCasualCursorString = "CasualCursorActive";
 	private const string kCursorTag = "Cursor";
 	private const int kNoDoor = -1;
 	private const int kZoneLayer = 100;

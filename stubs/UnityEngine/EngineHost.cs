@@ -477,7 +477,7 @@ namespace UnityEngine
 			string text = (type == LogType.Log ? "" : type + ": ") + line;
 			Log.Add(text);
 			if (EchoLog)
-				Console.WriteLine(text);
+				Console.WriteLine(type == LogType.Exception ? text + "\n" + stackTrace : text);
 			Application.RaiseLog(line, stackTrace, type);
 		}
 	}

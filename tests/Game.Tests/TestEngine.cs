@@ -14,6 +14,16 @@ public abstract class EngineTest : IDisposable
 	{
 		mDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		EngineHost.Reset(mDataPath);
+		ResetGame();
+	}
+
+	// The game's singletons that aren't engine objects outlive a level, as in a running game: a test starts them anew.
+	static void ResetGame()
+	{
+		GameConfiguration.sInstance = null;
+		Persistence.ClearInstance();
+		ActionManager.Reset();
+		InputManager.CleanInputLocks();
 	}
 
 	public virtual void Dispose()

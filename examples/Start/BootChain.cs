@@ -1,0 +1,104 @@
+// The screens of the boot chain as the host builds them: only the root objects whose scripts start each
+// screen, with the references that the scripts look up. Tests build the same screens through this class.
+using System.IO;
+using UnityEngine;
+
+public static class BootChain
+{
+	public const string kBoot = "Boot";
+	public const string kIntro = "Intro";
+	public const string kControls = "Controls";
+	public const string kMenu = "MenuTest";
+
+	// Registers the levels in build order and the data and expansion folders of a device.
+	public static void Register(string dataPath)
+	{
+		EngineHost.DataPath = dataPath;
+		string obbFolder = Path.Combine(dataPath, "obb");
+		Directory.CreateDirectory(obbFolder);
+		string mainObb = Path.Combine(obbFolder, "main.1.game.obb");
+		if (!File.Exists(mainObb))
+			File.WriteAllBytes(mainObb, new byte[0]);
+		GooglePlayDownloader.ExpansionFilePath = obbFolder;
+
+		EngineHost.RegisterLevel(kBoot, BuildBoot);
+		EngineHost.RegisterLevel(kIntro, BuildIntro);
+		EngineHost.RegisterLevel(kControls, BuildControls);
+		EngineHost.RegisterLevel(kMenu, BuildMenu);
+	}
+
+	public static bool MenuIsUp()
+	{
+		return Application.loadedLevelName == kMenu && MenuController.IsActive();
+	}
+
+	static Camera NewCamera(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.tag = "MainCamera";
+		go.AddComponent<AudioListener>();
+		return go.AddComponent<Camera>();
+	}
+
+	public static void BuildBoot()
+	{
+		NewCamera("Main Camera");
+		new GameObject("Startup").AddComponent<StartupResolution>();
+	}
+
+	public static void BuildIntro()
+	{
+		Camera camera = NewCamera("Main Camera");
+
+		// The video rig: a camera with the player, its media control on a child.
+		GameObject videoObject = new GameObject("Video");
+		videoObject.AddComponent<Camera>().enabled = false;
+		videoObject.AddComponent<MeshRenderer>();
+		videoObject.AddComponent<AudioSource>();
+		GameObject control = new GameObject("MediaPlayer");
+		control.transform.parent = videoObject.transform;
+		MediaPlayerCtrl mediaPlayer = control.AddComponent<MediaPlayerCtrl>();
+		VideoPlayer video = videoObject.AddComponent<VideoPlayer>();
+		video.mPlayerControl = mediaPlayer;
+		video.mVideos = new VideoPlayer.VideoSetup[]
+		{
+			new VideoPlayer.VideoSetup { mName = "Cyderix", mVideo = "Cyderix.mp4" },
+			new VideoPlayer.VideoSetup { mName = "Logo", mVideo = "Logo.mp4" }
+		};
+
+		GameObject fadePlane = new GameObject("FadePlane");
+		fadePlane.AddComponent<MeshRenderer>();
+		GameObject logo = new GameObject("Logo");
+		LogoAnimation logoAnimation = logo.AddComponent<LogoAnimation>();
+
+		// IntroScript sends ShowLogo to its own object, where BlendGameLogo answers it.
+		GameObject intro = new GameObject("Intro");
+		intro.SetActive(false);
+		BlendGameLogo blend = intro.AddComponent<BlendGameLogo>();
+		blend.mCamera = camera;
+		blend.mLogoAnimation = logoAnimation;
+		blend.mFadePlane = fadePlane.transform;
+		intro.AddComponent<IntroScript>();
+		intro.SetActive(true);
+	}
+
+	public static void BuildControls()
+	{
+		NewCamera("Main Camera");
+		new GameObject("Controls").AddComponent<ControlsLevel>();
+	}
+
+	public static void BuildMenu()
+	{
+		NewCamera("Main Camera");
+		GameObject root = new GameObject("Menu");
+		root.SetActive(false);
+		GameObject menuCamera = new GameObject("MenuCamera");
+		menuCamera.tag = "MenuCamera";
+		menuCamera.transform.parent = root.transform;
+		MenuController controller = root.AddComponent<MenuController>();
+		controller.mCamera = menuCamera.AddComponent<Camera>();
+		root.AddComponent<MenuRoot>();
+		root.SetActive(true);
+	}
+}
