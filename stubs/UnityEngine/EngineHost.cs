@@ -383,6 +383,9 @@ namespace UnityEngine
 					co.Stop();
 					return;
 				}
+				// The routine may have stopped itself (StopAllCoroutines, deactivating its object).
+				if (co.mDone)
+					return;
 				if (!more)
 				{
 					co.mStack.Pop();
