@@ -247,15 +247,21 @@ namespace UnityEngine
 		{
 			if (c.mDestroyed)
 				return;
+			Retire(c, activeInHierarchy);
+			mComponents.Remove(c);
+		}
+
+		// OnDisable (if it was running) and OnDestroy, coroutines stopped, and the component equals null.
+		static void Retire(Component c, bool wasActive)
+		{
 			Behaviour b = c as Behaviour;
-			if (b != null && b.enabled && activeInHierarchy && b.mAwake)
+			if (b != null && b.mAwake && wasActive && b.enabled)
 				b.CallMessage("OnDisable");
 			if (b != null && b.mAwake)
 				b.CallMessage("OnDestroy");
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 				mb.StopAllCoroutines();
-			mComponents.Remove(c);
 			c.mDestroyed = true;
 		}
 
@@ -267,17 +273,7 @@ namespace UnityEngine
 				child.gameObject.DestroyNow();
 			bool wasActive = activeInHierarchy;
 			foreach (Component c in mComponents.ToArray())
-			{
-				Behaviour b = c as Behaviour;
-				if (b != null && b.mAwake && wasActive && b.enabled)
-					b.CallMessage("OnDisable");
-				if (b != null && b.mAwake)
-					b.CallMessage("OnDestroy");
-				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null)
-					mb.StopAllCoroutines();
-				c.mDestroyed = true;
-			}
+				Retire(c, wasActive);
 			if (mTransform.parent != null)
 				mTransform.parent.Children.Remove(mTransform);
 			mDestroyed = true;
