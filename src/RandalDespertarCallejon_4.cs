@@ -27,7 +27,7 @@ public class RandalDespertarCallejon_4 : MonoBehaviour
 
         // If any sprite, clip name or zone is missing nothing plays, no completion callback fires
         // and the stored callback is never invoked.
-        if (mAnimationRandal != null && mPlatanoPeriodicoCaeAnimationName != null
+        if (mAnimationRandal != null && mAnimationPlatanoPeriodico != null
             && !string.IsNullOrEmpty(mDespertarAnimationName)
             && !string.IsNullOrEmpty(mPlatanoPeriodicoCaeAnimationName) && mPeriodico != null && mPlatano != null)
         {
