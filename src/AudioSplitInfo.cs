@@ -39,6 +39,7 @@ public class AudioSplitInfo {
 	}
 
 	public static AudioSplitInfo instance = null;
+	private static string sLanguage = null;
 
 	/// <summary>
 	/// Gets the clip info by name.
@@ -46,9 +47,8 @@ public class AudioSplitInfo {
 	/// <returns>The clip info.</returns>
 	/// <param name="name">Name. (Without extension)</param>
 	public static AudioTimeInfo GetClipInfo(string name) {
-		// Built lazily once for the audio language active at first use; a later language change is
-		// not reloaded.
-		if (instance == null) {
+		// Built lazily for the audio language in use, and again when that language changes.
+		if (instance == null || sLanguage != LanguageManager.SGetAudioLanguageString()) {
 			InitializeInstance();
 		}
 
@@ -56,6 +56,7 @@ public class AudioSplitInfo {
 	}
 
 	protected static void InitializeInstance() {
+		sLanguage = LanguageManager.SGetAudioLanguageString();
 		AudioSplitInfoReader reader = new AudioSplitInfoReader();
 		instance = reader.ReadFromText();
 	}

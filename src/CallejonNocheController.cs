@@ -149,9 +149,8 @@ public class CallejonNocheController : SpeakingEntityListener
 			{
 				AudioSource aSource = null;
 				
-				// The integer Random.Range excludes its upper bound. With four IDs it returns 0 to
-				// 2, and index 3 is reached only by stepping past a repeated 2.
-				int randomPhrase = Random.Range (0, mPhrasesID.Length - 1);
+				// A repeat of the last taunt steps on to the next one.
+				int randomPhrase = Random.Range (0, mPhrasesID.Length);
 				if(randomPhrase == mLastPhrase)
 				randomPhrase = ((randomPhrase+1) % mPhrasesID.Length);
 				mLastPhrase = randomPhrase;

@@ -105,10 +105,9 @@ public class CinematicsTheater : MonoBehaviour {
 
 		SetCameraConfigs(true);
 
-		((AnimationClass)(object)lComponent).PlayAnimationClass(EndCallback);
-		// The callback is stored after playback starts, so an animation that ends synchronously
-		// would find no callback to call.
+		// The callback is stored before playback starts, so an animation that ends at once calls it.
 		mvCallback = callback;
+		((AnimationClass)(object)lComponent).PlayAnimationClass(EndCallback);
 	}
 	
 	public void EndCallback() {

@@ -142,13 +142,19 @@ public class Controller2D : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ends the current destination: the forced flag is dropped and every waiting callback is
-	/// called once, in order, with cancelled. Callbacks added while they run wait for the next
-	/// destination.
+	/// Ends the current destination: the forced flag is dropped, a path walked to its end is
+	/// cleared (so a new destination where the character stands is reached at once), and every
+	/// waiting callback is called once, in order, with cancelled. Callbacks added while they run
+	/// wait for the next destination.
 	/// </summary>
 	protected void ReachDestinationActions(bool cancelled)
 	{
 		mForcedDestination = false;
+
+		if (!cancelled)
+		{
+			mPath = new Vector3[0];
+		}
 
 		if (mvDestinationCallbacks == null || mvDestinationCallbacks.Count == 0)
 		{
@@ -224,7 +230,7 @@ public class Controller2D : MonoBehaviour
 
 	/// <summary>
 	/// Turns the look direction towards the zone when the zone asks for it for this kind of action
-	/// (talk, look, use); front or back is kept.
+	/// (talk, look, use; a click without a verb acts as use, as its walk does); front or back is kept.
 	/// </summary>
 	protected CharacterAnimationManager.LookDirection CorrectLookDirection(CharacterAnimationManager.LookDirection direction, IEvent.EventMode eventMode, InteractiveZone zone)
 	{
@@ -242,7 +248,7 @@ public class Controller2D : MonoBehaviour
 		{
 			turn = zone.mOverrideLookDirection;
 		}
-		else if (eventMode == IEvent.EventMode.USE)
+		else if (eventMode == IEvent.EventMode.USE || eventMode == IEvent.EventMode.NORMAL)
 		{
 			turn = zone.mOverridePickDirection;
 		}

@@ -734,13 +734,13 @@ public class GameData : MonoBehaviour
 		{
 			objectsString = mCarriedObjects[0].ToString();
 
-			// Only logs; the value is saved as is whatever the inventory reports.
-			if(mCarriedObjects[0] != -1 && Inventory.sInstance.GotObject( mCarriedObjects[0] ))
+			// Only logs a slot carried here that the inventory lacks; the value is saved as is.
+			if(mCarriedObjects[0] != -1 && !Inventory.sInstance.GotObject( Inventory.sInstance.mInventoryObjects[0].mID ))
 					PrintDebug.Line("Wrong inventory data " + 0);
 						
 			for(int i = 1; i < mCarriedObjects.Length; i++)
 			{
-				if(mCarriedObjects[i] != -1 && Inventory.sInstance.GotObject( mCarriedObjects[i] ))
+				if(mCarriedObjects[i] != -1 && !Inventory.sInstance.GotObject( Inventory.sInstance.mInventoryObjects[i].mID ))
 					PrintDebug.Line("Wrong inventory data " + i);
 
 				objectsString = objectsString + " " + mCarriedObjects[i];

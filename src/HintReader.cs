@@ -17,7 +17,7 @@ public class HintReader
 		string lastLanguage = SaveGameManager.GetString("LastHintsLang");
 		// When the text language has changed since the last load, both caches are dropped so the
 		// file for the new language is read.
-		if (lastLanguage.Length > 0 && lastLanguage != LanguageManager.SGetTextLanguageString())
+		if (lastLanguage.Length > 0 && lastLanguage != GameConfiguration.GetString("textLanguage"))
 		{
 			HintReader.sCurrentHints = null;
 			HintReader.sHints = null;
@@ -44,6 +44,7 @@ public class HintReader
 				lineIndex++;
 			}
 			HintReader.sCurrentHints = currentHints.ToArray();
+			HintReader.sLastHintsMonday = GameData.GetMondayNumber();
 			return HintReader.sCurrentHints;
 		}
 		// Falls back to the English file when no file exists for the current language. The

@@ -67,6 +67,8 @@ public class IntroScript : MonoBehaviour
 	  {
 	    GameConfiguration.WriteConfig();
 	  }
+	  // Phrases are read in the configured text language.
+	  LanguageManager.SSetTextLanguageString(GameConfiguration.GetString("textLanguage"));
 
     SoundSystem.GetInstance().Startup();
     StartCoroutine("VideoPlay");

@@ -120,6 +120,8 @@ public class Inventory : MonoBehaviour {
 
 		mvInventoryContents = new InventoryContents(this);
 		RestoreInventoryPickedObjectsStatus(GameData.GetCarriedObjects());
+		// GameData made before this level (a new game) holds no slots yet; it takes this level's.
+		GameData.sInstance.InitCarriedObjects();
 		
 		mvIconStatus = mInventoryIconStatus.HIDE;
 		mvZPosition = transform.position.z;

@@ -1032,6 +1032,7 @@ public class LeftRightButtonAudioLanguage : LeftRightButton
 		}
 		
 		LanguageManager.SSetAudioLanguageString(mpCurrentAudioLanguageID);
+		mvCurrentIndex = System.Array.IndexOf(mpKeys, mpCurrentAudioLanguageID);
 		
 		// A stored ID missing from the dictionary makes this lookup throw.
 		mvTextMesh.text = LanguageManager.SGetAvailableAudioLanguages()[mpCurrentAudioLanguageID];
@@ -1047,8 +1048,6 @@ public class LeftRightButtonAudioLanguage : LeftRightButton
 		
 		if (left)
 		{
-			// mvCurrentIndex starts at 0, not at the position of the loaded language, so the first
-			// move counts from index 0.
 			mvCurrentIndex = mvCurrentIndex - 1 < 0 ? mpKeys.Length - 1 : mvCurrentIndex - 1;
 		}
 		else

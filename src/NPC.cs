@@ -552,10 +552,7 @@ public class NPC : InteractiveZone,CharacterInterface
 							}
 
 							mvUnlockWhenBodyPoseFinished = true;
-							// The upper bound of the int Random.Range is exclusive, so the last
-							// entry of each list is never picked; a one-entry list always gives
-							// entry 0.
-							int aRandomNumber = Random.Range(0, mRandomAnimations.Length-1 );
+							int aRandomNumber = Random.Range(0, mRandomAnimations.Length );
 							mvBodyExpression.PlayCustomPose( mRandomAnimations[ aRandomNumber ] , OwnCallback );
 							if( mHead != null )
 							{
@@ -595,7 +592,7 @@ public class NPC : InteractiveZone,CharacterInterface
 									}
 									mvUnlockWhenBodyPoseFinished = true;
 									aPlayedReturn = true;
-									aRandomNumber = Random.Range(0, mRandomAnimationsInv.Length-1 );
+									aRandomNumber = Random.Range(0, mRandomAnimationsInv.Length );
 									mvBodyExpression.PlayCustomPose( mRandomAnimationsInv[ aRandomNumber ] , OwnCallback );
 								}
 								yield return null;

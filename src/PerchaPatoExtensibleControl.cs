@@ -33,6 +33,7 @@ public class PerchaPatoExtensibleControl : InteractiveZone
 	public string mUsePhraseID = string.Empty;
 	
 	public AudioClip mAudioHook;
+	private float mvStartVolume;
 		
 	/// <summary>
 	/// All three sequence sprites start hidden; the sequence turns on only the ones each step
@@ -43,6 +44,7 @@ public class PerchaPatoExtensibleControl : InteractiveZone
 		mRandalFull.GetComponent<Renderer>().enabled = false;
 		mRandalPerchaPatoTorso.GetComponent<Renderer>().enabled = false;
 		mRandalPerchaPatoPiernas.GetComponent<Renderer>().enabled = false;
+		mvStartVolume = GetComponent<AudioSource>().volume;
 	}
 
 	public override void Startup()
@@ -145,8 +147,7 @@ public class PerchaPatoExtensibleControl : InteractiveZone
 	public void FireEventCallback(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int id)
     {
 		mLadderFreeFall.Play();
-    	// This multiplies the current volume, so each call lowers it again for every later shot.
-    	GetComponent<AudioSource>().volume *= SoundReference.GetVolume(SoundReference.SourceType.FX);
+    	GetComponent<AudioSource>().volume = mvStartVolume * SoundReference.GetVolume(SoundReference.SourceType.FX);
 		GetComponent<AudioSource>().PlayOneShot(mAudioHook);
     }
     

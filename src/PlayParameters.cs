@@ -4,13 +4,13 @@ namespace CinematicInterface
 {
 	/// <summary>
 	/// Arguments of a custom cinematic script: a text variant and two vectors whose meaning each
-	/// script decides.
+	/// script decides. A value (callers start from default(PlayParameters)).
 	/// </summary>
 	[System.Serializable]
-	public class PlayParameters
+	public struct PlayParameters
 	{
-		public string text = string.Empty;
-		public Vector3 vector1 = Vector3.zero;
-		public Vector3 vector2 = Vector3.zero;
+		public string text;
+		public Vector3 vector1;
+		public Vector3 vector2;
 	}
 }

@@ -41,6 +41,9 @@ public class Salto : MonoBehaviour
 	public PupilControl 	mVagabondPupils;
 	public Transform		mRandalEyes;
 	
+	private float mvRandalStartVolume;
+	private float mvStartVolume;
+	
 	public void SaltoMessageReception()
 	{
 		StartCoroutine("TimedExecution");
@@ -78,6 +81,8 @@ public class Salto : MonoBehaviour
 		// The flag is set before any yield, so a second message arriving during the sequence
 		// already sees it and exits.
 		GameData.SetVariable(kExecutedVariable);
+		mvRandalStartVolume = mRandalTk2D.GetComponent<AudioSource>().volume;
+		mvStartVolume = GetComponent<AudioSource>().volume;
 		
 		// Set Randal and escalera position
 		mRandal.SetRendererStatus(false);	
@@ -134,7 +139,7 @@ public class Salto : MonoBehaviour
 		}				
 		
 		// Play Randal sound
-		mRandalTk2D.GetComponent<AudioSource>().volume = mRandalTk2D.GetComponent<AudioSource>().volume * SoundReference.GetVolume(SoundReference.SourceType.FX);
+		mRandalTk2D.GetComponent<AudioSource>().volume = mvRandalStartVolume * SoundReference.GetVolume(SoundReference.SourceType.FX);
 		mRandalTk2D.GetComponent<AudioSource>().PlayOneShot(mRandalGroundSound);		
 	}
 	
@@ -187,9 +192,7 @@ public class Salto : MonoBehaviour
 		yield return new WaitForSeconds(mEscaleraWaitTime*0.5f);
 		
 		
-		// Same multiplication as the landing sound: each run scales this source's volume further
-		// down.
-		GetComponent<AudioSource>().volume = GetComponent<AudioSource>().volume * SoundReference.GetVolume(SoundReference.SourceType.FX);
+		GetComponent<AudioSource>().volume = mvStartVolume * SoundReference.GetVolume(SoundReference.SourceType.FX);
 		GetComponent<AudioSource>().PlayOneShot(mAudioclip);
 		
 		yield return new WaitForSeconds(mEscaleraWaitTime*0.5f);

@@ -62,12 +62,13 @@ public class SaveGameManager
     }
 
     /// <summary>
-    /// Seconds since 1970 as a decimal string, e.g. 90 seconds past the epoch gives "90". The
-    /// reader parses this back with Double.Parse.
+    /// Seconds since 1970 as a decimal string with five decimals, e.g. 90 seconds past the epoch gives
+    /// "90.00000"; now 16 characters, so SaveGameWriter tells a store save (this plus a level digit)
+    /// by its 17. The reader parses this back with Double.Parse.
     /// </summary>
     static public string GetCurrentTimeStamp()
     {
-        return DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds.ToString();
+        return DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds.ToString("F5");
     }
 
     /// <summary>

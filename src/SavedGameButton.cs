@@ -91,7 +91,7 @@ public class SavedGameButton : MenuButton
 	/// <summary>
 	/// Loads this slot's save through GameData, creating the game data when no game is running.
 	/// From the main menu scene the level is loaded at once; in a game the current level fades out
-	/// first and the menu is closed.
+	/// first and the menu is closed. A save that can't be read leaves the menu as it is.
 	/// </summary>
 	public void Load()
 	{
@@ -101,6 +101,10 @@ public class SavedGameButton : MenuButton
 		}
 
 		SaveGameManager.GetInstance();
+		if (SaveGameManager.LoadGame(mSavedGameName) == null)
+		{
+			return;
+		}
 		GameData lGameData = GameData.GetInstance();
 		if (lGameData == null)
 		{

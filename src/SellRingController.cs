@@ -10,9 +10,11 @@ public class SellRingController : MonoBehaviour
 	public AudioClip mDeslizarClip;
 	public float mStartWaitTime = 0.6f;
 	public int mGetInventoryObject = 166;
+	private float mvStartVolume;
 	
 	private void Start()
 	{
+		mvStartVolume = mKeyableControl.GetComponent<AudioSource>().volume;
 		GameObject mainCam = GameObject.FindGameObjectWithTag("MainCamera");
 		mainCam.GetComponent<Camera2D>().Startup(null, false);
 		StartCoroutine("DelayedStart");
@@ -28,9 +30,7 @@ public class SellRingController : MonoBehaviour
 		
 		mKeyableControl.Play(Callback);
 		yield return new WaitForSeconds(0.3f);
-		// Scales the source volume by the FX setting; it multiplies each time, so it compounds if
-		// this runs again.
-		mKeyableControl.GetComponent<AudioSource>().volume = mKeyableControl.GetComponent<AudioSource>().volume * SoundReference.GetVolume(SoundReference.SourceType.FX);
+		mKeyableControl.GetComponent<AudioSource>().volume = mvStartVolume * SoundReference.GetVolume(SoundReference.SourceType.FX);
 		mKeyableControl.GetComponent<AudioSource>().PlayOneShot(mDeslizarClip);
 	}
 	

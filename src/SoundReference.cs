@@ -183,8 +183,8 @@ public class SoundReference : MonoBehaviour
 	}
 
 	/// <summary>
-	/// FX and voice sources are set to config volume times the new value, leaving out
-	/// kFX_COMPENSATION that the Volume property adds.
+	/// FX and voice sources are set as the Volume property sets them, with the new value in place
+	/// of the stored setting.
 	/// </summary>
 	public void UpdateVolumes(float newMenuVolume, SourceType type)
 	{
@@ -210,7 +210,7 @@ public class SoundReference : MonoBehaviour
 				{
 					mSoundConfigs[i].mAudioSource.volume = 
                         mSoundConfigs[i].mVolume 
-                        * newMenuVolume;
+                        * newMenuVolume * kFX_COMPENSATION;
 				}
 			}
 			break;
@@ -374,14 +374,16 @@ public class SoundReference : MonoBehaviour
 
 		soundConfig.mAudioSource.volume = soundConfig.Volume;
 
-		// Looping sounds report completion once fully audible; non-looping ones here never reach
-		// BasePlay or FadeOut.
+		// Looping sounds report completion once fully audible; non-looping ones go on to BasePlay,
+		// which fades them out at their end.
 		if (soundConfig.mLoop == true)
 		{
 			PlayCallback(soundConfig);
 
 			yield break; 
 		}
+
+		StartCoroutine("BasePlay", soundConfig);
 	}
 
 	private IEnumerator BasePlay(SoundConfigs soundConfig)

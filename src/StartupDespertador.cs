@@ -25,8 +25,10 @@ public class StartupDespertador : MonoBehaviour {
     /// Phrase id used instead of the table entry when that entry holds 8.
     /// </summary>
     public long mLastLevelText = 8100110882;
+    private float mvStartVolume;
 	// Use this for initialization
 	void Awake() {
+        mvStartVolume = GetComponent<AudioSource>().volume;
         GetComponent<Camera>().orthographicSize = GetComponent<Camera>().orthographicSize / GetComponent<Camera>().aspect * mBaseAspectRatio;
         mSecondCamera.Startup(mBaseOrthoSize, GetComponent<Camera>().orthographicSize, GetComponent<Camera>());
         mSecondCamera.SetFadeValue(1);
@@ -109,8 +111,7 @@ public class StartupDespertador : MonoBehaviour {
 			
 			mSoundSystem.Unlock();
 			mSoundSystem.StopMusic (false);
-			// The volume is multiplied on every event, so repeated events keep lowering it.
-			GetComponent<AudioSource>().volume = GetComponent<AudioSource>().volume		* SoundReference.GetVolume( SoundReference.SourceType.FX );
+			GetComponent<AudioSource>().volume = mvStartVolume		* SoundReference.GetVolume( SoundReference.SourceType.FX );
 			GetComponent<AudioSource>().PlayOneShot(mBoton);
 		}
 	}

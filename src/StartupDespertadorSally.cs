@@ -15,8 +15,10 @@ public class StartupDespertadorSally : MonoBehaviour {
     public float mBaseAspectRatio = 16.0f / 9.0f;
     
     public string mLevelName = string.Empty;
+    private float mvStartVolume;
 	// Use this for initialization
 	void Awake() {
+        mvStartVolume = GetComponent<AudioSource>().volume;
         GetComponent<Camera>().orthographicSize = GetComponent<Camera>().orthographicSize / GetComponent<Camera>().aspect * mBaseAspectRatio;
         mSecondCamera.Startup(mBaseOrthoSize, GetComponent<Camera>().orthographicSize, GetComponent<Camera>());
         mSecondCamera.SetFadeValue(1);
@@ -61,7 +63,7 @@ public class StartupDespertadorSally : MonoBehaviour {
         mSoundSystem.Unlock();
         mSoundSystem.StopMusic(false);
         GetComponent<AudioSource>().clip = mBoton;
-        GetComponent<AudioSource>().volume = GetComponent<AudioSource>().volume * SoundReference.GetVolume(SoundReference.SourceType.FX);
+        GetComponent<AudioSource>().volume = mvStartVolume * SoundReference.GetVolume(SoundReference.SourceType.FX);
         GetComponent<AudioSource>().Play();
     }
 

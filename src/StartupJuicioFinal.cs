@@ -16,11 +16,13 @@ public class StartupJuicioFinal : MonoBehaviour
     public float mBaseAspectRatio = 16.0f / 9.0f;
 
     public string mLevelName = string.Empty;
+    private float mvStartVolume;
  
     public delegate void Callback();
 
     void Awake()
     {
+        mvStartVolume = GetComponent<AudioSource>().volume;
         GetComponent<Camera>().orthographicSize = GetComponent<Camera>().orthographicSize / GetComponent<Camera>().aspect * mBaseAspectRatio;
         mSecondCamera.Startup(mBaseOrthoSize, GetComponent<Camera>().orthographicSize, GetComponent<Camera>());
         mSecondCamera.SetFadeValue(1);
@@ -68,7 +70,7 @@ public class StartupJuicioFinal : MonoBehaviour
         mSoundSystem.Unlock();
         mSoundSystem.StopMusic(false);
         GetComponent<AudioSource>().clip = mBoton;
-        GetComponent<AudioSource>().volume = GetComponent<AudioSource>().volume * SoundReference.GetVolume(SoundReference.SourceType.FX);
+        GetComponent<AudioSource>().volume = mvStartVolume * SoundReference.GetVolume(SoundReference.SourceType.FX);
         GetComponent<AudioSource>().Play();
         // Called directly, so the level load begins 0.7 s after the sound starts.
         Delegate2();

@@ -100,5 +100,16 @@ public static class BootChain
 		controller.mCamera = menuCamera.AddComponent<Camera>();
 		root.AddComponent<MenuRoot>();
 		root.SetActive(true);
+
+		// The fade camera that a new game fades out through, started over the menu camera.
+		GameObject hud = new GameObject("SecondaryCamera");
+		hud.AddComponent<Camera>();
+		GameObject fadeScreen = new GameObject("FadeScreen");
+		fadeScreen.transform.parent = hud.transform;
+		fadeScreen.AddComponent<MeshRenderer>();
+		SecondaryCamera secondary = hud.AddComponent<SecondaryCamera>();
+		secondary.mFadeScreen = fadeScreen;
+		secondary.mvFadeMaterial = new Material((Shader)null);
+		secondary.Startup(1f, 1f, controller.mCamera);
 	}
 }

@@ -129,7 +129,7 @@ namespace LogData
 		public static string GetUnixTimeStamp()
 		{
 			System.DateTime utc = System.DateTime.UtcNow;
-			double timeStamp = (utc - new System.DateTime(1970, 1, 1).ToLocalTime()).TotalSeconds;
+			double timeStamp = (utc - new System.DateTime(1970, 1, 1)).TotalSeconds;
 			return timeStamp.ToString();
 		}
 

@@ -128,6 +128,7 @@ namespace UnityEngine
 			sPendingLevel = -1;
 			Log.Clear();
 			QuitRequested = false;
+			FrameTime = 1f / 30f;
 			Time.ResetClock();
 			Input.Reset();
 			Application.ResetLevel();

@@ -36,6 +36,7 @@ public class BootTests : EngineTest
 		EngineHost.LoadLevel(BootChain.kIntro);
 		Assert.Equal("fr", GameConfiguration.GetString("textLanguage"));
 		Assert.Equal("en", GameConfiguration.GetString("audioLanguage"));
+		Assert.Equal("fr", LanguageManager.SGetTextLanguageString());
 		Assert.Contains("textLanguage=fr", ConfigText());
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName != BootChain.kIntro, 2000));
 		Assert.Equal(BootChain.kControls, Application.loadedLevelName);

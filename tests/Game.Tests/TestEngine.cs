@@ -24,6 +24,16 @@ public abstract class EngineTest : IDisposable
 		Persistence.ClearInstance();
 		ActionManager.Reset();
 		InputManager.CleanInputLocks();
+		SaveGameManager.RemoveInstance();
+		LanguageManager.sInstance = null;
+		XMLTextReader.ClearInstances();
+		HintReader.sHints = null;
+		HintReader.sCurrentHints = null;
+		HintReader.sLastHintsMonday = -1;
+		AudioSplitInfo.instance = null;
+		InputManager.SetInstance(null);
+		TemporaryInput.sInstance = null;
+		telsanex.save = false;
 	}
 
 	public virtual void Dispose()
