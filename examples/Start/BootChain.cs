@@ -44,6 +44,8 @@ public static class BootChain
 	{
 		NewCamera("Main Camera");
 		new GameObject("Startup").AddComponent<StartupResolution>();
+		// The Steam client's manager lives from the first screen on.
+		new GameObject("SteamManager").AddComponent<SteamManager>();
 	}
 
 	public static void BuildIntro()
