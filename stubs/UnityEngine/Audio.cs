@@ -51,7 +51,6 @@ namespace UnityEngine
 		private float mVolume = 1f;
 		private bool mLoop;
 		private bool mPlayOnAwake = true;
-		private bool mMute;
 		private float mPanStereo;
 		private float mSpatialBlend;
 		private float mMaxDistance = 500f;
@@ -84,7 +83,6 @@ namespace UnityEngine
 		public float volume { get { return mVolume; } set { mVolume = Mathf.Clamp01(value); } }
 		public bool loop { get { return mLoop; } set { mLoop = value; } }
 		public bool playOnAwake { get { return mPlayOnAwake; } set { mPlayOnAwake = value; } }
-		public bool mute { get { return mMute; } set { mMute = value; } }
 		public float panStereo { get { return mPanStereo; } set { mPanStereo = value; } }
 		public float spatialBlend { get { return mSpatialBlend; } set { mSpatialBlend = value; } }
 		public float maxDistance { get { return mMaxDistance; } set { mMaxDistance = value; } }

@@ -181,7 +181,6 @@ namespace UnityEngine
 				if (go.transform.parent == null && !go.mKeepOnLoad)
 					go.DestroyNow();
 			Application.SetLevel(index, sLevels[index].mName);
-			Time.LevelLoaded();
 			if (sLevels[index].mBuilder != null)
 				sLevels[index].mBuilder();
 			foreach (MonoBehaviour mb in Behaviours())

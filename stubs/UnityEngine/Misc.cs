@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static int height { get { return sHeight; } }
 		public static bool fullScreen { get { return sFullScreen; } set { sFullScreen = value; } }
 		public static int sleepTimeout { get { return sSleepTimeout; } set { sSleepTimeout = value; } }
-		public static float dpi { get { return 96f; } }
 
 		public static Resolution currentResolution
 		{
@@ -57,12 +56,10 @@ namespace UnityEngine
 	// Filled in by the host for Input's touches.
 	public partial struct Touch
 	{
-		private int mFingerId;
 		private Vector2 mPosition;
 		private Vector2 mDeltaPosition;
 		private TouchPhase mPhase;
 
-		public int fingerId { get { return mFingerId; } set { mFingerId = value; } }
 		public Vector2 position { get { return mPosition; } set { mPosition = value; } }
 		public Vector2 deltaPosition { get { return mDeltaPosition; } set { mDeltaPosition = value; } }
 		public TouchPhase phase { get { return mPhase; } set { mPhase = value; } }

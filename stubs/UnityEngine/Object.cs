@@ -23,8 +23,6 @@ namespace UnityEngine
 			set { mName = value; }
 		}
 
-		public int GetInstanceID() { return mInstanceId; }
-
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public override bool Equals(object other) { return other is Object && this == (Object)other; }
@@ -545,8 +543,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return mEnabled && mGameObject != null && mGameObject.activeInHierarchy; } }
-
 		internal void ResetLifecycle()
 		{
 			mAwake = false;
@@ -575,8 +571,6 @@ namespace UnityEngine
 	public partial class MonoBehaviour : Behaviour
 	{
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> sMethods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
-
-		public bool useGUILayout = true;
 
 		internal static MethodInfo FindMethod(Type type, string name, int argCount)
 		{
@@ -655,8 +649,6 @@ namespace UnityEngine
 			return EngineHost.StartCoroutine(this, routine, methodName);
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
 		public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, methodName); }
 
 		public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutine(this, routine); }
@@ -671,14 +663,10 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.AddInvoke(this, methodName, time, repeatRate); }
-
 		public void CancelInvoke() { EngineHost.CancelInvoke(this, null); }
 
 		public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }
 
 		public bool IsInvoking(string methodName) { return EngineHost.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -81,13 +81,6 @@ namespace UnityEngine
 				return -1;
 			return System.Array.IndexOf(sLayerNames, layerName);
 		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= sLayerNames.Length)
-				return "";
-			return sLayerNames[layer];
-		}
 	}
 
 	public partial class Collider : Component

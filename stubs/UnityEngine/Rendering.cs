@@ -40,7 +40,6 @@ namespace UnityEngine
 		public float orthographicSize { get { return mOrthographicSize; } set { mOrthographicSize = value; } }
 		public Rect rect { get { return mRect; } set { mRect = value; } }
 		public float depth { get { return mDepth; } set { mDepth = value; } }
-		public float nearClipPlane { get { return mNearClipPlane; } set { mNearClipPlane = value; } }
 		public float near { get { return mNearClipPlane; } set { mNearClipPlane = value; } }
 
 		public Rect pixelRect

@@ -71,19 +71,13 @@ namespace UnityEngine
 		static float sTime;
 		static float sDeltaTime;
 		static float sRealtime;
-		static float sLevelLoadTime;
 		static int sFrameCount;
 
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
 
 		public static float time { get { return sTime; } }
 		public static float deltaTime { get { return sDeltaTime; } }
-		public static float smoothDeltaTime { get { return sDeltaTime; } }
-		public static float unscaledDeltaTime { get { return EngineHost.FrameTime; } }
-		public static float unscaledTime { get { return sRealtime; } }
 		public static float realtimeSinceStartup { get { return sRealtime; } }
-		public static float timeSinceLevelLoad { get { return sTime - sLevelLoadTime; } }
 		public static int frameCount { get { return sFrameCount; } }
 
 		internal static void Advance(float step)
@@ -94,11 +88,9 @@ namespace UnityEngine
 			sRealtime += step;
 		}
 
-		internal static void LevelLoaded() { sLevelLoadTime = sTime; }
-
 		internal static void ResetClock()
 		{
-			sTime = sDeltaTime = sRealtime = sLevelLoadTime = 0f;
+			sTime = sDeltaTime = sRealtime = 0f;
 			sFrameCount = 0;
 			timeScale = 1f;
 		}
@@ -117,11 +109,8 @@ namespace UnityEngine
 		public static bool isLoadingLevel { get { return EngineHost.IsLoadingLevel; } }
 		public static string persistentDataPath { get { return EngineHost.DataPath; } }
 		public static string dataPath { get { return EngineHost.DataPath; } }
-		public static string temporaryCachePath { get { return EngineHost.DataPath; } }
 		public static SystemLanguage systemLanguage { get { return EngineHost.SystemLanguage; } }
-		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string lastOpenedURL;
 
 		internal static void SetLevel(int index, string name)
@@ -156,19 +145,8 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform
-	{
-		OSXPlayer,
-		WindowsPlayer,
-		LinuxPlayer,
-		Android,
-		IPhonePlayer
-	}
-
 	public static partial class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-
 		public static void Log(object message) { EngineHost.WriteLog(Convert.ToString(message, CultureInfo.InvariantCulture), "", LogType.Log); }
 
 		public static void Log(object message, Object context) { Log(message); }
@@ -207,8 +185,6 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, float> sAxes = new Dictionary<string, float>();
 		internal static Vector3 sMousePosition;
 		internal static Touch[] sTouches = new Touch[0];
-
-		public static bool multiTouchEnabled = true;
 
 		// Each state is { held, went down this frame, went up this frame }.
 		internal static void SetHeld<T>(Dictionary<T, bool[]> table, T key, bool pressed)
@@ -264,8 +240,6 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return Get(sKeys, key, 1); }
 
-		public static bool GetKeyUp(KeyCode key) { return Get(sKeys, key, 2); }
-
 		public static bool GetButton(string name) { return Get(sButtons, name, 0); }
 
 		public static bool GetButtonDown(string name) { return Get(sButtons, name, 1); }
@@ -276,36 +250,6 @@ namespace UnityEngine
 		{
 			float v;
 			return sAxes.TryGetValue(name, out v) ? v : 0f;
-		}
-
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
-
-		public static bool anyKey
-		{
-			get
-			{
-				foreach (bool[] s in sKeys.Values)
-					if (s[0])
-						return true;
-				foreach (bool[] s in sMouse.Values)
-					if (s[0])
-						return true;
-				return false;
-			}
-		}
-
-		public static bool anyKeyDown
-		{
-			get
-			{
-				foreach (bool[] s in sKeys.Values)
-					if (s[1])
-						return true;
-				foreach (bool[] s in sMouse.Values)
-					if (s[1])
-						return true;
-				return false;
-			}
 		}
 
 		public static int touchCount { get { return sTouches.Length; } }
@@ -361,8 +305,6 @@ namespace UnityEngine
 		}
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-
-		public static Object[] LoadAll(string path) { return new Object[0]; }
 
 		public static Object[] FindObjectsOfTypeAll(Type type) { return EngineHost.FindObjects(type, true); }
 
@@ -435,10 +377,6 @@ namespace UnityEngine
 		}
 
 		public static void SetFloat(string key, float value) { SetString(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-
-		public static void DeleteKey(string key) { Values.Remove(key); }
-
-		public static void DeleteAll() { Values.Clear(); }
 
 		public static void Save()
 		{

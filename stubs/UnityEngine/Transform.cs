@@ -55,10 +55,6 @@ namespace UnityEngine
 
 		public Transform root { get { return mParent == null ? this : mParent.root; } }
 
-		public int childCount { get { return Children.Count; } }
-
-		public Transform GetChild(int index) { return Children[index]; }
-
 		public IEnumerator GetEnumerator() { return Children.ToArray().GetEnumerator(); }
 
 		public Transform Find(string path)
@@ -74,22 +70,6 @@ namespace UnityEngine
 						return found;
 				}
 			return null;
-		}
-
-		public Transform FindChild(string path) { return Find(path); }
-
-		public bool IsChildOf(Transform other)
-		{
-			for (Transform t = this; t != null; t = t.mParent)
-				if (t == other)
-					return true;
-			return false;
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in Children.ToArray())
-				child.SetParent(null, true);
 		}
 
 		public Vector3 localPosition
@@ -147,16 +127,12 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 local) { return position + rotation * Vector3.Scale(lossyScale, local); }
 
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-
 		public Vector3 InverseTransformPoint(Vector3 world)
 		{
 			Vector3 s = lossyScale;
 			Vector3 v = Inverse(rotation) * (world - position);
 			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Inverse(rotation) * direction; }
 
 		public void Translate(Vector3 translation) { position = position + rotation * translation; }
 

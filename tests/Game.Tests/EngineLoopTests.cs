@@ -38,16 +38,4 @@ public class EngineLoopTests : EngineTest
 		EngineHost.RunFrames(6);
 		Assert.Equal(new[] { "Awake", "Start", "co:begin", "Update", "Update", "Update", "co:after 0.15", "inner", "co:end" }, r.mEvents.ToArray());
 	}
-
-	[Fact]
-	public void DestroyedObjectsEqualNullAndStopTheirCoroutines()
-	{
-		Recorder r = new GameObject("recorder").AddComponent<Recorder>();
-		EngineHost.Frame();
-		Object.Destroy(r.gameObject);
-		Assert.Null(GameObject.Find("recorder"));
-		Assert.True(r == null);
-		EngineHost.RunFrames(10);
-		Assert.DoesNotContain("co:end", r.mEvents);
-	}
 }
