@@ -52,21 +52,9 @@ public static class BootChain
 	{
 		Camera camera = NewCamera("Main Camera");
 
-		// The video rig: a camera with the player, its media control on a child.
-		GameObject videoObject = new GameObject("Video");
-		videoObject.AddComponent<Camera>().enabled = false;
-		videoObject.AddComponent<MeshRenderer>();
-		videoObject.AddComponent<AudioSource>();
-		GameObject control = new GameObject("MediaPlayer");
-		control.transform.parent = videoObject.transform;
-		MediaPlayerCtrl mediaPlayer = control.AddComponent<MediaPlayerCtrl>();
-		VideoPlayer video = videoObject.AddComponent<VideoPlayer>();
-		video.mPlayerControl = mediaPlayer;
-		video.mVideos = new VideoPlayer.VideoSetup[]
-		{
+		NewVideoPlayer(
 			new VideoPlayer.VideoSetup { mName = "Cyderix", mVideo = "Cyderix.mp4" },
-			new VideoPlayer.VideoSetup { mName = "Logo", mVideo = "Logo.mp4" }
-		};
+			new VideoPlayer.VideoSetup { mName = "Logo", mVideo = "Logo.mp4" });
 
 		GameObject fadePlane = new GameObject("FadePlane");
 		fadePlane.AddComponent<MeshRenderer>();
@@ -104,6 +92,27 @@ public static class BootChain
 		root.SetActive(true);
 
 		// The fade camera that a new game fades out through, started over the menu camera.
+		NewFadeCamera().Startup(1f, 1f, controller.mCamera);
+	}
+
+	// The video rig: a camera with the player, its media control on a child.
+	public static VideoPlayer NewVideoPlayer(params VideoPlayer.VideoSetup[] videos)
+	{
+		GameObject videoObject = new GameObject("Video");
+		videoObject.AddComponent<Camera>().enabled = false;
+		videoObject.AddComponent<MeshRenderer>();
+		videoObject.AddComponent<AudioSource>();
+		GameObject control = new GameObject("MediaPlayer");
+		control.transform.parent = videoObject.transform;
+		VideoPlayer video = videoObject.AddComponent<VideoPlayer>();
+		video.mPlayerControl = control.AddComponent<MediaPlayerCtrl>();
+		video.mVideos = videos;
+		return video;
+	}
+
+	// The HUD camera that fades the screen, not yet started.
+	public static SecondaryCamera NewFadeCamera()
+	{
 		GameObject hud = new GameObject("SecondaryCamera");
 		hud.AddComponent<Camera>();
 		GameObject fadeScreen = new GameObject("FadeScreen");
@@ -112,6 +121,6 @@ public static class BootChain
 		SecondaryCamera secondary = hud.AddComponent<SecondaryCamera>();
 		secondary.mFadeScreen = fadeScreen;
 		secondary.mvFadeMaterial = new Material((Shader)null);
-		secondary.Startup(1f, 1f, controller.mCamera);
+		return secondary;
 	}
 }

@@ -50,22 +50,8 @@ static class MenuRig
 
 		new GameObject("MenuDaemon").AddComponent<MenuDaemon>();
 		// Nothing in the menu's scripts starts it: the scene is given one already started.
-		SecondaryCamera secondary = NewHudCamera();
+		SecondaryCamera secondary = BootChain.NewFadeCamera();
 		secondary.Startup(1f, 1f, controller.GetCamera());
-	}
-
-	// The HUD camera that fades the screen; a level's Camera2D starts it.
-	static SecondaryCamera NewHudCamera()
-	{
-		GameObject hud = new GameObject("SecondaryCamera");
-		hud.AddComponent<Camera>();
-		GameObject fadeScreen = new GameObject("FadeScreen");
-		fadeScreen.transform.parent = hud.transform;
-		fadeScreen.AddComponent<MeshRenderer>();
-		SecondaryCamera secondary = hud.AddComponent<SecondaryCamera>();
-		secondary.mFadeScreen = fadeScreen;
-		secondary.mvFadeMaterial = new Material((Shader)null);
-		return secondary;
 	}
 
 	// A game level: its camera, HUD camera, player, inventory (three objects) and game loop.
@@ -77,7 +63,7 @@ static class MenuRig
 		Camera2D camera2D = cameraObject.AddComponent<Camera2D>();
 		camera.orthographicSize = camera2D.mBaseOrthoSize;
 		camera2D.mBounds = Vector2.zero;
-		NewHudCamera();
+		BootChain.NewFadeCamera();
 
 		GameObject player = new GameObject("Player");
 		player.transform.position = new Vector3(100f, -50f, 0f);

@@ -4,31 +4,10 @@ using Xunit;
 // Job 13: there are no video files here, and a video that can't play hands on to what follows it.
 public class VideoTests : EngineTest
 {
-	// The video rig as the intro screen has it: a camera with the player, its media control on a child.
-	static VideoPlayer NewVideoPlayer(params VideoPlayer.VideoSetup[] videos)
-	{
-		GameObject videoObject = new GameObject("Video");
-		videoObject.AddComponent<Camera>().enabled = false;
-		videoObject.AddComponent<MeshRenderer>();
-		videoObject.AddComponent<AudioSource>();
-		GameObject control = new GameObject("MediaPlayer");
-		control.transform.parent = videoObject.transform;
-		VideoPlayer video = videoObject.AddComponent<VideoPlayer>();
-		video.mPlayerControl = control.AddComponent<MediaPlayerCtrl>();
-		video.mVideos = videos;
-		return video;
-	}
-
 	internal static SecondaryCamera NewSecondaryCamera()
 	{
-		GameObject fadeScreen = new GameObject("FadeScreen");
-		fadeScreen.AddComponent<MeshRenderer>();
-		GameObject cameraObject = new GameObject("SecondaryCamera");
-		Camera camera = cameraObject.AddComponent<Camera>();
-		SecondaryCamera second = cameraObject.AddComponent<SecondaryCamera>();
-		second.mFadeScreen = fadeScreen;
-		second.mvFadeMaterial = new Material((Shader)null);
-		second.collection = cameraObject.AddComponent<tk2dSpriteCollection>();
+		SecondaryCamera second = BootChain.NewFadeCamera();
+		Camera camera = second.GetComponent<Camera>();
 		second.Startup(camera.orthographicSize, camera.orthographicSize, camera);
 		return second;
 	}
@@ -36,7 +15,7 @@ public class VideoTests : EngineTest
 	[Fact]
 	public void AVideoThatCantPlayHandsOnAtOnceOrWhenItsSoundHasPlayed()
 	{
-		NewVideoPlayer(
+		BootChain.NewVideoPlayer(
 			new VideoPlayer.VideoSetup { mName = "Logo", mVideo = "Logo.mp4" },
 			new VideoPlayer.VideoSetup { mName = "AZOTEA 3", mVideo = "Azotea3.mp4", mAudio = AudioClip.Create("azotea", 2f) });
 		int logoEnds = 0;
@@ -62,7 +41,7 @@ public class VideoTests : EngineTest
 		AudioSource voice = null;
 		EngineHost.RegisterLevel("Trailer", delegate
 		{
-			NewVideoPlayer();
+			BootChain.NewVideoPlayer();
 			GameObject trailer = new GameObject("Trailer");
 			trailer.SetActive(false);
 			voice = trailer.AddComponent<AudioSource>();
@@ -92,7 +71,7 @@ public class VideoTests : EngineTest
 	public void TheWagonRideHandsBackOnceWhenItsVideoCantPlay()
 	{
 		NewSecondaryCamera();
-		NewVideoPlayer(new VideoPlayer.VideoSetup { mName = "vagon", mVideo = "vagon.mp4" });
+		BootChain.NewVideoPlayer(new VideoPlayer.VideoSetup { mName = "vagon", mVideo = "vagon.mp4" });
 		WagonVideo wagon = new GameObject("Wagon").AddComponent<WagonVideo>();
 		int ends = 0;
 		wagon.RunWagonAnimation(delegate { ends++; });
