@@ -13,16 +13,18 @@ namespace UnityEngine
 	{
 	}
 
-	// Nothing is drawn and nothing can be clicked.
+	// Nothing is drawn; a button is clicked when the left mouse button is released over it.
 	public static partial class GUI
 	{
 		private static Color sBackgroundColor = Color.white;
 
 		public static Color backgroundColor { get { return sBackgroundColor; } set { sBackgroundColor = value; } }
 
+		// GUI coordinates start at the top left of the screen, the mouse position at the bottom left.
 		public static bool Button(Rect position, string text)
 		{
-			return false;
+			Vector3 mouse = Input.mousePosition;
+			return Input.GetMouseButtonUp(0) && position.Contains(new Vector2(mouse.x, Screen.height - mouse.y));
 		}
 
 		public static void DrawTexture(Rect position, Texture image)
