@@ -30,6 +30,14 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image)
 		{
 		}
+
+		private static Color sColor = Color.white;
+
+		public static Color color { get { return sColor; } set { sColor = value; } }
+
+		public static void Label(Rect position, string text)
+		{
+		}
 	}
 
 	public static partial class GUILayout
