@@ -16,7 +16,6 @@ namespace UnityEngine
 			public MonoBehaviour mTarget;
 			public string mMethod;
 			public float mTime;
-			public float mRepeat;
 		}
 
 		class Level
@@ -440,19 +439,14 @@ namespace UnityEngine
 					co.Stop();
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
+		internal static void AddInvoke(MonoBehaviour target, string method, float delay)
 		{
-			sInvokes.Add(new Invocation { mTarget = target, mMethod = method, mTime = Time.time + delay, mRepeat = repeat });
+			sInvokes.Add(new Invocation { mTarget = target, mMethod = method, mTime = Time.time + delay });
 		}
 
 		internal static void CancelInvoke(MonoBehaviour target, string method)
 		{
 			sInvokes.RemoveAll(i => i.mTarget == (object)target && (method == null || i.mMethod == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return sInvokes.Any(i => i.mTarget == (object)target && i.mMethod == method);
 		}
 
 		static void RunInvokes()
@@ -466,10 +460,7 @@ namespace UnityEngine
 				}
 				if (Time.time < i.mTime - 1e-5f || !sInvokes.Contains(i))
 					continue;
-				if (i.mRepeat > 0f)
-					i.mTime += i.mRepeat;
-				else
-					sInvokes.Remove(i);
+				sInvokes.Remove(i);
 				if (Runs(i.mTarget))
 					i.mTarget.CallMessage(i.mMethod);
 			}

@@ -220,8 +220,6 @@ namespace UnityEngine
 					child.gameObject.PropagateActivation(nowActive);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		public Component AddComponent(Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
@@ -296,8 +294,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents(Type type) { return mComponents.Where(c => type.IsInstanceOfType(c)).ToArray(); }
-
 		public T[] GetComponents<T>() { return mComponents.OfType<T>().ToArray(); }
 
 		public Component GetComponentInChildren(Type type)
@@ -363,18 +359,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			foreach (Transform child in mTransform.Children.ToArray())
-				if (child.gameObject.activeInHierarchy)
-					child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			SendMessage(methodName, value, options);
-		}
-
 		public static GameObject Find(string name)
 		{
 			if (name.Contains("/"))
@@ -393,9 +377,7 @@ namespace UnityEngine
 			return EngineHost.AllObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
 
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-		public static GameObject FindWithTag(string tag)
+		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			return EngineHost.AllObjects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 		}
@@ -479,15 +461,11 @@ namespace UnityEngine
 			set { mGameObject.tag = value; }
 		}
 
-		public bool CompareTag(string t) { return mGameObject.tag == t; }
-
 		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
 
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 
 		public Component GetComponent(string type) { return mGameObject.GetComponent(type); }
-
-		public Component[] GetComponents(Type type) { return mGameObject.GetComponents(type); }
 
 		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
 
@@ -513,11 +491,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { mGameObject.SendMessage(methodName, value, options); }
 
-		public void BroadcastMessage(string methodName) { mGameObject.BroadcastMessage(methodName); }
-
-		public void BroadcastMessage(string methodName, object value) { mGameObject.BroadcastMessage(methodName, value); }
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { mGameObject.BroadcastMessage(methodName, value, options); }
 	}
 
 	public partial class Behaviour : Component
@@ -593,20 +566,25 @@ namespace UnityEngine
 					candidates = list.ToArray();
 					table[name] = candidates;
 				}
-				foreach (MethodInfo m in candidates)
-					if (m.GetParameters().Length == argCount)
-						return m;
-				return argCount == 1 ? null : candidates.FirstOrDefault(m => m.GetParameters().Length == 1);
+				return candidates.FirstOrDefault(m => m.GetParameters().Length == argCount);
 			}
+		}
+
+		// The method a message by name reaches, preferring the form that takes the value, and its arguments.
+		MethodInfo ResolveMessage(string name, object value, out object[] args)
+		{
+			MethodInfo m = FindMethod(GetType(), name, value == null ? 0 : 1) ?? FindMethod(GetType(), name, value == null ? 1 : 0);
+			args = m == null || m.GetParameters().Length == 0 ? new object[0] : new object[] { value };
+			return m;
 		}
 
 		// Calls a message by name, public or private, as Unity does; a method of one parameter gets the value.
 		internal override bool CallMessage(string name, object arg)
 		{
-			MethodInfo m = FindMethod(GetType(), name, arg == null ? 0 : 1) ?? FindMethod(GetType(), name, arg == null ? 1 : 0);
+			object[] args;
+			MethodInfo m = ResolveMessage(name, arg, out args);
 			if (m == null)
 				return false;
-			object[] args = m.GetParameters().Length == 0 ? new object[0] : new object[] { arg };
 			try
 			{
 				object result = m.Invoke(this, args);
@@ -629,13 +607,13 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			MethodInfo m = FindMethod(GetType(), methodName, value == null ? 0 : 1) ?? FindMethod(GetType(), methodName, value == null ? 1 : 0);
+			object[] args;
+			MethodInfo m = ResolveMessage(methodName, value, out args);
 			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			object[] args = m.GetParameters().Length == 0 ? new object[0] : new object[] { value };
 			IEnumerator routine;
 			try
 			{
@@ -661,12 +639,11 @@ namespace UnityEngine
 
 		public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null); }
 
-		public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
+		public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time); }
 
 		public void CancelInvoke() { EngineHost.CancelInvoke(this, null); }
 
 		public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }
 
-		public bool IsInvoking(string methodName) { return EngineHost.IsInvoking(this, methodName); }
 	}
 }
