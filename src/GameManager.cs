@@ -1,11 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Game loop of a level. Startup brings the level up (its events, the camera, the player, the
-/// zones and the inventory) and runs again after a saved game's state is restored; every frame
-/// the input, cursor, actions, zones, inventory, player and active camera are updated in that
-/// order, so a click taken by a zone or the inventory doesn't also move the player. Paused while
-/// the level changes.
+/// Game loop of a level. Start fades the level in; Startup brings the level up (its events, the
+/// player, the camera, the cinematics theater, the zones and the inventory) and runs again after
+/// a saved game's state is restored; every frame the input, cursor, actions, zones, inventory,
+/// player and active camera are updated in that order, so a click taken by a zone or the
+/// inventory doesn't also move the player. Paused while the level changes.
 /// </summary>
 public class GameManager : MonoBehaviour
 {
@@ -32,6 +32,12 @@ public class GameManager : MonoBehaviour
 	{
 		Startup();
 
+		// The level fades in once, also when a saved game is being restored into it.
+		if (GameData.GetInstance() != null && SecondaryCamera.sInstance != null)
+		{
+			GameData.GetInstance().NewLevelFade();
+		}
+
 		// A saved game being loaded restores its own state instead of running the level-load
 		// events.
 		if (GameData.GetInstance() != null && GameData.GetInstance().IsLoadGameLock())
@@ -55,6 +61,12 @@ public class GameManager : MonoBehaviour
 
 		mvCharacter = (CharacterController2D)Object.FindObjectOfType(typeof(CharacterController2D));
 
+		// The player first: a camera's startup reads the character that Setup sets.
+		if (mvCharacter != null)
+		{
+			mvCharacter.Setup();
+		}
+
 		Camera2D camera = (Camera2D)Object.FindObjectOfType(typeof(Camera2D));
 		if (camera != null)
 		{
@@ -62,9 +74,10 @@ public class GameManager : MonoBehaviour
 			camera.Startup(mvCharacter, mGoToCharacterPositionOnStartup);
 		}
 
-		if (mvCharacter != null)
+		CinematicsTheater theater = (CinematicsTheater)Object.FindObjectOfType(typeof(CinematicsTheater));
+		if (theater != null)
 		{
-			mvCharacter.Setup();
+			theater.Startup(Camera.main);
 		}
 
 		Persistence persistence = Persistence.GetInstance(Application.loadedLevelName, false);

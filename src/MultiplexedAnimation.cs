@@ -31,11 +31,18 @@ public class MultiplexedAnimation : IAction
 			return;
 		}
 
-		target.SendMessage( mMethodName, new MessageInfo.MessageParameters( mParameters, HandlerDone ) );
-	}
+		// A handler may call back more than once (two clips that each end the scene); the action goes
+		// on at the first call of each run.
+		bool called = false;
+		target.SendMessage( mMethodName, new MessageInfo.MessageParameters( mParameters, delegate
+		{
+			if( called )
+			{
+				return;
+			}
 
-	public void HandlerDone()
-	{
-		OnFinish();
+			called = true;
+			OnFinish();
+		} ) );
 	}
 }

@@ -31,6 +31,8 @@ using System.Xml;
 ///   &lt;variable set="Name"/&gt;  &lt;variable unset="Name"/&gt;                 game variables
 ///   &lt;level name="episode4shop" door="false"/&gt;                     LevelAction: changes level
 ///   &lt;dialog id="125900"/&gt;                                           opens a dialogue tree
+///   &lt;drop id="manguera"/&gt;                                          DropAction: starts the drop
+///        mode of the DropModeController with that id and goes on when it ends
 /// </summary>
 public class Persistence
 {
@@ -253,6 +255,10 @@ public class Persistence
 
 		case "dialog":
 			action = new DialogTreeAction( GetInt( element, "id", -1 ) );
+			break;
+
+		case "drop":
+			action = new DropAction( element.GetAttribute( "id" ) );
 			break;
 
 		default:

@@ -243,18 +243,31 @@ public class EventTests : EngineTest
 		}
 	}
 
-	// Issue 10: a theater animation that ends as soon as it starts calls back the run that started it, not a later one.
-	[Fact]
-	public void TheaterCallsBackTheRunOfAnAnimationThatEndsAtOnce()
+	// A level with its main camera, its theater of one close-up that ends as soon as it starts, and its game loop.
+	static void BuildTheaterLevel()
 	{
-		Camera main = new GameObject("MainCamera").AddComponent<Camera>();
+		GameObject main = new GameObject("MainCamera");
+		main.tag = "MainCamera";
+		main.AddComponent<Camera>();
 		GameObject stage = new GameObject("Theater");
 		stage.AddComponent<Camera>();
 		stage.AddComponent<AudioListener>();
 		CinematicsTheater theater = stage.AddComponent<CinematicsTheater>();
 		InstantAnimation closeUp = new GameObject("Botellazo").AddComponent<InstantAnimation>();
 		theater.mConfigs = new[] { new CinematicsTheater.CinematicConfig { mAnimationCode = "Botellazo", mTransform = closeUp.transform, mAnimationClass = "InstantAnimation" } };
-		theater.Startup(main);
+		new GameObject("GameManager").AddComponent<GameManager>();
+	}
+
+	// Issue 13: the level's start starts its theater, also after the theater of an earlier level is gone. Issue 10:
+	// a theater animation that ends as soon as it starts calls back the run that started it, not a later one.
+	[Fact]
+	public void TheaterCallsBackTheRunOfAnAnimationThatEndsAtOnce()
+	{
+		EngineHost.RegisterLevel(kLevel, BuildTheaterLevel);
+		EngineHost.LoadLevel(kLevel);
+		EngineHost.Frame();
+		EngineHost.LoadLevel(kLevel);
+		EngineHost.Frame();
 
 		int first = 0;
 		int second = 0;

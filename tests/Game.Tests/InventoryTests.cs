@@ -58,7 +58,8 @@ public class InventoryTests : EngineTest
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0, 0, -100);
 		camera.AddComponent<Camera>().orthographicSize = 384f;
-		camera.AddComponent<Camera2D>();
+		// A fixed camera: the level is no wider than the view.
+		camera.AddComponent<Camera2D>().mBounds = Vector2.zero;
 
 		GameObject hud = new GameObject("HUD Camera");
 		hud.transform.position = new Vector3(0, 0, -100);
@@ -213,6 +214,20 @@ public class InventoryTests : EngineTest
 		return mHudCamera.WorldToScreenPoint(mFrames[frame].transform.position);
 	}
 
+	// The button goes down at one point of the screen, the pointer moves to the other and the button goes up there.
+	static void Drag(Vector3 from, Vector3 to, Action whileHeld = null)
+	{
+		EngineHost.SetMousePosition(from);
+		EngineHost.SetMouseButton(0, true);
+		EngineHost.Frame();
+		if (whileHeld != null)
+			whileHeld();
+		EngineHost.SetMousePosition(to);
+		EngineHost.Frame();
+		EngineHost.SetMouseButton(0, false);
+		EngineHost.Frame();
+	}
+
 	// The player opens the book with its key.
 	void OpenBook()
 	{
@@ -233,13 +248,7 @@ public class InventoryTests : EngineTest
 		// The rope is dragged onto the hook: the hook's inventory event takes both and gives the
 		// grapple in the hook's frame, ahead of the card.
 		OpenBook();
-		EngineHost.SetMousePosition(FrameOnScreen(4));
-		EngineHost.SetMouseButton(0, true);
-		EngineHost.Frame();
-		EngineHost.SetMousePosition(FrameOnScreen(2));
-		EngineHost.Frame();
-		EngineHost.SetMouseButton(0, false);
-		EngineHost.Frame();
+		Drag(FrameOnScreen(4), FrameOnScreen(2));
 		EngineHost.RunSeconds(1f);
 
 		Assert.False(mInventory.GotObject(kRope));
@@ -332,10 +341,27 @@ public class InventoryTests : EngineTest
 		EngineHost.Frame();
 	}
 
+	// Issue 13: a press on the hose runs its event, whose drop action starts the hose's drop mode; a
+	// release off every zone cancels the mode, which puts the hose back, and the event goes on.
+	[Fact]
+	public void APressOnTheHoseRunsItsDropModeAndTheEventGoesOnWhenItEnds()
+	{
+		StartLevel(Frames(), AddHose);
+		mHoseZone.mEventsID = new int[] { 200 };
+
+		Drag(Camera.main.WorldToScreenPoint(mHoseZone.transform.position), Camera.main.WorldToScreenPoint(new Vector3(0, -300, 0)), delegate
+		{
+			Assert.False(mHoseZone.GetStatus());
+			Assert.False(GameData.IsSetVariable("MangueraSoltada"));
+		});
+		Assert.True(mHoseZone.GetStatus());
+		Assert.True(GameData.IsSetVariable("MangueraSoltada"));
+	}
+
 	// Issue 10: a release on an accepted zone selects it, and the drop script ends the mode; the same
 	// release no longer also cancels it (which ended the mode twice and put the hose back).
 	[Fact]
-	public void AHoseReleasedOffTheClockIsCancelledAndOnItIsSelectedOnce()
+	public void AHoseReleasedOnTheClockIsSelectedOnce()
 	{
 		StartLevel(Frames(), AddHose);
 		int ended = 0;
@@ -343,15 +369,8 @@ public class InventoryTests : EngineTest
 
 		DropModeController.StartDrop("manguera", onEnd);
 		EngineHost.RunFrames(2);
-		Assert.False(mHoseZone.GetStatus());
-		Release(new Vector3(0, -300, 0));
-		Assert.Equal(1, ended);
-		Assert.True(mHoseZone.GetStatus());
-
-		DropModeController.StartDrop("manguera", onEnd);
-		EngineHost.RunFrames(2);
 		Release(mClockHole.transform.position);
-		Assert.Equal(2, ended);
+		Assert.Equal(1, ended);
 		Assert.False(mHoseZone.GetStatus());
 
 		EngineHost.RunSeconds(5f);

@@ -178,11 +178,9 @@ static class MenuRig
 		OpenLevel();
 	}
 
-	// The level's opening fade, as its start event runs it; input is free once it is over.
+	// The level's start fades it in; input is free once the fade is over.
 	public static void OpenLevel()
 	{
-		EngineHost.Frame();
-		GameData.GetInstance().NewLevelFade();
 		EngineHost.RunSeconds(3f);
 	}
 }

@@ -34,13 +34,13 @@ public class WalkTests : EngineTest
 
 	// A fixed camera (zero bounds) or one that scrolls within the bounds, a raycast plane for floor
 	// clicks, a forbidden square of side 100 in the middle, and the player.
-	void BuildLevel(Vector2 cameraBounds, Vector3 playerPosition)
+	void BuildLevel(Vector2 cameraBounds, Vector3 playerPosition, bool zooming = false)
 	{
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0, 0, -100);
 		camera.AddComponent<Camera>().orthographicSize = 384f;
-		camera.AddComponent<Camera2D>().mBounds = cameraBounds;
+		(zooming ? camera.AddComponent<ScrollZoomCamera>() : camera.AddComponent<Camera2D>()).mBounds = cameraBounds;
 
 		GameObject plane = new GameObject("RaycastPlane");
 		plane.layer = LayerMask.NameToLayer("RaycastPlane");
@@ -92,6 +92,15 @@ public class WalkTests : EngineTest
 		return mNed;
 	}
 
+	// The scene where the player hands Ned the tape: the player's clip starts Ned's at its second frame.
+	void AddTapeScene()
+	{
+		BrunosTest tape = new GameObject("TapeScene").AddComponent<BrunosTest>();
+		tape.mBrunoNPC = mNed;
+		tape.mBrunoRandalAnimatedSprite = Clip(Child(tape.gameObject, "GivesTape"), tape.mRandalGivesMeasureTapeAnimationName = "give", 4, "brunoMetro");
+		tape.mBrunoAnimatedSprite = Clip(Child(tape.gameObject, "TakesTape"), tape.mBrunoReceivesMeasureTapeAnimationName = "take", 6, "");
+	}
+
 	void StartLevel(Action builder)
 	{
 		EngineHost.RegisterLevel(kLevel, builder);
@@ -137,7 +146,7 @@ public class WalkTests : EngineTest
 	[Fact]
 	public void AClickOnAnNPCWalksThePlayerToHimAndTurnsHimToTalkAndBack()
 	{
-		StartLevel(delegate { BuildLevel(Vector2.zero, new Vector3(-200, 0, 0)); AddNed(); });
+		StartLevel(delegate { BuildLevel(Vector2.zero, new Vector3(-200, 0, 0)); AddNed(); AddTapeScene(); });
 		Renderer walking = mPlayer.mAnimatedSprite.GetComponent<Renderer>();
 		Click(mNed.transform.position);
 		Assert.True(WalkUntil(delegate { return mPlayer.IsInTalkMode() && !walking.enabled; }));
@@ -145,6 +154,14 @@ public class WalkTests : EngineTest
 		BodyExpression body = mPlayer.mBodyExpression.gameObject.activeSelf ? mPlayer.mBodyExpression : mPlayer.mBodyExpressionBack;
 		Assert.True(body.transform.localScale.x < 0f, "the player faces Ned, on his left");
 		Assert.True(EngineHost.RunUntil(delegate { return !mPlayer.IsInTalkMode() && walking.enabled; }, 10));
+
+		// Issue 13: the scene script leaves the player as a puppet and calls back twice, as the player's clip and
+		// Ned's own end; the event's switch back to walking runs once.
+		bool ended = false;
+		Assert.True(Persistence.GetEvent(101).ExecuteActions(IEvent.EventMode.NORMAL, delegate(bool c) { ended = true; }));
+		Assert.True(EngineHost.RunUntil(delegate { return ended; }, 60));
+		EngineHost.RunSeconds(1f);
+		Assert.False(mPlayer.IsInTalkMode());
 	}
 
 	[Fact]
@@ -206,6 +223,18 @@ public class WalkTests : EngineTest
 		Assert.Equal(2000f - camera.orthographicSize * camera.aspect, camera.transform.position.x, 2);
 	}
 
+	// Issue 13: the zooming camera's startup reads the player, whom the level's start sets up first; he then walks.
+	[Fact]
+	public void TheZoomingCameraStartsAfterThePlayerWhoThenWalks()
+	{
+		// The first level of a game: no player was set up before.
+		CharacterController2D.sInstance = null;
+		StartLevel(delegate { BuildLevel(new Vector2(-2000, 2000), new Vector3(-200, 0, 0), true); });
+		Vector3 target = new Vector3(200, 0, 0);
+		Click(target);
+		Assert.True(WalkUntil(delegate { return At(target); }));
+	}
+
 	// Issue 10: a random idle pose can be the last of the NPC's list (the int Range excludes its maximum).
 	[Fact]
 	public void AnNPCsRandomIdleCanPlayTheLastPose()
@@ -231,6 +260,18 @@ public class WalkTests : EngineTest
 		tk2dAnimatedSprite pose = mNed.GetComponentInChildren<tk2dAnimatedSprite>();
 		Assert.True(EngineHost.RunUntil(delegate { return pose.CurrentClip != null; }, 200));
 		Assert.Equal("Scratch", pose.CurrentClip.name);
+	}
+
+	// A sprite that plays one clip once, at 10 frames a second; the second frame carries the event.
+	static tk2dAnimatedSprite Clip(GameObject go, string name, int frames, string eventInfo)
+	{
+		tk2dAnimatedSprite sprite = go.AddComponent<tk2dAnimatedSprite>();
+		sprite.anim = go.AddComponent<tk2dSpriteAnimation>();
+		tk2dSpriteAnimationFrame[] clipFrames = new tk2dSpriteAnimationFrame[frames];
+		for (int i = 0; i < frames; i++)
+			clipFrames[i] = new tk2dSpriteAnimationFrame { spriteId = i, eventInfo = i == 1 ? eventInfo : "" };
+		sprite.anim.clips = new[] { new tk2dSpriteAnimationClip { name = name, fps = 10f, frames = clipFrames, wrapMode = tk2dSpriteAnimationClip.WrapMode.Once } };
+		return sprite;
 	}
 
 	static tk2dSpriteAnimationClip Pose(string name)
