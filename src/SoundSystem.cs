@@ -434,14 +434,10 @@ public class SoundSystem : MonoBehaviour
 
 		if (mAudioSource.isPlaying && p.fadeOutTime != 0.0f)
 		{
-			// Stops FadeOut from cancelling this coroutine through CustomStopAllCoroutines while
-			// the fade runs.
+			// Stops CustomStopAllCoroutines from cancelling this coroutine while the fade runs.
 			mpTemporalStopCoroutinesLock = true;
 
-			FadeOut(p.fadeOutTime, 0.0f);
-
-			yield return new WaitForSeconds(p.fadeOutTime);
-			yield return null; // Extra security.
+			yield return StartCoroutine("FadeOutCoroutine", p);
 
 			mpTemporalStopCoroutinesLock = false;
 		}

@@ -352,6 +352,7 @@ public class WagonVideo : MonoBehaviour
         // twice.
         if (mvCallback != null)
         {
+            enabled = false;
             mvCallback();
             InputManager.Pop();
         }

@@ -43,7 +43,7 @@ public static class BootChain
 	public static void BuildBoot()
 	{
 		NewCamera("Main Camera");
-		new GameObject("Startup").AddComponent<StartupResolution>();
+		new GameObject("Startup").AddComponent<StartupResolution>().background = new Texture2D(1, 1);
 		// The Steam client's manager lives from the first screen on.
 		new GameObject("SteamManager").AddComponent<SteamManager>();
 	}

@@ -22,10 +22,15 @@ public class BootTests : EngineTest
 	public void BootWaitsWhileThereIsNoExpansionFile()
 	{
 		BootChain.Register(mDataPath);
-		File.Delete(Path.Combine(mDataPath, "obb", "main.1.game.obb"));
+		string obb = Path.Combine(mDataPath, "obb", "main.1.game.obb");
+		File.Delete(obb);
 		EngineHost.LoadLevel(0);
 		EngineHost.RunSeconds(5f);
 		Assert.Equal(BootChain.kBoot, Application.loadedLevelName);
+		Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Exception"));
+
+		File.WriteAllBytes(obb, new byte[0]);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == BootChain.kIntro, 60));
 	}
 
 	[Fact]

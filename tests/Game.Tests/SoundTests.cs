@@ -81,6 +81,20 @@ public class SoundTests : EngineTest
 	}
 
 	[Fact]
+	public void AMusicEventRestoresTheTrackAudiblyWhenItsFadeOutTakesAFrameMore()
+	{
+		SoundSystem music = StartMusic();
+		AudioSource source = music.GetComponent<AudioSource>();
+		music.PlayMusic(AudioClip.Create("street", 60f));
+		EngineHost.RunSeconds(1f);
+		// Here a 0.3 s fade-out needs one frame more than its time.
+		music.MusicEvent(AudioClip.Create("sting", 1f), 0.3f, 0.1f);
+		EngineHost.RunSeconds(2f);
+		Assert.True(source.isPlaying);
+		Assert.Equal(music.mNormalVolume, source.volume, 3);
+	}
+
+	[Fact]
 	public void AnEffectFadingInAboveFullVolumeFadesOutAtItsEndAndCallsBack()
 	{
 		AudioSource alarm = NewEffect("alarm", 2f, 0.5f, 0.5f);

@@ -83,5 +83,13 @@ public class VideoTests : EngineTest
 		Assert.Equal(1, ends);
 		EngineHost.RunSeconds(2f);
 		Assert.Equal(1, ends);
+
+		// The game fades in after the ride; a click then finds the ride over.
+		InputManager.GetInstance();
+		SecondaryCamera.sInstance.FadeIn(0.1f);
+		EngineHost.RunSeconds(0.2f);
+		EngineHost.Click(Vector3.zero, 0);
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(1, ends);
 	}
 }
