@@ -25,10 +25,6 @@ public class AStarNavigator
 		public bool mClosed;
 	}
 
-	public AStarNavigator()
-	{
-	}
-
 	/// <summary>
 	/// Waypoints from the start to the destination, the start first. With checkDistance, a
 	/// destination that can't be walked on is replaced by the closest point that can; without it the

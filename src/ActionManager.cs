@@ -77,11 +77,6 @@ public class ActionManager
 		}
 	}
 
-	public static bool IsSkipLocked()
-	{
-		return GetActionManager().mvSkipLocks.Count > 0;
-	}
-
 	public void Update()
 	{
 		if( mvSkippableActions.Count == 0 || mvSkipLocks.Count > 0 )
@@ -164,10 +159,5 @@ public class ActionManager
 	public void UnregisterSkippableAction( IAction action )
 	{
 		mvSkippableActions.Remove( action );
-	}
-
-	public bool IsSkippableActionRunning()
-	{
-		return mvSkippableActions.Count > 0;
 	}
 }

@@ -11,7 +11,7 @@ public class ActionMenu : MonoBehaviour
 	public static ActionMenu sInstance = null;
 
 	// In casual mode a click acts at once and the menu stays closed.
-	private static bool mpCasualCursor = false;
+	private static bool sCasualCursor = false;
 
 	private bool mvEnabled = true;
 	private bool mvIsOpen = false;
@@ -55,7 +55,7 @@ public class ActionMenu : MonoBehaviour
 
 	public static void SetCasualCursorStatus(bool casual)
 	{
-		mpCasualCursor = casual;
+		sCasualCursor = casual;
 		if (casual && sInstance != null)
 		{
 			sInstance.Close();

@@ -13,6 +13,4 @@ public class AudioTag : MonoBehaviour
 		MUSIC,
 		VOICE,
 	}
-
-	public SourceType mType = SourceType.FX;
 }

@@ -12,6 +12,4 @@ public interface CharacterInterface
 	Color GetTextColor();
 	BodyExpression Speak(AudioClipInterface clip, FacialExpression.Expressions expression);
 	void CancelSpeak();
-	bool ReadyToTalk();
-	void GetReadyToTalk();
 }

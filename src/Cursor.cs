@@ -17,8 +17,8 @@ public class Cursor : MonoBehaviour
 	#region STATIC MEMBERS
 	public static Cursor sInstance = null;
 
-	private static CursorEventListener mpCursorEventListener = null;
-	private static bool mpSystemCursorVisible = true;
+	private static CursorEventListener sCursorEventListener = null;
+	private static bool sSystemCursorVisible = true;
 	#endregion
 
 	#region MEMBERS
@@ -39,8 +39,8 @@ public class Cursor : MonoBehaviour
 	/// </summary>
 	public static bool visible
 	{
-		get { return mpSystemCursorVisible; }
-		set { mpSystemCursorVisible = value; }
+		get { return sSystemCursorVisible; }
+		set { sSystemCursorVisible = value; }
 	}
 
 	void Awake()
@@ -177,16 +177,6 @@ public class Cursor : MonoBehaviour
 		SetText(text);
 	}
 
-	public static string GetText()
-	{
-		if (sInstance == null)
-		{
-			return string.Empty;
-		}
-
-		return sInstance.mvText;
-	}
-
 	public static void SetHoverTexture(bool hover)
 	{
 		if (sInstance == null)
@@ -312,12 +302,12 @@ public class Cursor : MonoBehaviour
 	#region LISTENER
 	public static void SetCursorEventListener(CursorEventListener listener)
 	{
-		mpCursorEventListener = listener;
+		sCursorEventListener = listener;
 	}
 
 	public static void RemoveCursorEventListener()
 	{
-		mpCursorEventListener = null;
+		sCursorEventListener = null;
 	}
 
 	/// <summary>
@@ -325,22 +315,22 @@ public class Cursor : MonoBehaviour
 	/// </summary>
 	public bool SendEventToListener(InteractiveZone zone)
 	{
-		if (mpCursorEventListener == null)
+		if (sCursorEventListener == null)
 		{
 			return false;
 		}
 
-		return mpCursorEventListener.NotifyEvent(zone, IEvent.EventMode.NORMAL);
+		return sCursorEventListener.NotifyEvent(zone, IEvent.EventMode.NORMAL);
 	}
 
 	public bool SendDropEventToListener(InteractiveZone zone, InventoryObject inventoryObject)
 	{
-		if (mpCursorEventListener == null)
+		if (sCursorEventListener == null)
 		{
 			return false;
 		}
 
-		return mpCursorEventListener.NotifyDropEvent(zone, inventoryObject);
+		return sCursorEventListener.NotifyDropEvent(zone, inventoryObject);
 	}
 	#endregion
 }

@@ -142,14 +142,6 @@ public class Dialog
 	}
 
 	/// <summary>
-	/// The absolute index of entry selected of the options last shown.
-	/// </summary>
-	public int GetAbsoluteIndex( int selected )
-	{
-		return mvShown[ selected ];
-	}
-
-	/// <summary>
 	/// The phrase of entry selected of the options last shown.
 	/// </summary>
 	public XMLTextReader.Phrase GetSelectedPhrase( int selected )

@@ -106,24 +106,6 @@ public class DialogManager : MonoBehaviour
 		}
 	}
 
-	public bool IsShowing()
-	{
-		return mvCurrent != null;
-	}
-
-	/// <summary>
-	/// The option texts on screen, in list order (empty when no tree is shown).
-	/// </summary>
-	public string[] GetShownOptions()
-	{
-		if( mvCurrent == null )
-		{
-			return new string[0];
-		}
-
-		return mvTexts;
-	}
-
 	/// <summary>
 	/// Chooses entry selected of the options on screen.
 	/// </summary>

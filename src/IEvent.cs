@@ -288,11 +288,6 @@ public class IEvent
 		}
 	}
 
-	public bool IsRunning()
-	{
-		return mpRunning;
-	}
-
 	/// <summary>
 	/// Ends the run: input blocked by the event comes back, then the callback and the secondary
 	/// callback (both used once) are called.

@@ -45,11 +45,11 @@ public class InputManager : MonoBehaviour
 	public static InputManager sInstance = null;
 
 	// The component on the "InputManager" object; the engine calls its Update every frame.
-	private static InputManager mpFrameDriver = null;
-	private static bool mpIsRefreshing = false;
+	private static InputManager sFrameDriver = null;
+	private static bool sIsRefreshing = false;
 
-	private static Stack<int> mpContextStack = new Stack<int>();
-	private static List<string> mpSuperLocks = new List<string>();
+	private static Stack<int> sContextStack = new Stack<int>();
+	private static List<string> sSuperLocks = new List<string>();
 	#endregion
 
 	#region MEMBERS
@@ -83,11 +83,11 @@ public class InputManager : MonoBehaviour
 	/// </summary>
 	public static InputManager GetInstance(InputType type)
 	{
-		if (mpFrameDriver == null)
+		if (sFrameDriver == null)
 		{
 			GameObject lObject = new GameObject("InputManager");
 			DontDestroyOnLoad(lObject);
-			mpFrameDriver = lObject.AddComponent<InputManager>();
+			sFrameDriver = lObject.AddComponent<InputManager>();
 		}
 
 		switch (type)
@@ -112,7 +112,7 @@ public class InputManager : MonoBehaviour
 			{
 				if (sInstance == null || sInstance.GetType() != typeof(InputManager))
 				{
-					sInstance = mpFrameDriver;
+					sInstance = sFrameDriver;
 				}
 				break;
 			}
@@ -154,14 +154,14 @@ public class InputManager : MonoBehaviour
 		}
 
 		sInstance.mvUpdatedFrame = Time.frameCount;
-		mpIsRefreshing = true;
+		sIsRefreshing = true;
 		try
 		{
 			sInstance.Update();
 		}
 		finally
 		{
-			mpIsRefreshing = false;
+			sIsRefreshing = false;
 		}
 	}
 
@@ -171,7 +171,7 @@ public class InputManager : MonoBehaviour
 	/// </summary>
 	public virtual void Update()
 	{
-		if (!mpIsRefreshing)
+		if (!sIsRefreshing)
 		{
 			UpdateInput();
 			return;
@@ -211,7 +211,7 @@ public class InputManager : MonoBehaviour
 	/// </summary>
 	void OnLevelWasLoaded(int level)
 	{
-		mpContextStack.Clear();
+		sContextStack.Clear();
 	}
 
 	public static void ApplicationQuit()
@@ -230,7 +230,7 @@ public class InputManager : MonoBehaviour
 	#region CONTEXTS AND LOCKS
 	public static void Push(int context)
 	{
-		mpContextStack.Push(context);
+		sContextStack.Push(context);
 	}
 
 	public static void Push(Enum context)
@@ -240,9 +240,9 @@ public class InputManager : MonoBehaviour
 
 	public static void Pop()
 	{
-		if (mpContextStack.Count > 0)
+		if (sContextStack.Count > 0)
 		{
-			mpContextStack.Pop();
+			sContextStack.Pop();
 		}
 	}
 
@@ -272,31 +272,31 @@ public class InputManager : MonoBehaviour
 
 	public static void SuperLock(string name)
 	{
-		if (!mpSuperLocks.Contains(name))
+		if (!sSuperLocks.Contains(name))
 		{
-			mpSuperLocks.Add(name);
+			sSuperLocks.Add(name);
 		}
 	}
 
 	public static void FreeSuperLock(string name)
 	{
-		mpSuperLocks.Remove(name);
+		sSuperLocks.Remove(name);
 	}
 
 	public static void CleanInputLocks()
 	{
-		mpContextStack.Clear();
-		mpSuperLocks.Clear();
+		sContextStack.Clear();
+		sSuperLocks.Clear();
 	}
 
 	public static bool IsLocked(int lockNumber)
 	{
-		if (mpSuperLocks.Count > 0)
+		if (sSuperLocks.Count > 0)
 		{
 			return true;
 		}
 
-		return mpContextStack.Count > 0 && lockNumber > mpContextStack.Peek();
+		return sContextStack.Count > 0 && lockNumber > sContextStack.Peek();
 	}
 
 	public static bool IsLocked(Enum lockNumber)
@@ -382,17 +382,17 @@ public class InputManager : MonoBehaviour
 
 	public static bool IsEscapePressed()
 	{
-		return sInstance != null && mpSuperLocks.Count == 0 && sInstance._IsEscapePressed();
+		return sInstance != null && sSuperLocks.Count == 0 && sInstance._IsEscapePressed();
 	}
 
 	public static bool IsMenuButtonPressed()
 	{
-		return sInstance != null && mpSuperLocks.Count == 0 && sInstance._IsMenuButtonPressed();
+		return sInstance != null && sSuperLocks.Count == 0 && sInstance._IsMenuButtonPressed();
 	}
 
 	public static bool IsAidButtonDown()
 	{
-		return sInstance != null && mpSuperLocks.Count == 0 && sInstance._IsAidButtonDown();
+		return sInstance != null && sSuperLocks.Count == 0 && sInstance._IsAidButtonDown();
 	}
 
 	protected virtual bool IIsSkipPhrasePressed(int lockNumber)

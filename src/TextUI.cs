@@ -174,23 +174,6 @@ public class TextUI : MonoBehaviour
 		sInstance.mpHoverTextID = -1;
 	}
 
-	/// <summary>
-	/// The texts on screen now, oldest first.
-	/// </summary>
-	public string[] GetVisibleTexts()
-	{
-		List<string> texts = new List<string>();
-		for( int i = 0; i < mpTexts.Count; i++ )
-		{
-			if( mpTexts[ i ].mVisible )
-			{
-				texts.Add( mpTexts[ i ].mText );
-			}
-		}
-
-		return texts.ToArray();
-	}
-
 	protected Text Find( int id )
 	{
 		if( id < 0 )

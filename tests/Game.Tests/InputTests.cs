@@ -107,11 +107,11 @@ public class InputTests : EngineTest
 		EngineHost.SetMousePosition(ZoneScreen());
 		EngineHost.RunFrames(5);
 		Assert.NotEqual(string.Empty, zone.GetHoverPhrase());
-		Assert.Equal(zone.GetHoverPhrase(), Cursor.GetText());
+		Assert.Equal(zone.GetHoverPhrase(), Field<string>(Cursor.sInstance, "mvText"));
 
 		EngineHost.SetMousePosition(kEmptyScreen);
 		EngineHost.RunFrames(5);
-		Assert.Equal(string.Empty, Cursor.GetText());
+		Assert.Equal(string.Empty, Field<string>(Cursor.sInstance, "mvText"));
 	}
 
 	[Fact]
