@@ -12,6 +12,9 @@ public class Cursor : MonoBehaviour
 	private const string kCursorTag = "Cursor";
 	private const int kNoDoor = -1;
 	private const int kZoneLayer = 100;
+	private const float kLabelOffset = 24.0f;
+	private const float kLabelWidth = 400.0f;
+	private const float kLabelHeight = 40.0f;
 	#endregion
 
 	#region STATIC MEMBERS
@@ -154,6 +157,20 @@ public class Cursor : MonoBehaviour
 			mvTextFromZone = false;
 			mvHoverTexture = false;
 		}
+	}
+
+	/// <summary>
+	/// The label is drawn beside the pointer while the cursor is shown.
+	/// </summary>
+	void OnGUI()
+	{
+		if (!mvVisible || mvText.Length == 0)
+		{
+			return;
+		}
+
+		Vector3 lMouse = InputManager.GetMousePosition3();
+		GUI.Label(new Rect(lMouse.x + kLabelOffset, Screen.height - lMouse.y, kLabelWidth, kLabelHeight), mvText);
 	}
 	#endregion
 

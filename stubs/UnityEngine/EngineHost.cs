@@ -41,6 +41,9 @@ namespace UnityEngine
 		public static bool EchoLog;
 
 		public static bool InFrame { get; private set; }
+
+		// The texts that GUI labels showed in the last frame, in the order drawn.
+		public static string[] Labels { get { return GUI.sLabels.ToArray(); } }
 		public static bool QuitRequested { get; internal set; }
 		public static SystemLanguage SystemLanguage = SystemLanguage.English;
 
@@ -126,6 +129,7 @@ namespace UnityEngine
 			sTouching.Clear();
 			sPendingLevel = -1;
 			Log.Clear();
+			GUI.sLabels.Clear();
 			QuitRequested = false;
 			FrameTime = 1f / 30f;
 			Time.ResetClock();
@@ -221,6 +225,7 @@ namespace UnityEngine
 				foreach (MonoBehaviour mb in Behaviours())
 					if (mb.mStarted && Runs(mb))
 						mb.CallMessage("LateUpdate");
+				GUI.sLabels.Clear();
 				foreach (MonoBehaviour mb in Behaviours())
 					if (mb.mStarted && Runs(mb))
 						mb.CallMessage("OnGUI");

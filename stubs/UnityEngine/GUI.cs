@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine's immediate-mode GUI, gizmos and canvas (plain, no drawing/physics/sound output).
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -13,9 +14,12 @@ namespace UnityEngine
 	{
 	}
 
-	// Nothing is drawn; a button is clicked when the left mouse button is released over it.
+	// Nothing is drawn: a label's text is kept until the next OnGUI pass (EngineHost.Labels), a button is clicked
+	// when the left mouse button is released over it.
 	public static partial class GUI
 	{
+		internal static readonly List<string> sLabels = new List<string>();
+
 		private static Color sBackgroundColor = Color.white;
 
 		public static Color backgroundColor { get { return sBackgroundColor; } set { sBackgroundColor = value; } }
@@ -37,6 +41,7 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text)
 		{
+			sLabels.Add(text);
 		}
 	}
 

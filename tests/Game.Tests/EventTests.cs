@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -50,18 +49,6 @@ public class EventTests : EngineTest
 		shop.mLadronSprite = Sprite(name + "Ladron", shop.mLadronAcercarseAnim, frames);
 		shop.mLadronAcercarsePosition = end;
 		return shop;
-	}
-
-	// The lines that TextUI draws now, oldest first.
-	static string[] Lines(TextUI text)
-	{
-		return Field<List<TextUI.Text>>(text, "mpTexts").FindAll(t => t.mVisible).ConvertAll(t => t.mText).ToArray();
-	}
-
-	// The option rows that DialogManager draws now: none while no tree is up.
-	static string[] Rows(DialogManager dialogs)
-	{
-		return Field<Dialog>(dialogs, "mvCurrent") == null ? new string[0] : Field<string[]>(dialogs, "mvTexts");
 	}
 
 	static InteractiveZone Zone(string id, params int[] events)
@@ -124,12 +111,13 @@ public class EventTests : EngineTest
 		bool ended = false;
 		Assert.True(Persistence.GetEvent(140).ExecuteActions(IEvent.EventMode.NORMAL, delegate(bool c) { ended = true; }));
 		DialogManager dialogs = DialogManager.GetInstance();
-		Assert.Equal(new[] { "What are you selling?", "Goodbye." }, Rows(dialogs));
+		EngineHost.Frame();
+		Assert.Equal(new[] { "What are you selling?", "Goodbye." }, EngineHost.Labels);
 
 		// The rows stack up from the bottom of the screen: the lowest one is the last option.
 		EngineHost.Click(new Vector3(200, DialogManager.kOptionsBottom + 10, 0), 0);
 
-		Assert.Empty(Rows(dialogs));
+		Assert.Empty(EngineHost.Labels);
 		Assert.Equal(2, DialogManager.GetLastAbsoluteIndex());
 		Assert.True(dialogs.GetDialog(9001).AllChosen(new[] { 2 }));
 		Assert.False(dialogs.GetDialog(9001).AllChosen(new[] { 0, 2 }));
@@ -148,7 +136,8 @@ public class EventTests : EngineTest
 		int selected = -1;
 		DialogManager.ShowDialog(9001, true, delegate(int s) { selected = s; });
 		DialogManager dialogs = DialogManager.GetInstance();
-		Assert.Equal(new[] { "Where did you get the watch?", "Goodbye." }, Rows(dialogs));
+		EngineHost.Frame();
+		Assert.Equal(new[] { "Where did you get the watch?", "Goodbye." }, EngineHost.Labels);
 
 		EngineHost.Click(new Vector3(200, DialogManager.kOptionsBottom + 10, 0), 0);
 		Assert.Equal(1, selected);
@@ -197,14 +186,15 @@ public class EventTests : EngineTest
 	[Fact]
 	public void AClickCutsOneSkippableLineUnlessASkipLockIsHeld()
 	{
+		new GameObject("MainCamera").AddComponent<Camera>().gameObject.tag = "MainCamera";
 		new GameObject("GameManager").AddComponent<GameManager>();
 		EngineHost.Frame();
-		TextUI text = TextUI.GetInstance();
 
 		Assert.True(Persistence.GetEvent(130).ExecuteActions(IEvent.EventMode.NORMAL));
-		Assert.Equal(new[] { "The thief leans on the counter and waits." }, Lines(text));
+		EngineHost.Frame();
+		Assert.Equal(new[] { "The thief leans on the counter and waits." }, EngineHost.Labels);
 		EngineHost.Click(Vector3.zero, 0);
-		Assert.Equal(new[] { "Go on, then." }, Lines(text));
+		Assert.Equal(new[] { "Go on, then." }, EngineHost.Labels);
 		EngineHost.Click(Vector3.zero, 0);
 		Assert.True(GameData.IsSetVariable("FraseDicha"));
 		Assert.False(TextUI.GetStatus());
@@ -213,7 +203,7 @@ public class EventTests : EngineTest
 		Assert.True(Persistence.GetEvent(130).ExecuteActions(IEvent.EventMode.NORMAL));
 		ActionManager.SetSkipLockStatus(0, true);
 		EngineHost.Click(Vector3.zero, 0);
-		Assert.Equal(new[] { "The thief leans on the counter and waits." }, Lines(text));
+		Assert.Equal(new[] { "The thief leans on the counter and waits." }, EngineHost.Labels);
 		Assert.True(EngineHost.RunUntil(() => GameData.IsSetVariable("FraseDicha"), 60));
 	}
 

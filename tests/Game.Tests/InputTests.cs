@@ -107,11 +107,11 @@ public class InputTests : EngineTest
 		EngineHost.SetMousePosition(ZoneScreen());
 		EngineHost.RunFrames(5);
 		Assert.NotEqual(string.Empty, zone.GetHoverPhrase());
-		Assert.Equal(zone.GetHoverPhrase(), Field<string>(Cursor.sInstance, "mvText"));
+		Assert.Equal(new[] { zone.GetHoverPhrase() }, EngineHost.Labels);
 
 		EngineHost.SetMousePosition(kEmptyScreen);
 		EngineHost.RunFrames(5);
-		Assert.Equal(string.Empty, Field<string>(Cursor.sInstance, "mvText"));
+		Assert.Empty(EngineHost.Labels);
 	}
 
 	[Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -41,11 +40,5 @@ public abstract class EngineTest : IDisposable
 	{
 		EngineHost.Reset(null);
 		try { Directory.Delete(mDataPath, true); } catch (IOException) { }
-	}
-
-	// A field that a script shows from: the texts it draws with GUI calls, which the stand-in doesn't record, or the cursor's label.
-	protected static T Field<T>(object target, string name)
-	{
-		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 	}
 }
