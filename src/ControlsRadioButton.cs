@@ -29,12 +29,13 @@ public class ControlsRadioButton : MenuButton
     }
 
     /// <summary>
-    /// Stores the chosen button's ControlMode and sets the classic cursor for the classic button.
+    /// Stores the chosen mode under the key the cursor and Startup read (modern is the casual
+    /// cursor) and sets the classic cursor for the classic button.
     /// </summary>
     public void SetMode(ControlsRadioButton button)
     {       
         transform.position = button.transform.position;
-        GameConfiguration.SetInt("ControlMode", (int)button.mButtonMode);
+        GameConfiguration.SetBool(Cursor.kCasualCursorString, button.mButtonMode == ButtonMode.Modern);
         Cursor.SetCurrentCursor(button.mButtonMode == ButtonMode.Classic);
     }
 }

@@ -53,26 +53,15 @@ public class Cursor : MonoBehaviour
 
 	#region INSTANCES
 	/// <summary>
-	/// Makes sure the cursor object exists (from Resources "CursorPrefab", or built here when that
-	/// is missing) and starts it in the stored control mode.
+	/// Makes sure the cursor object exists (from Resources "CursorPrefab") and starts it in the
+	/// stored control mode.
 	/// </summary>
 	public static void StartCursors()
 	{
 		Cursor lCursor = FindCursor();
 		if (lCursor == null)
 		{
-			GameObject lObject = null;
-			Object lPrefab = Resources.Load("CursorPrefab", typeof(Transform));
-			if (lPrefab != null)
-			{
-				lObject = ((Transform)Instantiate(lPrefab)).gameObject;
-			}
-			else
-			{
-				lObject = new GameObject("Cursor");
-				lObject.tag = kCursorTag;
-				lObject.AddComponent<Cursor>();
-			}
+			GameObject lObject = ((Transform)Instantiate(Resources.Load("CursorPrefab", typeof(Transform)))).gameObject;
 			DontDestroyOnLoad(lObject);
 			lCursor = lObject.GetComponent<Cursor>();
 		}

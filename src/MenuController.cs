@@ -26,8 +26,9 @@ public class MenuController : MonoBehaviour
 	public static MenuController sInstance = null;
 
 	/// <summary>
-	/// Set when the menu key closed the menu, so MenuDaemon does not reopen it with the same press.
-	/// Static, because the menu is gone by the time MenuDaemon asks.
+	/// Set by whatever took a press of the menu key over a game, so MenuDaemon does not open the
+	/// menu with the same press. The menu's own closing press needs none: the menu's input lock
+	/// holds until MenuDaemon's exit frees it.
 	/// </summary>
 	protected static bool sEscapeProcess = false;
 
@@ -176,7 +177,8 @@ public class MenuController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts a new game: new game data, then the first level through the game's level change.
+	/// Starts a new game: new game data, carrying nothing whatever the level still loaded under the
+	/// menu holds, then the first level through the game's level change.
 	/// </summary>
 	public static void StartGame()
 	{
@@ -187,6 +189,7 @@ public class MenuController : MonoBehaviour
 			lGameData = lGameDataObject.AddComponent<GameData>();
 			lGameData.Startup();
 		}
+		lGameData.mCarriedObjects = new int[0];
 		GameData.ChangeLevel(kFirstLevel);
 	}
 
@@ -350,7 +353,6 @@ public class MenuController : MonoBehaviour
 
 		if (Application.loadedLevelName != kMenuLevel && InputManager.IsMenuButtonPressed())
 		{
-			sEscapeProcess = true;
 			DisableMenu();
 			MenuDaemon.MenuExit();
 			return;

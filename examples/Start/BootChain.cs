@@ -1,5 +1,6 @@
 // The screens of the boot chain as the host builds them: only the root objects whose scripts start each
-// screen, with the references that the scripts look up. Tests build the same screens through this class.
+// screen, with the references that the scripts look up, and the prefabs that the game loads by name (Prefabs).
+// Tests build the same screens through this class.
 using System.IO;
 using UnityEngine;
 
@@ -25,6 +26,7 @@ public static class BootChain
 		EngineHost.RegisterLevel(kIntro, BuildIntro);
 		EngineHost.RegisterLevel(kControls, BuildControls);
 		EngineHost.RegisterLevel(kMenu, BuildMenu);
+		Prefabs.Register();
 	}
 
 	public static bool MenuIsUp()
@@ -78,21 +80,16 @@ public static class BootChain
 		new GameObject("Controls").AddComponent<ControlsLevel>();
 	}
 
+	// The menu screen: an instance of the menu prefab with the menu daemon beside it, which opens the menu again on
+	// its key over a game.
 	public static void BuildMenu()
 	{
 		NewCamera("Main Camera");
-		GameObject root = new GameObject("Menu");
-		root.SetActive(false);
-		GameObject menuCamera = new GameObject("MenuCamera");
-		menuCamera.tag = "MenuCamera";
-		menuCamera.transform.parent = root.transform;
-		MenuController controller = root.AddComponent<MenuController>();
-		controller.mCamera = menuCamera.AddComponent<Camera>();
-		root.AddComponent<MenuRoot>();
-		root.SetActive(true);
+		Object.Instantiate(Resources.Load(Prefabs.kMenu)).name = Prefabs.kMenu;
+		new GameObject("MenuDaemon").AddComponent<MenuDaemon>();
 
 		// The fade camera that a new game fades out through, started over the menu camera.
-		NewFadeCamera().Startup(1f, 1f, controller.mCamera);
+		NewFadeCamera().Startup(1f, 1f, MenuController.GetInstance().mCamera);
 	}
 
 	// The video rig: a camera with the player, its media control on a child.

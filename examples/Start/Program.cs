@@ -19,6 +19,9 @@ public static class Program
 		Console.WriteLine(menuUp
 			? "The menu is up (level '" + Application.loadedLevelName + "', " + Time.time.ToString("0.0") + " s of game time)."
 			: "The menu did not come up; last level: '" + Application.loadedLevelName + "'.");
+		if (menuUp)
+			Console.WriteLine("Its page '" + MenuController.GetPosition() + "' holds: " + string.Join(", ",
+				Array.ConvertAll(MenuController.GetInstance().transform.Find(MenuController.GetPosition()).GetComponentsInChildren<MenuButton>(), b => b.name)) + ".");
 		return menuUp ? 0 : 1;
 	}
 

@@ -29,6 +29,8 @@ namespace UnityEngine
 		static readonly List<Invocation> sInvokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> sDestroys = new List<KeyValuePair<Object, float>>();
 		static readonly List<Level> sLevels = new List<Level>();
+		static readonly Dictionary<string, Func<GameObject>> sPrefabBuilders = new Dictionary<string, Func<GameObject>>();
+		static readonly Dictionary<string, GameObject> sPrefabs = new Dictionary<string, GameObject>();
 		static readonly HashSet<KeyValuePair<Collider, Collider>> sTouching = new HashSet<KeyValuePair<Collider, Collider>>();
 		static int sPendingLevel = -1;
 		static string sDataPath;
@@ -126,6 +128,8 @@ namespace UnityEngine
 			sInvokes.Clear();
 			sDestroys.Clear();
 			sLevels.Clear();
+			sPrefabBuilders.Clear();
+			sPrefabs.Clear();
 			sTouching.Clear();
 			sPendingLevel = -1;
 			Log.Clear();
@@ -152,6 +156,35 @@ namespace UnityEngine
 			}
 			sLevels[index].mBuilder = builder;
 			return index;
+		}
+
+		// Prefabs: the builder creates the prefab's root object (the host stands in for the asset). Loaded by its path,
+		// it is built once as a template that is in no scene, and Instantiate clones it.
+		public static void RegisterPrefab(string path, Func<GameObject> builder)
+		{
+			sPrefabBuilders[path] = builder;
+			sPrefabs.Remove(path);
+		}
+
+		internal static bool BuildingPrefab { get; private set; }
+
+		internal static GameObject LoadPrefab(string path)
+		{
+			GameObject template;
+			Func<GameObject> builder;
+			if (!sPrefabs.TryGetValue(path, out template) && sPrefabBuilders.TryGetValue(path, out builder))
+			{
+				BuildingPrefab = true;
+				try
+				{
+					template = sPrefabs[path] = builder();
+				}
+				finally
+				{
+					BuildingPrefab = false;
+				}
+			}
+			return template;
 		}
 
 		internal static int LevelIndex(string name)

@@ -147,6 +147,8 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> mComponents = new List<Component>();
 		internal bool mKeepOnLoad;
+		// Part of a prefab's template: in no scene, never active, only cloned.
+		internal readonly bool mPrefab = EngineHost.BuildingPrefab;
 		bool mActiveSelf = true;
 		Transform mTransform;
 
@@ -163,7 +165,8 @@ namespace UnityEngine
 			mTransform = new Transform();
 			mTransform.mGameObject = this;
 			mComponents.Add(mTransform);
-			EngineHost.Register(this);
+			if (!mPrefab)
+				EngineHost.Register(this);
 			foreach (Type t in components)
 				AddComponent(t);
 		}
@@ -178,7 +181,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (mDestroyed || !mActiveSelf)
+				if (mDestroyed || !mActiveSelf || mPrefab)
 					return false;
 				Transform p = mTransform.parent;
 				return p == null || p.gameObject.activeInHierarchy;
@@ -399,15 +402,48 @@ namespace UnityEngine
 					continue;
 				for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						Object value = f.GetValue(c) as Object;
-						Object replacement;
-						if (value != null && map.TryGetValue(value, out replacement))
-							f.SetValue(c, replacement);
-					}
+						f.SetValue(c, Remap(f.GetValue(c), map));
 			}
 			if (clone.activeInHierarchy)
 				clone.PropagateActivation(true);
+			return clone;
+		}
+
+		// As Unity copies a component: the engine's own state, and of the game's fields those that it serializes (public
+		// ones, not delegates); the others keep the values that a new component starts with.
+		static Component CopyComponent(Component c)
+		{
+			Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
+			for (Type t = c.GetType(); t != typeof(Object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (t.Assembly == typeof(Object).Assembly || (f.IsPublic && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)))
+						f.SetValue(copy, f.GetValue(c));
+			return copy;
+		}
+
+		// A copied value: references to objects of the copied hierarchy point at their copies; arrays, lists and
+		// serializable classes are copied with it, as Unity serializes them.
+		static object Remap(object value, Dictionary<Object, Object> map)
+		{
+			Object o = value as Object;
+			if (!ReferenceEquals(o, null))
+			{
+				Object replacement;
+				return map.TryGetValue(o, out replacement) ? replacement : o;
+			}
+			IList list = value as IList;
+			if (list != null)
+			{
+				IList copy = value is Array ? (IList)((Array)value).Clone() : (IList)Activator.CreateInstance(value.GetType(), list);
+				for (int i = 0; i < copy.Count; i++)
+					copy[i] = Remap(copy[i], map);
+				return copy;
+			}
+			if (value == null || !value.GetType().IsClass || !value.GetType().IsDefined(typeof(SerializableAttribute), false) || value is string || value is Delegate)
+				return value;
+			object clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+			foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				f.SetValue(clone, Remap(f.GetValue(clone), map));
 			return clone;
 		}
 
@@ -426,7 +462,7 @@ namespace UnityEngine
 			{
 				if (c is Transform)
 					continue;
-				Component copy = (Component)c.MemberwiseCloneObject();
+				Component copy = CopyComponent(c);
 				copy.mGameObject = clone;
 				Behaviour b = copy as Behaviour;
 				if (b != null)

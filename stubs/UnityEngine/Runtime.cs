@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's runtime services: coroutines' yield instructions, Time, Application, Input,
-// Debug, Resources (text assets from the Resources folder), PlayerPrefs (a file in the data folder).
+// Debug, Resources (text assets from the Resources folder, prefabs that the host registered), PlayerPrefs (a file
+// in the data folder).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -287,12 +288,16 @@ namespace UnityEngine
 	{
 		static readonly string[] sExtensions = { ".txt", ".xml", ".bytes", ".json", ".csv" };
 
-		// Text assets load from the Resources folder; other assets (prefabs, clips, textures) can't exist here
-		// and load as null, as Unity returns for a missing asset.
+		// Text assets load from the Resources folder, and prefabs that the host registered as their root object or its
+		// component of the type asked for; other assets (clips, textures) can't exist here and load as null, as Unity
+		// returns for a missing asset.
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
 		public static Object Load(string path, Type type)
 		{
+			GameObject prefab = EngineHost.LoadPrefab(path);
+			if (prefab != null)
+				return type == null || type.IsInstanceOfType(prefab) ? prefab : typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : null;
 			if (type != null && !type.IsAssignableFrom(typeof(TextAsset)))
 				return null;
 			foreach (string ext in sExtensions)

@@ -59,8 +59,12 @@ public class DebugScreenTests : EngineTest
 		start.mEN = new GameObject("EN");
 		EngineHost.Frame();
 
+		EngineHost.RegisterLevel("despertador", MenuRig.BuildGameLevel);
 		EngineHost.Click(new Vector3(640, 360, 0), 0);
 
 		Assert.True(EngineHost.RunUntil(delegate { return Application.loadedLevelName == "despertador"; }, 30));
+		// Issue 14: the save carries its episode as the game's own saves do.
+		Assert.True(EngineHost.RunUntil(delegate { return !GameData.GetInstance().IsLoadGameLock(); }, 30));
+		Assert.Equal(0, GameData.GetMondayNumber());
 	}
 }

@@ -57,7 +57,6 @@ public class InputTests : EngineTest
 		InteractiveZone zone = zoneObject.AddComponent<InteractiveZone>();
 		zone.mID = "door";
 		zone.mNoSprite = true;
-		zone.mShowAid = false;
 		zone.mHoverPhrase = 1100100001;
 		return zone;
 	}
@@ -112,6 +111,24 @@ public class InputTests : EngineTest
 		EngineHost.SetMousePosition(kEmptyScreen);
 		EngineHost.RunFrames(5);
 		Assert.Empty(EngineHost.Labels);
+	}
+
+	// Issue 14: a zone's aid marker is a copy of the aid gizmo prefab; it shows while the aid key is held.
+	[Fact]
+	public void TheAidKeyShowsTheZonesMarkerWhileHeld()
+	{
+		BuildZoneScene();
+		new GameObject("GameManager").AddComponent<GameManager>();
+		EngineHost.Frame();
+		Renderer marker = GameObject.Find(InteractiveZone.kBaseAidGizmo + "(Clone)_door_door").GetComponent<Renderer>();
+		Assert.False(marker.enabled);
+
+		EngineHost.SetKey(KeyCode.Space, true);
+		EngineHost.Frame();
+		Assert.True(marker.enabled);
+		EngineHost.SetKey(KeyCode.Space, false);
+		EngineHost.Frame();
+		Assert.False(marker.enabled);
 	}
 
 	[Fact]

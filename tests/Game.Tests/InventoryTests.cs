@@ -329,7 +329,6 @@ public class InventoryTests : EngineTest
 		go.AddComponent<BoxCollider>().size = new Vector3(80, 80, 1);
 		InteractiveZone zone = go.AddComponent<InteractiveZone>();
 		zone.mID = id;
-		zone.mShowAid = false;
 		zone.mEventsID = new int[0];
 		go.SetActive(true);
 		return zone;
@@ -356,6 +355,29 @@ public class InventoryTests : EngineTest
 		});
 		Assert.True(mHoseZone.GetStatus());
 		Assert.True(GameData.IsSetVariable("MangueraSoltada"));
+	}
+
+	// Issue 14: in the fourth week, the newspapers of the two weeks before, not yet collected, lie in the level as
+	// zones of their weeks, copies of the newspaper prefab.
+	[Fact]
+	public void TheNewspapersOfPastWeeksNotYetCollectedLieInTheLevel()
+	{
+		StartLevel(Frames(), delegate
+		{
+			GameData.SetMondayNumber(3);
+			GameObject newspapers = new GameObject("Newspapers");
+			newspapers.SetActive(false);
+			NewspaperSpawn spawn = newspapers.AddComponent<NewspaperSpawn>();
+			spawn.mPositions = new Vector3[] { new Vector3(-200, -250, 0), new Vector3(200, -250, 0) };
+			spawn.mObjectIndices = new int[] { 11, 12, 13 };
+			newspapers.SetActive(true);
+		});
+		EngineHost.Frame();
+		NewspaperPickable second = (NewspaperPickable)IZonesManager.GetIZonesManager().GetZone("periodico_d2");
+		Assert.Equal(2, second.mMonday);
+		Assert.Equal(-200f, second.transform.position.x);
+		Assert.NotNull(IZonesManager.GetIZonesManager().GetZone("periodico_d1"));
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<NewspaperPickable>().Length);
 	}
 
 	// Issue 10: a release on an accepted zone selects it, and the drop script ends the mode; the same

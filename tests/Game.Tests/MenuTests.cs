@@ -3,19 +3,17 @@ using UnityEngine;
 using Xunit;
 
 // The menu scene and the game levels as the scenes would hold them, for the menu and save tests: the
-// start's menu (BootChain.BuildMenu) with its pages, the menu daemon and a started HUD camera beside
-// it, and game levels with the objects that the level change, the save and the load look up.
+// start's menu (BootChain.BuildMenu, an instance of the menu prefab with the menu daemon beside it), and
+// game levels with the objects that the level change, the save and the load look up.
 static class MenuRig
 {
 	public const string kGameLevel = "calle";
 	public const string kShopLevel = "generalShop";
-	public static readonly string[] kPages = new string[] { "base", "options", "Games" };
 	public const int kGamesPage = 2;
 
 	public static void Register(string dataPath)
 	{
 		BootChain.Register(dataPath);
-		EngineHost.RegisterLevel(MenuController.kMenuLevel, BuildMenu);
 		EngineHost.RegisterLevel(MenuController.kFirstLevel, BuildGameLevel);
 		EngineHost.RegisterLevel(kGameLevel, BuildGameLevel);
 		EngineHost.RegisterLevel(kShopLevel, BuildShop);
@@ -34,28 +32,8 @@ static class MenuRig
 		Register(dataPath);
 	}
 
-	static void BuildMenu()
-	{
-		BootChain.BuildMenu();
-		MenuController controller = MenuController.GetInstance();
-		controller.GetCamera().orthographicSize = Screen.height * 0.5f;
-		Transform[] pages = new Transform[kPages.Length];
-		for (int i = 0; i < kPages.Length; i++)
-		{
-			pages[i] = new GameObject(kPages[i]).transform;
-			pages[i].parent = controller.transform;
-			pages[i].position = new Vector3(2000f * i, 0f, 0f);
-		}
-		controller.mPositions = pages;
-
-		new GameObject("MenuDaemon").AddComponent<MenuDaemon>();
-		// Nothing in the menu's scripts starts it: the scene is given one already started.
-		SecondaryCamera secondary = BootChain.NewFadeCamera();
-		secondary.Startup(1f, 1f, controller.GetCamera());
-	}
-
 	// A game level: its camera, HUD camera, player, inventory (three objects) and game loop.
-	static void BuildGameLevel()
+	public static void BuildGameLevel()
 	{
 		GameObject cameraObject = new GameObject("Main Camera");
 		cameraObject.tag = "MainCamera";
@@ -115,46 +93,10 @@ static class MenuRig
 		EngineHost.LoadLevel(MenuController.kMenuLevel);
 	}
 
-	// A widget of the menu prefab: on the "MenuButton" layer, with a collider, on the page it answers on.
-	public static T AddButton<T>(string page, float x, float y) where T : MenuButton
+	// A widget of the menu that is up, by its path under the menu: page and name.
+	public static T Widget<T>(string path)
 	{
-		MenuController controller = MenuController.GetInstance();
-		Transform pageTransform = controller.transform.Find(page);
-		GameObject go = new GameObject(typeof(T).Name);
-		go.SetActive(false);
-		go.transform.parent = controller.transform;
-		go.transform.position = pageTransform.position + new Vector3(x, y, 10f);
-		go.layer = LayerMask.NameToLayer("MenuButton");
-		go.AddComponent<BoxCollider>().size = new Vector3(40f, 40f, 1f);
-		go.AddComponent<MeshRenderer>();
-		T button = go.AddComponent<T>();
-		button.mAffectedPosition = page;
-		return button;
-	}
-
-	// The menu's confirmation window, shown over the page with its confirm button.
-	public static ConfirmationWindow AddConfirmationWindow(string page)
-	{
-		GameObject windowObject = new GameObject("ConfirmationWindow");
-		windowObject.SetActive(false);
-		windowObject.transform.parent = MenuController.GetInstance().transform;
-		ConfirmationWindow window = windowObject.AddComponent<ConfirmationWindow>();
-		window.mPositionName = "confirmation";
-		RegularButton confirm = AddButton<RegularButton>(page, 0f, 200f);
-		confirm.mAffectedPosition = window.mPositionName;
-		confirm.mTargetTransform = window.transform;
-		confirm.mMessageString = "Select";
-		confirm.mMessageData = "Confirm";
-		window.buttons = new Transform[] { confirm.transform };
-		Activate(confirm);
-		windowObject.SetActive(true);
-		return window;
-	}
-
-	public static void Activate(params MenuButton[] buttons)
-	{
-		for (int i = 0; i < buttons.Length; i++)
-			buttons[i].gameObject.SetActive(true);
+		return MenuController.GetInstance().transform.Find(path).GetComponent<T>();
 	}
 
 	public static void Click(Component button)
@@ -186,7 +128,8 @@ static class MenuRig
 }
 
 // Job 3 (issue 7): the menu's options reach the configuration file and come back at the next start;
-// the in-game menu opens on its key over a game. Job 4: the menu's new game.
+// the in-game menu opens on its key over a game; the credits. Job 4: the menu's new game. Issue 14: the
+// widgets are the menu prefab's.
 public class MenuTests : EngineTest
 {
 	string ConfigText() { return File.ReadAllText(Path.Combine(mDataPath, GameConfiguration.kFileName)); }
@@ -197,62 +140,44 @@ public class MenuTests : EngineTest
 		File.WriteAllText(Path.Combine(mDataPath, GameConfiguration.kFileName), "CasualCursorActive=1\n");
 		MenuRig.Register(mDataPath);
 		MenuRig.OpenMenu();
-		MoveButton toOptions = MenuRig.AddButton<MoveButton>("base", 0f, 0f);
-		toOptions.mPosition = "options";
-		CheckboxButton scroll = MenuRig.AddButton<CheckboxButton>("options", -200f, 100f);
-		scroll.mMode = CheckBoxActionFactory.ObjectTypes.ScrollMenu;
-		SliderButton music = MenuRig.AddButton<SliderButton>("options", 0f, 0f);
-		music.GetComponent<BoxCollider>().size = new Vector3(200f, 20f, 1f);
-		music.mHandle = new GameObject("Handle").transform;
-		music.mHandle.parent = music.transform;
-		ControlsRadioButton marker = MenuRig.AddButton<ControlsRadioButton>("options", 0f, -200f);
-		Object.Destroy(marker.GetComponent<BoxCollider>());
-		ControlsRadioButton classic = MenuRig.AddButton<ControlsRadioButton>("options", -100f, -100f);
-		ControlsRadioButton modern = MenuRig.AddButton<ControlsRadioButton>("options", 100f, -100f);
-		classic.mButtonMode = ControlsRadioButton.ButtonMode.Classic;
-		modern.mButtonMode = ControlsRadioButton.ButtonMode.Modern;
-		classic.mController = modern.mController = marker;
-		MoveButton back = MenuRig.AddButton<MoveButton>("options", 200f, 200f);
-		back.mPosition = "base";
-		back.mSaveGameConfiguration = true;
-		MenuRig.Activate(toOptions, scroll, music, marker, classic, modern, back);
+		EngineHost.Frame();
+		CheckboxButton scroll = MenuRig.Widget<CheckboxButton>("options/ScrollInventory");
+		SliderButton music = MenuRig.Widget<SliderButton>("options/Music");
+		Transform marker = MenuRig.Widget<Transform>("options/ControlMode");
+		Transform classic = MenuRig.Widget<Transform>("options/Classic");
+		Assert.Equal(MenuRig.Widget<Transform>("options/Modern").position, marker.position);
 
 		MenuRig.Click(scroll);
 		Assert.False(GameConfiguration.GetBool("ScrollInventory"));
-		MenuRig.Click(toOptions);
+		MenuRig.Click(MenuRig.Widget<Transform>("base/Options"));
 		MenuRig.Click(scroll);
 		MenuRig.Click(music.transform.position + new Vector3(50f, 0f, 0f));
-		Assert.Equal(modern.transform.position, marker.transform.position);
 		MenuRig.Click(classic);
-		Assert.Equal(classic.transform.position, marker.transform.position);
+		Assert.Equal(classic.position, marker.position);
 		Assert.DoesNotContain("ScrollInventory", ConfigText());
-		MenuRig.Click(back);
+		MenuRig.Click(MenuRig.Widget<Transform>("options/Back"));
 		Assert.Equal("base", MenuController.GetPosition());
 		Assert.Contains("ScrollInventory=1", ConfigText());
-		Assert.Contains("ControlMode=1", ConfigText());
+		// Issue 14: the control mode is kept under the key that the cursor and the menu read.
+		Assert.Contains("CasualCursorActive=0", ConfigText());
 
 		MenuRig.Restart(mDataPath);
 		MenuRig.OpenMenu();
-		scroll = MenuRig.AddButton<CheckboxButton>("options", -200f, 100f);
-		scroll.mMode = CheckBoxActionFactory.ObjectTypes.ScrollMenu;
-		music = MenuRig.AddButton<SliderButton>("options", 0f, 0f);
-		music.mHandle = new GameObject("Handle").transform;
-		music.mHandle.parent = music.transform;
-		MenuRig.Activate(scroll, music);
 		EngineHost.Frame();
-		Assert.True(scroll.GetComponent<Renderer>().enabled);
+		Assert.True(MenuRig.Widget<Renderer>("options/ScrollInventory").enabled);
 		Assert.Equal(0.75f, GameConfiguration.GetFloat("MusicVolume", 1f), 2);
-		Assert.Equal(50f, music.mHandle.localPosition.x, 0);
+		Assert.Equal(50f, MenuRig.Widget<SliderButton>("options/Music").mHandle.localPosition.x, 0);
+		Assert.Equal(MenuRig.Widget<Transform>("options/Classic").position, MenuRig.Widget<Transform>("options/ControlMode").position);
 	}
 
+	// Issue 14: a new game over a running game carries nothing of it.
 	[Fact]
 	public void NewGameGoesToTheFirstLevelAndOverARunningGameOnlyOnceConfirmed()
 	{
 		MenuRig.Register(mDataPath);
 		MenuRig.OpenMenu();
-		NewGameButton newGame = MenuRig.AddButton<NewGameButton>("base", 0f, 0f);
-		newGame.mWindow = MenuRig.AddConfirmationWindow("base");
-		MenuRig.Activate(newGame);
+		EngineHost.Frame();
+		NewGameButton newGame = MenuRig.Widget<NewGameButton>("base/NewGame");
 
 		MenuRig.Click(newGame);
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MenuController.kFirstLevel, 300));
@@ -262,6 +187,8 @@ public class MenuTests : EngineTest
 		MenuRig.OpenLevel();
 
 		SaveGameManager.SetInt("bottles", 3);
+		Inventory.GetInstance().mInventoryObjects[1].mBGFrameIndex = 0;
+		GameData.GetInstance().InitCarriedObjects();
 		MenuController.ShowMenuAt(0);
 		EngineHost.Frame();
 		MenuRig.Click(newGame);
@@ -273,26 +200,53 @@ public class MenuTests : EngineTest
 		Assert.False(MenuController.IsActive());
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "emptyLevel", 100));
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MenuController.kFirstLevel, 300));
+		EngineHost.Frame();
+		Assert.Equal(-1, Inventory.GetInstance().mInventoryObjects[1].mBGFrameIndex);
+		Assert.DoesNotContain(0, GameData.GetCarriedObjects());
 	}
 
+	// Issue 14: once closed, the menu is gone; the key loads it again from its prefab.
 	[Fact]
-	public void TheKeptMenuOpensOnTheMenuKeyOverAGameAndTheSameKeyClosesIt()
+	public void TheInGameMenuOpensOnTheMenuKeyOverAGameAndTheSameKeyClosesIt()
 	{
 		MenuRig.Register(mDataPath);
 		MenuRig.OpenMenu();
 		MenuRig.StartNewGame();
 		Assert.False(MenuController.IsActive());
 
-		EngineHost.KeyPress(KeyCode.Escape);
-		Assert.True(EngineHost.RunUntil(MenuController.IsActive, 10));
-		Assert.Equal("base", MenuController.GetPosition());
-		Assert.True(MenuController.GetInstance().GetCamera().enabled);
-		Assert.True(InputManager.IsLocked(int.MaxValue));
+		for (int i = 0; i < 2; i++)
+		{
+			EngineHost.KeyPress(KeyCode.Escape);
+			Assert.True(EngineHost.RunUntil(MenuController.IsActive, 10));
+			Assert.Equal("base", MenuController.GetPosition());
+			Assert.True(MenuController.GetInstance().GetCamera().enabled);
+			Assert.True(InputManager.IsLocked(int.MaxValue));
 
-		EngineHost.KeyPress(KeyCode.Escape);
-		EngineHost.RunSeconds(1f);
-		Assert.Null(MenuController.GetInstance());
-		Assert.False(InputManager.IsLocked(int.MaxValue));
-		Assert.Equal(MenuController.kFirstLevel, Application.loadedLevelName);
+			EngineHost.KeyPress(KeyCode.Escape);
+			EngineHost.RunSeconds(1f);
+			Assert.Null(MenuController.GetInstance());
+			Assert.False(InputManager.IsLocked(int.MaxValue));
+			Assert.Equal(MenuController.kFirstLevel, Application.loadedLevelName);
+		}
+	}
+
+	// Issue 14: the credits roll over the menu, which takes no clicks until a click brings it back.
+	[Fact]
+	public void TheCreditsRollOverTheMenuUntilAClick()
+	{
+		MenuRig.Register(mDataPath);
+		MenuRig.OpenMenu();
+		EngineHost.Frame();
+
+		MenuRig.Click(MenuRig.Widget<Transform>("base/Credits"));
+		CreditsCameraNoRiders credits = Object.FindObjectOfType<CreditsCameraNoRiders>();
+		Assert.True(credits.mCreditsCamera.enabled);
+		Assert.False(MenuController.GetInstance().enabled);
+
+		MenuRig.Click(MenuRig.Widget<Transform>("base/Options"));
+		EngineHost.Frame();
+		Assert.Null(Object.FindObjectOfType<CreditsCameraNoRiders>());
+		Assert.True(MenuController.GetInstance().enabled);
+		Assert.Equal("base", MenuController.GetPosition());
 	}
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // Job 5 (issue 7): games saved from a slot of the menu over a game are listed, load back, are erased;
-// job 6: a save of episode 3 or later loads only through the episode store.
+// job 6: a save of episode 3 or later loads only through the episode store. The menu is the prefab's.
 public class SaveGameTests : EngineTest
 {
 	SavedGameButton mSlot, mSecondSlot;
@@ -17,23 +17,15 @@ public class SaveGameTests : EngineTest
 		base.Dispose();
 	}
 
-	// The menu's saves page: two slots, the save, load and erase buttons and their confirmation window.
-	void AddSavesPage()
+	// The menu's saves page: its first two slots, the save, load and erase buttons and their confirmation window.
+	void FindSavesPage()
 	{
-		mSlot = MenuRig.AddButton<SavedGameButton>("Games", -300f, 100f);
-		mSecondSlot = MenuRig.AddButton<SavedGameButton>("Games", -300f, 0f);
-		mSecondSlot.mSlot = 1;
-		mSave = MenuRig.AddButton<SaveGameOptionButton>("Games", -100f, -200f);
-		mSave.mMode = SaveGameOptionButton.Mode.Save;
-		mLoad = MenuRig.AddButton<SaveGameOptionButton>("Games", 0f, -200f);
-		mLoad.mMode = SaveGameOptionButton.Mode.Load;
-		mErase = MenuRig.AddButton<SaveGameOptionButton>("Games", 100f, -200f);
-		mErase.mMode = SaveGameOptionButton.Mode.Erase;
-
-		ConfirmationWindow window = MenuRig.AddConfirmationWindow("Games");
-		mConfirm = window.buttons[0].GetComponent<RegularButton>();
-		mSave.mConfirmationDialog = mLoad.mConfirmationDialog = mErase.mConfirmationDialog = window;
-		MenuRig.Activate(mSlot, mSecondSlot, mSave, mLoad, mErase);
+		mSlot = MenuRig.Widget<SavedGameButton>("Games/Slot0");
+		mSecondSlot = MenuRig.Widget<SavedGameButton>("Games/Slot1");
+		mSave = MenuRig.Widget<SaveGameOptionButton>("Games/Save");
+		mLoad = MenuRig.Widget<SaveGameOptionButton>("Games/Load");
+		mErase = MenuRig.Widget<SaveGameOptionButton>("Games/Erase");
+		mConfirm = mErase.mConfirmationDialog.buttons[0].GetComponent<RegularButton>();
 	}
 
 	// A new game from the menu, on to a level where the game can be saved.
@@ -41,7 +33,7 @@ public class SaveGameTests : EngineTest
 	{
 		MenuRig.Register(mDataPath);
 		MenuRig.OpenMenu();
-		AddSavesPage();
+		FindSavesPage();
 		MenuRig.StartNewGame();
 		GameData.ChangeLevel(MenuRig.kGameLevel);
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MenuRig.kGameLevel, 300));
@@ -69,11 +61,9 @@ public class SaveGameTests : EngineTest
 	{
 		MenuRig.Restart(mDataPath);
 		MenuRig.OpenMenu();
-		AddSavesPage();
-		MoveButton toSaves = MenuRig.AddButton<MoveButton>("base", 0f, 0f);
-		toSaves.mPosition = "Games";
-		MenuRig.Activate(toSaves);
-		MenuRig.Click(toSaves);
+		EngineHost.Frame();
+		FindSavesPage();
+		MenuRig.Click(MenuRig.Widget<Transform>("base/Continue"));
 		Assert.Equal(name, mSlot.mSavedGameName);
 		MenuRig.Click(mSlot);
 		MenuRig.Click(mLoad);
@@ -163,6 +153,14 @@ public class SaveGameTests : EngineTest
 		EngineHost.RunSeconds(2f);
 		Assert.Equal(MenuRig.kShopLevel, Application.loadedLevelName);
 		Assert.True(Object.FindObjectOfType<Canvas>().enabled);
+
+		// Issue 14: the store's way back leaves the menu scene's own menu only, which answers the clicks.
+		Object.FindObjectOfType<Soomla.Store.Example.GeneralEpisodeStoreGUI>().BackToMenu();
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MenuController.kMenuLevel, 10));
+		EngineHost.Frame();
+		Assert.Single(Object.FindObjectsOfType<MenuController>());
+		MenuRig.Click(MenuRig.Widget<Transform>("base/Continue"));
+		Assert.Equal("Games", MenuController.GetPosition());
 
 		StoreInventory.SetItemBalance(Soomla.Store.Example.RandalShopAssets.EPISODE3_ITEM_ID, 1);
 		LoadFromMainMenu(name);

@@ -5,7 +5,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// A fresh engine stand-in for each test: no objects, time at zero, an empty data folder of its own.
+// A fresh engine stand-in for each test: no objects, time at zero, an empty data folder of its own, the prefabs that
+// the game loads by name.
 public abstract class EngineTest : IDisposable
 {
 	protected readonly string mDataPath;
@@ -14,6 +15,7 @@ public abstract class EngineTest : IDisposable
 	{
 		mDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		EngineHost.Reset(mDataPath);
+		Prefabs.Register();
 		ResetGame();
 	}
 

@@ -84,7 +84,6 @@ public class WalkTests : EngineTest
 		mNed = ned.AddComponent<NPC>();
 		mNed.mID = "Ned";
 		mNed.mEventsID = new int[] { 100 };
-		mNed.mShowAid = false;
 		mNed.mDontScale = true;
 		mNed.mGoToPickPosition = new Vector3(200, 0, 20);
 		mNed.mOverridePickDirection = true;

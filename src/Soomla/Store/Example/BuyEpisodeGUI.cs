@@ -318,6 +318,8 @@ namespace Soomla.Store.Example
 
         public void BackToMenu()
         {
+            // The menu kept across levels goes first, so the menu scene's own is the only one.
+            global::MenuController.DestroyInstance();
             Application.LoadLevel("MenuTest");
         }
 		
