@@ -79,9 +79,10 @@ public class IZonesManager
 
 	public void Update()
 	{
-		// The aid markers stay shown only while the button is held and neither the inventory nor
-		// the action menu is open; releasing the button or opening either menu hides them.
-		if( InputManager.IsAidButtonDown() && !Inventory.IsOpen() && !ActionMenu.IsOpen() )
+		// The aid markers stay shown only while the aid option is on, the button is held and neither
+		// the inventory nor the action menu is open; releasing the button or opening either menu
+		// hides them.
+		if( mpIsAidAvailable && InputManager.IsAidButtonDown() && !Inventory.IsOpen() && !ActionMenu.IsOpen() )
 		{
 			if( !mIsAidActive )
 			{

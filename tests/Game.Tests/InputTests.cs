@@ -113,10 +113,12 @@ public class InputTests : EngineTest
 		Assert.Empty(EngineHost.Labels);
 	}
 
-	// Issue 14: a zone's aid marker is a copy of the aid gizmo prefab; it shows while the aid key is held.
+	// Issue 14: a zone's aid marker is a copy of the aid gizmo prefab; it shows while the aid key is held, and only
+	// while the menu's aid option is on.
 	[Fact]
-	public void TheAidKeyShowsTheZonesMarkerWhileHeld()
+	public void TheAidKeyShowsTheZonesMarkerWhileHeldWithTheAidOptionOn()
 	{
+		GameConfiguration.SetBool(IZonesManager.kAIDString, true);
 		BuildZoneScene();
 		new GameObject("GameManager").AddComponent<GameManager>();
 		EngineHost.Frame();
@@ -127,6 +129,11 @@ public class InputTests : EngineTest
 		EngineHost.Frame();
 		Assert.True(marker.enabled);
 		EngineHost.SetKey(KeyCode.Space, false);
+		EngineHost.Frame();
+		Assert.False(marker.enabled);
+
+		new IZonesAidCBAction().Execute(false);
+		EngineHost.SetKey(KeyCode.Space, true);
 		EngineHost.Frame();
 		Assert.False(marker.enabled);
 	}
