@@ -107,17 +107,6 @@ namespace UnityEngine
 			return typed;
 		}
 
-		internal static Type FindType(string name)
-		{
-			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name, false);
-				if (t != null)
-					return t;
-			}
-			return null;
-		}
-
 		// Destroys every object and forgets levels, time, input and log: a fresh engine (tests call it first).
 		public static void Reset(string dataPath)
 		{
@@ -467,13 +456,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine co in sCoroutines.ToArray())
 				if (co.mOwner == (object)owner && (name == null || co.mName == name))
-					co.Stop();
-		}
-
-		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in sCoroutines.ToArray())
-				if (co.mOwner == (object)owner && co.mRoutine == routine)
 					co.Stop();
 		}
 

@@ -57,8 +57,6 @@ namespace UnityEngine
 
 		public static void DestroyObject(Object obj) { Destroy(obj); }
 
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-
 		public static void DestroyImmediate(Object obj)
 		{
 			if (IsNull(obj))
@@ -74,8 +72,6 @@ namespace UnityEngine
 			else
 				obj.mDestroyed = true;
 		}
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -120,11 +116,6 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation);
-		}
-
 		internal object MemberwiseCloneObject() { return MemberwiseClone(); }
 
 		// Objects of a type on active game objects (GameObject itself included), as Unity finds them.
@@ -154,8 +145,6 @@ namespace UnityEngine
 
 		public int layer;
 		public string tag = "Untagged";
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name) : this(name, new Type[0]) { }
 
@@ -187,8 +176,6 @@ namespace UnityEngine
 				return p == null || p.gameObject.activeInHierarchy;
 			}
 		}
-
-		public bool active { get { return activeSelf; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
@@ -235,12 +222,6 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-
-		public Component AddComponent(string className)
-		{
-			Type t = EngineHost.FindType(className);
-			return t == null ? null : AddComponent(t);
-		}
 
 		internal void RemoveComponent(Component c)
 		{
@@ -497,36 +478,21 @@ namespace UnityEngine
 			set { mGameObject.tag = value; }
 		}
 
-		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
-
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 
 		public Component GetComponent(string type) { return mGameObject.GetComponent(type); }
 
 		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
 
-		public Component GetComponentInChildren(Type type) { return mGameObject.GetComponentInChildren(type); }
-
 		public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
 
-		public Component[] GetComponentsInChildren(Type type) { return mGameObject.GetComponentsInChildren(type, false); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return mGameObject.GetComponentsInChildren(type, includeInactive); }
-
 		public T[] GetComponentsInChildren<T>() { return mGameObject.GetComponentsInChildren<T>(); }
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName) { mGameObject.SendMessage(methodName); }
 
 		public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
-
-		public void SendMessage(string methodName, SendMessageOptions options) { mGameObject.SendMessage(methodName, options); }
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { mGameObject.SendMessage(methodName, value, options); }
-
 	}
 
 	public partial class Behaviour : Component
@@ -664,14 +630,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, methodName); }
-
-		public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutine(this, routine); }
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-				routine.Stop();
-		}
 
 		public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null); }
 

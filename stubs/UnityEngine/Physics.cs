@@ -35,7 +35,6 @@ namespace UnityEngine
 			mDistance = distance;
 		}
 
-		public Collider collider { get { return mCollider; } }
 		public Vector3 point { get { return mPoint; } set { mPoint = value; } }
 		public float distance { get { return mDistance; } set { mDistance = value; } }
 
@@ -60,8 +59,6 @@ namespace UnityEngine
 			"Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
 			"HUD", "IZone", "MenuButton", "RaycastPlane"
 		};
-
-		public int value { get { return mMask; } set { mMask = value; } }
 
 		public static implicit operator int(LayerMask mask)
 		{
@@ -131,24 +128,20 @@ namespace UnityEngine
 
 	public partial class SphereCollider : Collider
 	{
-		private Vector3 mCenter = Vector3.zero;
-		private float mRadius = 0.5f;
+		// Unity's default sphere: radius 0.5 about the object's centre.
+		private const float kRadius = 0.5f;
 
 		public SphereCollider()
 		{
 		}
 
-		public Vector3 center { get { return mCenter; } set { mCenter = value; } }
-		public float radius { get { return mRadius; } set { mRadius = value; } }
-
 		public override Bounds bounds
 		{
 			get
 			{
-				Vector3 scale = transform.lossyScale;
-				Vector3 absScale = AbsScale(scale);
-				float diameter = 2f * mRadius * Mathf.Max(absScale.x, Mathf.Max(absScale.y, absScale.z));
-				return new Bounds(transform.position + Vector3.Scale(mCenter, scale), new Vector3(diameter, diameter, diameter));
+				Vector3 absScale = AbsScale(transform.lossyScale);
+				float diameter = 2f * kRadius * Mathf.Max(absScale.x, Mathf.Max(absScale.y, absScale.z));
+				return new Bounds(transform.position, new Vector3(diameter, diameter, diameter));
 			}
 		}
 	}

@@ -195,25 +195,21 @@ namespace UnityEngine
 	{
 		private const string kMainColor = "_Color";
 
-		private Shader mShader;
 		private Texture mMainTexture;
 		private Dictionary<string, Color> mColors = new Dictionary<string, Color>();
 
 		public Material(Shader shader)
 		{
-			mShader = shader;
 			mColors[kMainColor] = Color.white;
 		}
 
 		public Material(Material source)
 		{
-			mShader = source.mShader;
 			mMainTexture = source.mMainTexture;
 			mColors = new Dictionary<string, Color>(source.mColors);
 			name = source.name;
 		}
 
-		public Shader shader { get { return mShader; } set { mShader = value; } }
 		public Texture mainTexture { get { return mMainTexture; } set { mMainTexture = value; } }
 		public Color color { get { return GetColor(kMainColor); } set { SetColor(kMainColor, value); } }
 
@@ -233,10 +229,8 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
 		RGB24 = 3,
 		RGBA32 = 4,
-		ARGB32 = 5,
 		ETC_RGB4 = 34
 	}
 
@@ -260,7 +254,6 @@ namespace UnityEngine
 		private static uint[] sCrcTable;
 
 		private Color[] mPixels;
-		private TextureFormat mFormat;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
 		{
@@ -270,11 +263,8 @@ namespace UnityEngine
 		{
 			mWidth = width;
 			mHeight = height;
-			mFormat = format;
 			mPixels = new Color[width * height];
 		}
-
-		public TextureFormat format { get { return mFormat; } }
 
 		public Color[] GetPixels()
 		{
@@ -424,7 +414,6 @@ namespace UnityEngine
 			mWidth = width;
 			mHeight = height;
 			mPixels = pixels;
-			mFormat = TextureFormat.RGBA32;
 			return true;
 		}
 

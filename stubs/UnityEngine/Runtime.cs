@@ -17,7 +17,6 @@ namespace UnityEngine
 	public sealed partial class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour mOwner;
-		internal readonly IEnumerator mRoutine;
 		internal readonly string mName;
 		internal readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
 		internal bool mDone;
@@ -29,7 +28,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string name)
 		{
 			mOwner = owner;
-			mRoutine = routine;
 			mName = name;
 			mStack.Push(routine);
 		}
@@ -61,7 +59,6 @@ namespace UnityEngine
 	public enum LogType
 	{
 		Error,
-		Assert,
 		Warning,
 		Log,
 		Exception
@@ -109,9 +106,7 @@ namespace UnityEngine
 		public static string loadedLevelName { get { return sLoadedLevelName; } }
 		public static bool isLoadingLevel { get { return EngineHost.IsLoadingLevel; } }
 		public static string persistentDataPath { get { return EngineHost.DataPath; } }
-		public static string dataPath { get { return EngineHost.DataPath; } }
 		public static SystemLanguage systemLanguage { get { return EngineHost.SystemLanguage; } }
-		public static bool isPlaying { get { return true; } }
 		public static string lastOpenedURL;
 
 		internal static void SetLevel(int index, string name)
@@ -150,15 +145,9 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { EngineHost.WriteLog(Convert.ToString(message, CultureInfo.InvariantCulture), "", LogType.Log); }
 
-		public static void Log(object message, Object context) { Log(message); }
-
 		public static void LogWarning(object message) { EngineHost.WriteLog(Convert.ToString(message, CultureInfo.InvariantCulture), "", LogType.Warning); }
 
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
-
 		public static void LogError(object message) { EngineHost.WriteLog(Convert.ToString(message, CultureInfo.InvariantCulture), "", LogType.Error); }
-
-		public static void LogError(object message, Object context) { LogError(message); }
 
 		public static void LogException(Exception exception)
 		{
@@ -166,16 +155,6 @@ namespace UnityEngine
 		}
 
 		public static void DrawLine(Vector3 start, Vector3 end) { }
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-
-		public static void Break() { }
 	}
 
 	public static partial class Input
@@ -270,8 +249,6 @@ namespace UnityEngine
 			mBytes = bytes;
 		}
 
-		public byte[] bytes { get { return mBytes; } }
-
 		public string text
 		{
 			get
@@ -280,8 +257,6 @@ namespace UnityEngine
 				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
 			}
 		}
-
-		public override string ToString() { return text; }
 	}
 
 	public static partial class Resources
@@ -320,8 +295,6 @@ namespace UnityEngine
 
 	public partial class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 	}
 
 	public static partial class PlayerPrefs
@@ -362,26 +335,6 @@ namespace UnityEngine
 		}
 
 		public static void SetString(string key, string value) { Values[key] = value; }
-
-		public static int GetInt(string key) { return GetInt(key, 0); }
-
-		public static int GetInt(string key, int defaultValue)
-		{
-			int v;
-			return int.TryParse(GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
-		}
-
-		public static void SetInt(string key, int value) { SetString(key, value.ToString(CultureInfo.InvariantCulture)); }
-
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			float v;
-			return float.TryParse(GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
-		}
-
-		public static void SetFloat(string key, float value) { SetString(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 
 		public static void Save()
 		{

@@ -19,16 +19,13 @@ namespace UnityEngine.SceneManagement
 	public partial struct Scene
 	{
 		private int mBuildIndex;
-		private string mName;
 
-		internal Scene(int buildIndex, string name)
+		internal Scene(int buildIndex)
 		{
 			mBuildIndex = buildIndex;
-			mName = name;
 		}
 
 		public int buildIndex { get { return mBuildIndex; } }
-		public string name { get { return mName; } }
 	}
 
 	public static partial class SceneManager
@@ -40,7 +37,7 @@ namespace UnityEngine.SceneManagement
 
 		public static Scene GetActiveScene()
 		{
-			return new Scene(Application.loadedLevel, Application.loadedLevelName);
+			return new Scene(Application.loadedLevel);
 		}
 	}
 }
