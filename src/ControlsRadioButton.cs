@@ -35,7 +35,7 @@ public class ControlsRadioButton : MenuButton
     public void SetMode(ControlsRadioButton button)
     {       
         transform.position = button.transform.position;
-        GameConfiguration.SetBool(Cursor.kCasualCursorString, button.mButtonMode == ButtonMode.Modern);
+        Cursor.SetCasualCursorActive(button.mButtonMode == ButtonMode.Modern);
         Cursor.SetCurrentCursor(button.mButtonMode == ButtonMode.Classic);
     }
 }

@@ -138,6 +138,7 @@ public class MenuController : MonoBehaviour
 
 		SavedGameButton.ClearSelection();
 		SavedGameButton.UpdateButtons(0);
+		SavedGamePageButton.ResetPage();
 		if (index >= 0 && index < sInstance.mPositions.Length && sInstance.mPositions[index] != null)
 		{
 			MoveTo(sInstance.mPositions[index].name);
@@ -340,6 +341,7 @@ public class MenuController : MonoBehaviour
 	{
 		mvButtonManager = new ButtonManager();
 		SavedGameButton.UpdateButtons(0);
+		SavedGamePageButton.ResetPage();
 	}
 
 	void Update()

@@ -77,7 +77,10 @@ public static class BootChain
 	public static void BuildControls()
 	{
 		NewCamera("Main Camera");
-		new GameObject("Controls").AddComponent<ControlsLevel>();
+		GameObject controls = new GameObject("Controls");
+		controls.AddComponent<ControlsLevel>();
+		// The control modes as the menu's options offer them: their Startup stores the mode on the first run.
+		Prefabs.ControlModes(controls.transform);
 	}
 
 	// The menu screen: an instance of the menu prefab with the menu daemon beside it, which opens the menu again on

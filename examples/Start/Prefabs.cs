@@ -1,7 +1,6 @@
 // The prefabs that the game's code loads by name, as the host stands in for their assets: each is built from the
 // game's own classes in its plainest working form. Missing art is a blank placeholder (an object with a renderer).
 // Cutscene sprite prefabs are level content and stay unwritten.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class Prefabs
@@ -77,15 +76,11 @@ public static class Prefabs
 		Checkbox("Aid", options, 120f, CheckBoxActionFactory.ObjectTypes.IZonesAid);
 		Checkbox("ScrollInventory", options, 40f, CheckBoxActionFactory.ObjectTypes.ScrollMenu);
 		Checkbox("Fullscreen", options, -40f, CheckBoxActionFactory.ObjectTypes.FullScreen);
-		Arrows(Place<LeftRightButton>("TextLanguage", options, 200f, 200f), options).mOptionsList =
-			new List<string>(LanguageManager.SGetAvailableTextLanguages().Keys).ToArray();
 		Arrows(Place<LeftRightButtonAudioLanguage>("AudioLanguage", options, 200f, 120f), options);
 		Slider("Music", options, 40f, SliderButton.ButtonMode.Music);
 		Slider("Effects", options, -40f, SliderButton.ButtonMode.FX);
 		Slider("Voices", options, -120f, SliderButton.ButtonMode.Voice);
-		ControlsRadioButton marker = Place<ControlsRadioButton>("ControlMode", options, -300f, -220f);
-		Radio("Classic", options, -350f, marker, ControlsRadioButton.ButtonMode.Classic);
-		Radio("Modern", options, -250f, marker, ControlsRadioButton.ButtonMode.Modern);
+		ControlModes(options);
 		MoveButton back = Widget<MoveButton>("Back", options, 500f, -300f);
 		back.mPosition = "base";
 		back.mSaveGameConfiguration = true;
@@ -163,6 +158,15 @@ public static class Prefabs
 		slider.GetComponent<BoxCollider>().size = new Vector3(slider.mMaxX - slider.mMinX, 20f, 1f);
 		slider.mMode = mode;
 		slider.mHandle = Blank("Handle", slider.transform).transform;
+	}
+
+	// The control mode's marker and its classic and modern radio buttons, on the menu's options and on the first-run
+	// controls screen.
+	public static void ControlModes(Transform page)
+	{
+		ControlsRadioButton marker = Place<ControlsRadioButton>("ControlMode", page, -300f, -220f);
+		Radio("Classic", page, -350f, marker, ControlsRadioButton.ButtonMode.Classic);
+		Radio("Modern", page, -250f, marker, ControlsRadioButton.ButtonMode.Modern);
 	}
 
 	static void Radio(string name, Transform page, float x, ControlsRadioButton marker, ControlsRadioButton.ButtonMode mode)

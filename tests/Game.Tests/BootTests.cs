@@ -58,4 +58,19 @@ public class BootTests : EngineTest
 		Assert.Equal("es", GameConfiguration.GetString("audioLanguage"));
 		Assert.True(EngineHost.RunUntil(BootChain.MenuIsUp, 2000));
 	}
+
+	// Issue 20: the first-run screen stores the control mode, so the next start goes straight to the menu.
+	[Fact]
+	public void TheFirstRunStoresTheControlModeAndTheNextRunGoesStraightToTheMenu()
+	{
+		BootChain.Register(mDataPath);
+		EngineHost.LoadLevel(0);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == BootChain.kControls, 2000));
+		Assert.True(EngineHost.RunUntil(BootChain.MenuIsUp, 2000));
+
+		MenuRig.Restart(mDataPath);
+		EngineHost.LoadLevel(0);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == BootChain.kControls || BootChain.MenuIsUp(), 2000));
+		Assert.True(BootChain.MenuIsUp());
+	}
 }

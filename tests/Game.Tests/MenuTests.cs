@@ -152,9 +152,9 @@ public class MenuTests : EngineTest
 		MenuRig.Click(MenuRig.Widget<Transform>("base/Options"));
 		MenuRig.Click(scroll);
 		MenuRig.Click(music.transform.position + new Vector3(50f, 0f, 0f));
+		Assert.DoesNotContain("ScrollInventory", ConfigText());
 		MenuRig.Click(classic);
 		Assert.Equal(classic.position, marker.position);
-		Assert.DoesNotContain("ScrollInventory", ConfigText());
 		MenuRig.Click(MenuRig.Widget<Transform>("options/Back"));
 		Assert.Equal("base", MenuController.GetPosition());
 		Assert.Contains("ScrollInventory=1", ConfigText());
@@ -227,6 +227,31 @@ public class MenuTests : EngineTest
 			Assert.Null(MenuController.GetInstance());
 			Assert.False(InputManager.IsLocked(int.MaxValue));
 			Assert.Equal(MenuController.kFirstLevel, Application.loadedLevelName);
+		}
+	}
+
+	// Issue 20: each time the in-game menu opens, the saves page and its page buttons start from the first page.
+	[Fact]
+	public void NextShowsTheSecondPageOfSavesEachTimeTheInGameMenuOpens()
+	{
+		MenuRig.Register(mDataPath);
+		MenuRig.OpenMenu();
+		MenuRig.StartNewGame();
+		for (int i = 0; i < Prefabs.kSlots; i++)
+			SaveGameManager.SaveGame("save" + i);
+
+		for (int i = 0; i < 2; i++)
+		{
+			EngineHost.KeyPress(KeyCode.Escape);
+			Assert.True(EngineHost.RunUntil(MenuController.IsActive, 10));
+			SavedGameButton slot = MenuRig.Widget<SavedGameButton>("Games/Slot0");
+			MenuRig.Click(MenuRig.Widget<Transform>("base/Continue"));
+			Assert.False(slot.IsEmpty());
+			MenuRig.Click(MenuRig.Widget<Transform>("Games/NextPage"));
+			Assert.True(slot.IsEmpty());
+
+			EngineHost.KeyPress(KeyCode.Escape);
+			EngineHost.RunSeconds(1f);
 		}
 	}
 
