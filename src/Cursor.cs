@@ -253,6 +253,15 @@ public class Cursor : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The mode shown now, which the verb menu follows: the stored one from StartCursors on, until
+	/// SetCurrentCursor changes it.
+	/// </summary>
+	public static bool IsCurrentCursorClassic()
+	{
+		return GetCursor().mvClassicCursor;
+	}
+
+	/// <summary>
 	/// Ignored while the cursor is locked.
 	/// </summary>
 	public static void SetInstanceStatus(bool status)

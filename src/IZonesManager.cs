@@ -99,9 +99,10 @@ public class IZonesManager
 			InteractiveZone zone = IsZoneUnderMouse();
 			if( zone != null )
 			{
-				// The cursor listener gets the click first. LeftClickDown runs only when no
-				// listener took it, and if both decline, the click is left in the input queue.
-				if( !Cursor.GetCursor().SendEventToListener( zone ) && !zone.LeftClickDown())
+				// The cursor listener gets the click first. The zone acts on it or the verb menu
+				// opens only when no listener took it, and if both decline, the click is left in
+				// the input queue.
+				if( !Cursor.GetCursor().SendEventToListener( zone ) && !ActionMenu.GetInstance().ClickZone( zone ) )
 				{
 					return;
 				}

@@ -434,8 +434,11 @@ public class InventoryContents {
 						mDraggedObject.ShowUp();
 				}
 			
+				// Released on its own slot: the item's verb menu opens.
 				if( bgIndex == GetDraggedObject().mBGFrameIndex )
-					Cursor.SetVisibility( true, true );
+				{	Cursor.SetVisibility( true, true );
+					ActionMenu.GetInstance().ClickInventoryObject( objIndex );
+				}
 			}
 		}
 		

@@ -32,6 +32,14 @@ public class Pickable : InteractiveZone
 		return base.LeftClickDown(eventMode);
 	}
 
+	/// <summary>
+	/// Using the object always picks it up, whatever its events answer.
+	/// </summary>
+	public override int GetPossibleActions(int droppedObject = -1)
+	{
+		return base.GetPossibleActions(droppedObject) | (int)IZoneBase.Actions.USE;
+	}
+
 	protected void GeneratePickupActions()
 	{
 		mvPickingUp = true;

@@ -276,6 +276,38 @@ public class InventoryTests : EngineTest
 		Assert.Equal(3, FrameOf(kKey));
 	}
 
+	// Issue 19: a click on an item released on its own slot opens its verb menu (LOOK alone, 16 pixels right of the
+	// click); looking says the item's look phrase.
+	[Fact]
+	public void LookingAtAnItemThroughItsVerbMenuSaysItsLookPhrase()
+	{
+		StartLevel(Frames(kKey, 1), delegate { mInventory.mInventoryObjects[kKey - 1].mLookTextID = 7500001; });
+		OpenBook();
+
+		EngineHost.Click(FrameOnScreen(1), 0);
+		EngineHost.Click(FrameOnScreen(1) + new Vector3(16 + 60, -20, 0), 0);
+		Assert.True(EngineHost.RunUntil(delegate { return Array.IndexOf(EngineHost.Labels, "An old key.") >= 0; }, 10));
+	}
+
+	// Issue 19: a pickable answers USE whatever its events answer, so in classic mode its verb menu offers it, and
+	// using it picks the object up.
+	[Fact]
+	public void UsingAPickableThroughItsVerbMenuCarriesItsObject()
+	{
+		Pickable key = null;
+		StartLevel(Frames(), delegate
+		{
+			key = Zone<Pickable>("llave", new Vector3(200, -200, 0));
+			key.mObjectID = kKey;
+			key.mGoToPick = false;
+		});
+
+		Vector3 click = Camera.main.WorldToScreenPoint(key.transform.position);
+		EngineHost.Click(click, 0);
+		EngineHost.Click(click + new Vector3(16 + 60, -20, 0), 0);
+		Assert.True(EngineHost.RunUntil(delegate { return mInventory.GotObject(kKey); }, 100));
+	}
+
 	// The save's inventory string (GameData.GetCarriedObjectsString) holds each item's frame; the check
 	// beside it asks the inventory about the item of each slot, so a consistent inventory logs no warning.
 	[Fact]
@@ -294,8 +326,8 @@ public class InventoryTests : EngineTest
 	// clock's hole (the first accepted zone of the high hose).
 	void AddHose()
 	{
-		mHoseZone = Zone("manguera_2", new Vector3(-300, -200, 0));
-		mClockHole = Zone("orificioenreloj_2", new Vector3(200, 100, 0));
+		mHoseZone = Zone<InteractiveZone>("manguera_2", new Vector3(-300, -200, 0));
+		mClockHole = Zone<InteractiveZone>("orificioenreloj_2", new Vector3(200, 100, 0));
 
 		GameObject cursor = new GameObject("HoseCursor");
 		cursor.AddComponent<MeshRenderer>();
@@ -319,7 +351,7 @@ public class InventoryTests : EngineTest
 		drop.SetActive(true);
 	}
 
-	static InteractiveZone Zone(string id, Vector3 position)
+	static T Zone<T>(string id, Vector3 position) where T : InteractiveZone
 	{
 		GameObject go = new GameObject(id);
 		go.SetActive(false);
@@ -327,7 +359,7 @@ public class InventoryTests : EngineTest
 		go.transform.position = position;
 		go.AddComponent<MeshRenderer>();
 		go.AddComponent<BoxCollider>().size = new Vector3(80, 80, 1);
-		InteractiveZone zone = go.AddComponent<InteractiveZone>();
+		T zone = go.AddComponent<T>();
 		zone.mID = id;
 		zone.mEventsID = new int[0];
 		go.SetActive(true);
