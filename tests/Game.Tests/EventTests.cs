@@ -163,27 +163,19 @@ public class EventTests : EngineTest
 		Assert.True(GameData.IsSetVariable("MiroLadron"));
 	}
 
-	// A counter zone of the events above in the middle of the screen, on the "IZone" layer, seen by the level's
-	// camera and run by the level's game loop.
+	// The input tests' zone in the middle of the screen, answering the counter's events above, run by the level's
+	// game loop.
 	static InteractiveZone ClickableCounter()
 	{
-		GameObject camera = new GameObject("Main Camera");
-		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(0, 0, -10);
-		camera.AddComponent<Camera>();
-		InteractiveZone counter = Zone("Mostrador", 110, 112);
-		counter.gameObject.layer = LayerMask.NameToLayer("IZone");
-		counter.gameObject.AddComponent<BoxCollider>();
-		counter.mNoSprite = true;
+		InteractiveZone counter = InputTests.BuildZoneScene();
+		counter.mEventsID = new int[] { 110, 112 };
 		new GameObject("GameManager").AddComponent<GameManager>();
 		EngineHost.Frame();
 		return counter;
 	}
 
-	static Vector3 CounterOnScreen() { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); }
-
 	// The verb menu's buttons stand in a column of 120 by 40 pixels, 16 pixels right of the click that opened it.
-	static Vector3 VerbButton(Vector3 click, int index) { return click + new Vector3(16 + 60, -20 - 40 * index, 0); }
+	internal static Vector3 VerbButton(Vector3 click, int index) { return click + new Vector3(16 + 60, -20 - 40 * index, 0); }
 
 	// Issue 19: in classic mode a click on a zone opens the verb menu with a button for each verb it answers (LOOK,
 	// TALK). A click off the menu closes it and runs nothing; a verb runs that verb's event and the callback set by a
@@ -195,15 +187,15 @@ public class EventTests : EngineTest
 		InteractiveZone told = null;
 		ActionMenu.GetInstance().SetCallback(delegate(InteractiveZone zone) { told = zone; });
 
-		EngineHost.Click(CounterOnScreen(), 0);
+		EngineHost.Click(InputTests.ZoneScreen(), 0);
 		Assert.True(ActionMenu.IsOpen());
-		EngineHost.Click(CounterOnScreen() + new Vector3(-200, 0, 0), 0);
+		EngineHost.Click(InputTests.ZoneScreen() + new Vector3(-200, 0, 0), 0);
 		Assert.False(ActionMenu.IsOpen());
 		EngineHost.RunFrames(5);
 		Assert.False(GameData.IsSetVariable("HabloMostrador") || GameData.IsSetVariable("MiroMostradorVacio"));
 
-		EngineHost.Click(CounterOnScreen(), 0);
-		EngineHost.Click(VerbButton(CounterOnScreen(), 1), 0);
+		EngineHost.Click(InputTests.ZoneScreen(), 0);
+		EngineHost.Click(VerbButton(InputTests.ZoneScreen(), 1), 0);
 		Assert.True(GameData.IsSetVariable("HabloMostrador"));
 		Assert.False(GameData.IsSetVariable("MiroMostradorVacio"));
 		Assert.Same(counter, told);
@@ -217,8 +209,8 @@ public class EventTests : EngineTest
 		GameConfiguration.SetBool(Cursor.kCasualCursorString, true);
 		ClickableCounter();
 
-		EngineHost.Click(CounterOnScreen(), 0);
-		EngineHost.Click(VerbButton(CounterOnScreen(), 0), 0);
+		EngineHost.Click(InputTests.ZoneScreen(), 0);
+		EngineHost.Click(VerbButton(InputTests.ZoneScreen(), 0), 0);
 		Assert.True(GameData.IsSetVariable("MiroMostradorVacio"));
 	}
 

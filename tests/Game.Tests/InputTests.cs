@@ -10,7 +10,7 @@ using Xunit;
 public class InputTests : EngineTest
 {
 	// The main camera looks at the world's origin from the middle of the screen.
-	static Vector3 ZoneScreen() { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); }
+	internal static Vector3 ZoneScreen() { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); }
 	static readonly Vector3 kEmptyScreen = new Vector3(100, 100, 0);
 
 	// The mouse goes down for one frame at the position.
@@ -44,7 +44,7 @@ public class InputTests : EngineTest
 	}
 
 	// A level's main camera looking at a zone in the middle of the screen, on the "IZone" layer.
-	static InteractiveZone BuildZoneScene()
+	internal static InteractiveZone BuildZoneScene()
 	{
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";

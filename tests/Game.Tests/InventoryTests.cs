@@ -276,8 +276,8 @@ public class InventoryTests : EngineTest
 		Assert.Equal(3, FrameOf(kKey));
 	}
 
-	// Issue 19: a click on an item released on its own slot opens its verb menu (LOOK alone, 16 pixels right of the
-	// click); looking says the item's look phrase.
+	// Issue 19: a click on an item released on its own slot opens its verb menu (LOOK alone); looking says the item's
+	// look phrase.
 	[Fact]
 	public void LookingAtAnItemThroughItsVerbMenuSaysItsLookPhrase()
 	{
@@ -285,7 +285,7 @@ public class InventoryTests : EngineTest
 		OpenBook();
 
 		EngineHost.Click(FrameOnScreen(1), 0);
-		EngineHost.Click(FrameOnScreen(1) + new Vector3(16 + 60, -20, 0), 0);
+		EngineHost.Click(EventTests.VerbButton(FrameOnScreen(1), 0), 0);
 		Assert.True(EngineHost.RunUntil(delegate { return Array.IndexOf(EngineHost.Labels, "An old key.") >= 0; }, 10));
 	}
 
@@ -304,7 +304,7 @@ public class InventoryTests : EngineTest
 
 		Vector3 click = Camera.main.WorldToScreenPoint(key.transform.position);
 		EngineHost.Click(click, 0);
-		EngineHost.Click(click + new Vector3(16 + 60, -20, 0), 0);
+		EngineHost.Click(EventTests.VerbButton(click, 0), 0);
 		Assert.True(EngineHost.RunUntil(delegate { return mInventory.GotObject(kKey); }, 100));
 	}
 
