@@ -33,10 +33,11 @@ public class AndroidInventoryAnimations : MonoBehaviour
 		this.ShowHintsBackground();
 		if (this.mvCallback != null)
 		{
-			// The callback is cleared after it runs, so each animation fires its callback at most
+			// The callback is cleared before it runs, so each animation fires its callback at most
 			// once.
-			this.mvCallback();
+			AndroidInventoryAnimations.AnimationEndCallback callback = this.mvCallback;
 			this.mvCallback = null;
+			callback();
 		}
 		yield break;
 	}
