@@ -573,6 +573,8 @@ public class BarChapter7Animations : MonoBehaviour
 		}
 		else
 		{
+			StopCoroutine("RandalComesBackToilet");
+			StopCoroutine("RandalComesBackToiletAfterVisitingIt");
 			StartCoroutine("RandalComesBackToiletAfterVisitingIt");
 		}
 		
