@@ -44,6 +44,7 @@ public class BlackScreenText : MonoBehaviour {
 
 	protected void _Show(int id, float fadeTime)
 	{
+		StopCoroutine("FadeOut");
 		XMLTextReader.Phrase phrase = XMLTextReader.GetPhrase(id);
 		
 		GetComponent<Renderer>().enabled = true;
