@@ -94,6 +94,8 @@ public class CalleMattCine4 : MonoBehaviour
 	
 	public void PlacaRecibirFinished(tk2dAnimatedSprite sprite, int id)
 	{
+		CharacterController2D.GetCharacter().FastPuppetSwitch(true);
+
 		IZonesManager.SetZoneVisibility("Murray_ConvencionSinPlaca4", false);
 		IZonesManager.SetZoneStatus("Murray_ConvencionSinPlaca4", false);
 		
