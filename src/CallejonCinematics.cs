@@ -89,9 +89,9 @@ public class CallejonCinematics : MonoBehaviour
 			tmpDirection.z = 0f;
 			tmpDirection.Normalize();
 			elapsedTime = Time.time - startTime;
-			// The scare plays once, mSustoSeconds into the move, even while the tramp is still
-			// walking.
-			if (!mvSustoExecuted && elapsedTime >= mSustoSeconds)
+			// The scare plays once, mSustoSeconds into the move or on arrival, whichever comes
+			// first, even while the tramp is still walking.
+			if (!mvSustoExecuted && (elapsedTime >= mSustoSeconds || Vector3.Dot(direction, tmpDirection) < 0f))
 			{
 				mvSustoExecuted = true;
 				CharacterController2D.GetCharacter().SetVisiblity(show: false);
