@@ -24,6 +24,7 @@ public class CallejonMattCinematicas4 : MonoBehaviour
 
     public void VagabundoSale(MessageInfo.MessageParameters parameters)
     {
+        mvCallback = parameters.mCallback;
         mVagabundoSale.gameObject.SetActive(true);
         mVagabundoSale.GetComponent<Renderer>().enabled = true;
         mVagabundoSale.Play();
@@ -66,6 +67,8 @@ public class CallejonMattCinematicas4 : MonoBehaviour
         }
         SoundReference.Stop("PasosVagabundo");
         mVagabundoSale.gameObject.SetActive(false);
+        mvCallback();
+        mvCallback = null;
     }
 
     public void BuscarAnillo(MessageInfo.MessageParameters parameters)
