@@ -167,9 +167,8 @@ public class Camera2D : BaseCamera
         }
 
         position = new Vector3(parameters.target.x, parameters.target.y, mpTransform.position.z);
-        // The final snap writes the full target, z included, and is not clamped to the vertical
-        // bounds.
-        mpTransform.position = parameters.target;
+        // The final snap keeps the current z and is not clamped to the vertical bounds.
+        mpTransform.position = position;
         mpIsMoving = false;
     }
 
@@ -197,9 +196,9 @@ public class Camera2D : BaseCamera
         Vector3 position = mpTransform.position;
         float totalTime = parameters.acceleration * 2f + parameters.time;
 
-        // Unlike PositionCoroutine there is no zero-time guard, so a zero time with zero
-        // acceleration feeds a zero divisor to Interpolate.
-        while (Time.time - startTime < totalTime)
+        // As in PositionCoroutine, a zero cruise time skips the animation and snaps to the target,
+        // because Interpolate divides by timeCruising.
+        while (parameters.time > 0f && Time.time - startTime < totalTime)
         {
             position = new Vector3(mpTransform.position.x, Camera2D.Interpolate(parameters.acceleration, parameters.time, parameters.acceleration, startPosition.y, parameters.target.y, Time.time - startTime), mpTransform.position.z);
 
