@@ -183,7 +183,7 @@ public class CameraZoomTrigger : MonoBehaviour
     private Vector3 CalculateOriginalposition()
     {
         Vector3 targetPosition;
-        targetPosition = mOriginalPosition;
+        targetPosition = Camera2D.sInstance.transform.position;
         if (mCorrectX == true)
         {
             targetPosition.x = mOriginalPosition.x;
