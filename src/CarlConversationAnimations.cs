@@ -17,14 +17,15 @@ public class CarlConversationAnimations : MonoBehaviour
 
     /// <summary>
     /// Two parallel branches must both finish before the dialogue resumes: Carl's clip and Randal's
-    /// pick-up and walk. Neither flag is ever reset, so from the second run on the first branch to
-    /// finish will trigger the callback.
+    /// pick-up and walk. Both flags are cleared at the start of each run.
     /// </summary>
     bool mvAnimacion1Terminada, mvAnimacion2Terminada;
 
     public void RunCarlGivesBubbleGumToRandal(MessageInfo.MessageParameters parameters)
     {
         mvCallback = parameters.mCallback;
+        mvAnimacion1Terminada = false;
+        mvAnimacion2Terminada = false;
 
         // Gives control of the player character to the script until the switch back in
         // RandalReachesDestinationsAfterPickUpCallback.
