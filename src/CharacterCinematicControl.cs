@@ -94,11 +94,12 @@ public class CharacterCinematicControl : MonoBehaviour
 			GetComponent<Renderer>().enabled = false;
 		}
 		
-		// Cleared after the call so a later clip completion does not run the same callback twice.
+		// Cleared before the call so a later clip completion does not run the same callback twice.
 		if (mvCallback != null)
 		{
-			mvCallback();
+			Callback callback = mvCallback;
 			mvCallback = null;
+			callback();
 		}
 	}
 	
