@@ -185,6 +185,9 @@ public class CharacterController2D : Controller2D, CharacterInterface
 		{
 			mpTargetSkin.mBodyExpressionBack.gameObject.SetActive(true);
 		}
+
+		mpWasBExpressionActive = false;
+		mpWasBExpressionBackActive = false;
 			
 		mBodyExpression = mpTargetSkin.mBodyExpression;
 		mBodyExpressionBack = mpTargetSkin.mBodyExpressionBack;
