@@ -160,6 +160,7 @@ public class CharacterCinematicInterface : MonoBehaviour, CharacterInterface
 		
 		// A 0.1 second pause is added to the returned duration, e.g. a 2.5 second clip returns
 		// 2.6.
+		StopCoroutine("WaitToDisableText");
 		StartCoroutine("WaitToDisableText", duration);
 
 		return duration + kDefaultWaitTimeAfterPhrase;
@@ -177,7 +178,9 @@ public class CharacterCinematicInterface : MonoBehaviour, CharacterInterface
 
 		if(mvCallback != null)
 		{
-			mvCallback();
+			MouthControl.EndCallback callback = mvCallback;
+			mvCallback = null;
+			callback();
 		}
 
 		mvAssignedTextID = -1;
