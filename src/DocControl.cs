@@ -47,10 +47,11 @@ public class DocControl : MonoBehaviour
 		mDocSprite.gameObject.SetActive (false);
 		IZonesManager.SetZoneVisibility("Doc Brown_3",true);
 		IZonesManager.SetZoneStatus("Doc Brown_3",true);
-		// The stored callback is cleared after use so a later completion cannot resume the same
-		// caller twice.
-		mvCallback();
+		// The stored callback is cleared before it is invoked so a later completion cannot resume
+		// the same caller twice.
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 	}
 
 
