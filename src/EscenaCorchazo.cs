@@ -271,7 +271,11 @@ public class EscenaCorchazo : MonoBehaviour
 	public void FinishedEvent0(bool cancelled)
 	{
 		this.mvGlobalCallback();
-		Persistence.GetEvent(80166401).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.FinishedEvent0), (InteractiveZone)null);
+		Persistence.GetEvent(80166401).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.FinishedEvent1), (InteractiveZone)null);
+	}
+
+	private void FinishedEvent1(bool cancelled)
+	{
 	}
 
 	public void MattBajaArma(MessageInfo.MessageParameters parameters)
