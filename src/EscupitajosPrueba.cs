@@ -76,8 +76,9 @@ public class EscupitajosPrueba : MonoBehaviour
 
     private void Update()
     {
-        // The X key jumps straight to the winning magazine spit, bypassing the tile check.
-        if(Input.GetKeyDown(KeyCode.X))
+        // In debug builds, the X key jumps straight to the winning magazine spit, bypassing the tile
+        // check.
+        if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.X))
         {
             RunRandalEscupeRevista(new MessageInfo.MessageParameters(null, EscupitajoEndCallback));
         }
@@ -375,6 +376,7 @@ public class EscupitajosPrueba : MonoBehaviour
     private void RandalEscupeRevistaAnimationCallback(tk2dAnimatedSprite sprite, int id)
     {
         mEscupitajoAnimation.GetComponent<Renderer>().enabled = false;
+        RandalEscupeRevistaAnimationEndCallback(sprite, id);
         VendedorWondermaticScared();
     }
     

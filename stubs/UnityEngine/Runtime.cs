@@ -155,6 +155,9 @@ namespace UnityEngine
 		}
 
 		public static void DrawLine(Vector3 start, Vector3 end) { }
+
+		// The host runs as a release player, not a development build.
+		public static bool isDebugBuild { get { return false; } }
 	}
 
 	public static partial class Input
