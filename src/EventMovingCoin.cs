@@ -90,6 +90,7 @@ public class EventMovingCoin : MonoBehaviour
         {
             IZonesManager.SetZoneStatus(mCoinString, true);
             mvCurrentIndex = 0;
+            mCoin.position = mPositions[mvCurrentIndex];
         }
         else if (frame.eventInfo == "end")
         {
