@@ -41,7 +41,7 @@ public class Helpers
 		// Three hex parts joined by dashes: seconds since the epoch above, milliseconds-scale game
 		// time, and a random number below 1000000000.
 		string deviceID = string.Format("{0:X}", System.Convert.ToInt32(timestamp)) + "-"
-				+ string.Format("{0:X}", System.Convert.ToInt32(Time.time * 1000000)) + "-"
+				+ string.Format("{0:X}", System.Convert.ToInt64(Time.time * 1000000)) + "-"
 				+ string.Format("{0:X}", random.Next(1000000000));
 		Debug.Log("Generated Unique ID: " + deviceID);
 		
