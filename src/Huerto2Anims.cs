@@ -317,7 +317,7 @@ public class Huerto2Anims : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Reuses the tap animation but sets no event handler, so closing plays no water or valve
+	/// Reuses the tap animation with its event handler cleared, so closing plays no water or valve
 	/// sounds.
 	/// </summary>
 	public void CerrarGrifo(MessageInfo.MessageParameters parameters)
@@ -325,6 +325,7 @@ public class Huerto2Anims : MonoBehaviour
 		mvCallback = parameters.mCallback;
 		CharacterController2D.GetCharacter().SetRendererStatus(false);
 		mRandalGrifo.GetComponent<Renderer>().enabled = true;
+		mRandalGrifo.animationEventDelegate = null;
 		mRandalGrifo.Play();
 		mRandalGrifo.animationCompleteDelegate = RandalGrifoEnd;
 	}
