@@ -680,13 +680,12 @@ public class HuertoAnims : MonoBehaviour {
 		// Float frame count, so the modulo below yields a fractional frame position within one
 		// cycle of the clip.
 		float totalFrames = mWaspSprite.CurrentClip.frames.Length;
-		float currentFrame = mWaspSprite.ClipTimeSeconds / mWaspSprite.ClipFps;
+		float currentFrame = (mWaspSprite.ClipTimeSeconds * mWaspSprite.ClipFps) % totalFrames;
 		
 		// Keeps waiting while the wasp clip is mid-cycle and switches only once the frame index is
 		// at or below 1 or within one frame of the end. Example: a 12-frame clip keeps waiting
-		// while the frame is between 1 and 11. The first value is time divided by fps while later
-		// ones are time times fps wrapped by the frame count, so the first check can read a
-		// different scale than the loop.
+		// while the frame is between 1 and 11. Every value is time times fps wrapped by the
+		// frame count, so the first check reads the same scale as the loop.
 		while (currentFrame > 1 && currentFrame < (totalFrames - 1)) {
 			yield return null;
 			currentFrame = (mWaspSprite.ClipTimeSeconds * mWaspSprite.ClipFps) % totalFrames;
