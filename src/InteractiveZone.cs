@@ -320,6 +320,10 @@ public class InteractiveZone : MonoBehaviour
 			// on completion.
 			sprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate( AnimationCompleteDelegate );
 		}
+		else
+		{
+			mvAnimationEndCallback = null;
+		}
 	}
 	
 	public void AnimationCompleteDelegate( tk2dAnimatedSprite sprite, int id )
