@@ -145,6 +145,8 @@ public class Inventory : MonoBehaviour {
 		mFinalFramePositions = new Vector3[mFrameSizes.Length];
 		for (int i = 0; i < mFrameSizes.Length; i++) {
 			mFinalFramePositions[i] = mFramePositions[i] * mCamera.aspect / 1.7777778f;
+			// The z value is kept, as in SetNon_16_9_AspectAdjustments, so the draw depth stays.
+			mFinalFramePositions[i].z = mFramePositions[i].z;
 		}
 	}
 
