@@ -104,6 +104,7 @@ public class InventoryContents {
 							mInventory.MovePageRight();
 						// Turning the page may hide items on it; the held one must stay drawn.
 						mDraggedObject.mTransform.GetComponent<Renderer>().enabled = true;
+						mvJustFlippedPage = true;
 						return true;
 					}
 				}
