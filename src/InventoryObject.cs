@@ -265,7 +265,8 @@ public class InventoryObject {
             return mask;
 
         for (int i = 0; i < mEventsID.Length; i++)
-            mask |= Persistence.GetInventoryEvent(mEventsID[i]).GetActionsMask(-1);
+            if (Persistence.GetInventoryEvent(mEventsID[i]) != null)
+                mask |= Persistence.GetInventoryEvent(mEventsID[i]).GetActionsMask(-1);
 
         return mask;
     }
@@ -315,7 +316,7 @@ public class InventoryObject {
 			IZonesManager.GetIZonesManager().SetDroppedObject( other.GetInventoryIndex() );
 
 			// The first event whose conditions pass runs; later ones are skipped.
-			for( int i = 0; i < mEventsID.Length; i++ )
+			for( int i = 0; mEventsID != null && i < mEventsID.Length; i++ )
             {
 				ievent = Persistence.GetInventoryEvent( mEventsID[i] );
 				if (ievent != null && ievent.CheckConditions( mode ) )
