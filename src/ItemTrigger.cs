@@ -10,13 +10,18 @@ public class ItemTrigger : MonoBehaviour {
     public Vector2 mDimensions = Vector2.one;
     public string mItemID = string.Empty;
     /// <summary>
-    /// Static list of every trigger ever awoken; entries are never removed.
+    /// Static list of every awoken trigger; entries are removed when the trigger is destroyed.
     /// </summary>
     protected static ArrayList sTriggers = new ArrayList();
 
     void Awake()
     {
         sTriggers.Add(this);
+    }
+
+    void OnDestroy()
+    {
+        sTriggers.Remove(this);
     }
 
     public static bool CheckTriggers(string ID)
@@ -56,7 +61,7 @@ public class ItemTrigger : MonoBehaviour {
             return false;
 
         // ci hi ha un animation trigger
-        if (mTriggeredAnimation.GetComponent<TriggeredAnimation>())
+        if (mTriggeredAnimation != null && mTriggeredAnimation.GetComponent<TriggeredAnimation>())
         {
             mTriggeredAnimation.GetComponent<TriggeredAnimation>().Play();
         }
