@@ -56,7 +56,10 @@ public class MelRingCloseUp : AnimationClass
 		IZonesManager.SetZoneVisibility("Mel", true);
 		IZonesManager.SetZoneStatus("Mel", true);
 		mBackground.SetActive(false);
-		// Invoked without a null check, so PlayAnimationClass must be given a callback.
-		mpCallback();
+		// Invoked only when PlayAnimationClass was given a callback.
+		if (mpCallback != null)
+		{
+			mpCallback();
+		}
 	}
 }
