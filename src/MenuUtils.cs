@@ -1025,8 +1025,8 @@ public class LeftRightButtonAudioLanguage : LeftRightButton
 
 		mpCurrentAudioLanguageID = GameConfiguration.GetString("audioLanguage");
 
-		// With no stored choice, the first key is used.
-		if (string.IsNullOrEmpty(mpCurrentAudioLanguageID))
+		// With no stored choice, or one that is no longer available, the first key is used.
+		if (string.IsNullOrEmpty(mpCurrentAudioLanguageID) || !availableAudioLanguages.ContainsKey(mpCurrentAudioLanguageID))
 		{
 			mpCurrentAudioLanguageID = mpKeys[0];
 		}
@@ -1034,7 +1034,7 @@ public class LeftRightButtonAudioLanguage : LeftRightButton
 		LanguageManager.SSetAudioLanguageString(mpCurrentAudioLanguageID);
 		mvCurrentIndex = System.Array.IndexOf(mpKeys, mpCurrentAudioLanguageID);
 		
-		// A stored ID missing from the dictionary makes this lookup throw.
+		// The ID is always one of the dictionary keys at this point.
 		mvTextMesh.text = LanguageManager.SGetAvailableAudioLanguages()[mpCurrentAudioLanguageID];
 		mvTextMesh.Commit();
 	}
