@@ -130,11 +130,11 @@ public class MobileInteractionNotification : MonoBehaviour {
 
         if (Mathf.Abs(x/y-1.777778f) > 0.001f) // 16/9
         {
-            // Off 16:9 the icon drops by half the difference between screen height and 16:9
-            // height, so it sits inside the 16:9 area.
+            // On screens taller than 16:9 the icon drops by half the difference between screen
+            // height and 16:9 height, so it sits inside the 16:9 area.
             float screenSideMargin = x * 0.5625f;
             float dif = (y - screenSideMargin) * 0.5f;
-            v.y -= dif;
+            v.y -= Mathf.Max(dif, 0f);
         }
 
         transform.position = mHUDCamera.ScreenToWorldPoint(v + new Vector3(0, 0, transform.position.z));
