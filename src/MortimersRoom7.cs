@@ -237,7 +237,7 @@ public class MortimersRoom7 : CursorEventListener
 		base.NotifyEvent(zone, mode);
 		// Any target other than the statue wing ends the attempt; input mode 101 is popped and
 		// Randal lets go of the wing.
-		if(zone.mID != "aladeestatua")
+		if(zone.mID != "aladeestatua_7")
 		{
 			InputManager.Pop();			
 			mRandalSprite.Play("RandalSueltaAla");
