@@ -8,4 +8,9 @@ public class MouseEnterScript : MonoBehaviour {
 		// Hides the system cursor while the pointer is over this object's collider.
 		Cursor.visible = false;
 	}
+
+	void OnMouseExit()
+	{
+		Cursor.visible = true;
+	}
 }
