@@ -98,6 +98,11 @@ public class NedNPC : NPC
 		{
 			mStandingAudioSource.Stop();
 		}
+		if( mHeadSprite != null && mHeadSprite.animationCompleteDelegate == AnimationCompleteCallback )
+		{
+			mHeadSprite.animationCompleteDelegate = null;
+			mIsLookingLeft = !mIsLookingLeft;
+		}
 		base.CancelSpeak ();
 	}
 
