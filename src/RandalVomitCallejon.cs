@@ -122,12 +122,12 @@ public class RandalVomitCallejon : MonoBehaviour
 	{
 		float startTime = Time.time;
 		Vector3 tmpEuler = mTransform.rotation.eulerAngles;
-		float startPosition = tmpEuler.z;
+		float startPosition = Mathf.DeltaAngle(0f, tmpEuler.z);
 		// A value of -1 means "use the inspector default".
 		float accelTime = ((parameters.mAcceleration == -1f) ? mRestoreAccelTime : parameters.mAcceleration);
 		float restoreTime = ((parameters.mRestoreTime == -1f) ? mRestoreTime : parameters.mRestoreTime);
-		// Euler z is read back in the 0 to 360 range, so a tilt such as 350 degrees is
-		// interpolated through the long way round.
+		// Euler z is read back in the 0 to 360 range, so the start is mapped to -180 to 180
+		// and a tilt such as 350 degrees is interpolated the short way round.
 		while (Mathf.Abs(tmpEuler.z) > mMinApproximation)
 		{
 			tmpEuler.z = Camera2D.Interpolate(accelTime, restoreTime, accelTime, startPosition, 0f, Time.time - startTime);

@@ -345,6 +345,19 @@ namespace UnityEngine
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 
+		/// <summary>
+		/// The shortest signed turn from current to target, in degrees between -180 and 180.
+		/// </summary>
+		public static float DeltaAngle(float current, float target)
+		{
+			float delta = (target - current) % 360f;
+			if (delta > 180f)
+				delta -= 360f;
+			else if (delta < -180f)
+				delta += 360f;
+			return delta;
+		}
+
 		public static float Clamp(float value, float min, float max)
 		{
 			if (value < min)
