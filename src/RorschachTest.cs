@@ -32,8 +32,9 @@ public class RorschachTest : AnimationClass {
 		ChangeNPCsToScene();
 		// Restores the lock that PlayAnimationClass freed.
 		InputManager.SuperLock ("Theater");
-		// Throws if called again before the next test, since the callback is cleared after use.
-		mpCallback();
+		// Skipped if called again before the next test, since the callback is cleared after use.
+		if (mpCallback != null)
+			mpCallback();
 		mpCallback = null;
 	}
 	
