@@ -468,11 +468,11 @@ public class SalonEpisode3Animations : MonoBehaviour
 
 
 	/// <summary>
-	/// Uses mvCallback from whichever sequence last stored it; if none has, this call throws.
+	/// Runs the callback passed with this call, then the actions of the toast event.
 	/// </summary>
 	public void IniciarConversacionBrindis(MessageInfo.MessageParameters parameters)
 	{
-		mvCallback();
+		parameters.mCallback();
 		Persistence.GetEvent(BrindisEvent).ExecuteActions(IEvent.EventMode.NORMAL);
 	}	
 
