@@ -92,11 +92,11 @@ public class SalonEpisode4Animations : MonoBehaviour
 		}
 		// Any sprite other than mRandalSprite is taken to be the long-pole sprite, which gets the
 		// follow-up event handler.
-		if (sprite == mRandalSprite)
+		if (frame.eventInfo == "imanCoger" && sprite == mRandalSprite)
 		{
 			mRandalSprite.animationEventDelegate = ImanSpriteEvents;
 		} 
-		else
+		else if (frame.eventInfo == "imanCoger")
 		{
 			mRandalPerchaLargaSprite.animationEventDelegate = ImanSpriteEvents;
 		}
