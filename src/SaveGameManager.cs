@@ -555,12 +555,11 @@ public class SaveGameManager
             Texture2D fileTexture = new Texture2D(1, 1, TextureFormat.ETC_RGB4, false);
             fileTexture.hideFlags = HideFlags.HideAndDontSave;
             fileTexture.LoadImage(fileData);
-            // Only width is checked, so a tall narrow image keeps its size; Resize does not scale
-            // the pixels.
-            if (fileTexture.width > 128)
+            // Images wider or taller than 128 are scaled down to 128x128; Resize alone does not
+            // scale the pixels.
+            if (fileTexture.width > 128 || fileTexture.height > 128)
             {
-                fileTexture.Resize(128, 128);
-                fileTexture.Apply();
+                TextureScale.Bilinear(fileTexture, 128, 128);
             }
             textureList.Add(fileTexture);
         }
