@@ -394,7 +394,7 @@ public class ScrollZoomCamera : Camera2D
 	{
 		float goal = mpTransform.position.x;
 		
-		if( mTarget.position.x > mpZoomPercent*(mvTmpDistanceToMove + mpTransform.position.x) &&
+		if( mTarget.position.x > mpZoomPercent*mvTmpDistanceToMove + mpTransform.position.x &&
 			CharacterController2D.GetCharacter().mMovementDirection.x > 0 )
 		{
 			mpLastDirectionWasLeft = false;
@@ -406,7 +406,7 @@ public class ScrollZoomCamera : Camera2D
 			mpStartMovementTime.x = Time.time;
 			goal = GetCatchUpPositionX();
 		}
-		else if( mTarget.position.x < mpZoomPercent*(mpTransform.position.x-mvTmpDistanceToMove) &&
+		else if( mTarget.position.x < mpTransform.position.x-mpZoomPercent*mvTmpDistanceToMove &&
 			CharacterController2D.GetCharacter().mMovementDirection.x < 0 )
 		{
 			mpLastDirectionWasLeft = true;
@@ -447,7 +447,7 @@ public class ScrollZoomCamera : Camera2D
 		float goal = mpTransform.position.y;
 		
 		// The dead-zone edges are scaled by the zoom percent, so zooming in narrows the band.
-		if( mpMiddleCharacterPosition > mpZoomPercent*(mvTmpDistanceToMoveY + mpTransform.position.y) &&
+		if( mpMiddleCharacterPosition > mpZoomPercent*mvTmpDistanceToMoveY + mpTransform.position.y &&
 			CharacterController2D.GetCharacter().mMovementDirection.y > 0 )
 		{
 			mpLastDirectionWasUp = true;
@@ -457,7 +457,7 @@ public class ScrollZoomCamera : Camera2D
 			mpStartMovementTime.y = Time.time;
 			goal = GetCatchUpPositionY();
 		}
-		else if( mpMiddleCharacterPosition < mpZoomPercent*(mpTransform.position.y-mvTmpDistanceToMoveY) &&
+		else if( mpMiddleCharacterPosition < mpTransform.position.y-mpZoomPercent*mvTmpDistanceToMoveY &&
 			CharacterController2D.GetCharacter().mMovementDirection.y < 0 )
 		{
 			mpLastDirectionWasUp = false;
