@@ -108,10 +108,12 @@ public class SecondaryCamera : MonoBehaviour {
 		
 		if( time <= 0 )
 		{
+			StopCoroutine("TimedFade");
 			newFadeColorValue.a = 0;
 			mvFadeMaterial.color = newFadeColorValue;
 			if( callback != null )
 				callback();
+			InputManager.FreeSuperLock("CameraFade");
 			
 			return;
 		}
