@@ -65,7 +65,7 @@ public class StartupDespertador : MonoBehaviour {
         {
             Debug.Log("Error finding phrase");
         }
-		mTextPrefab.text = p.mText;
+		if (p != null) mTextPrefab.text = p.mText;
         mTextPrefab.Commit();
         
 		mSoundSystem.Unlock();
