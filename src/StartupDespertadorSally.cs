@@ -42,7 +42,7 @@ public class StartupDespertadorSally : MonoBehaviour {
         {
             Debug.Log("Error finding phrase");
         }
-		mTextPrefab.text = p.mText;
+		mTextPrefab.text = p != null ? p.mText : string.Empty;
         mTextPrefab.Commit();
         
 		mSoundSystem.Unlock();
