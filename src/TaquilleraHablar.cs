@@ -222,6 +222,12 @@ public class TaquilleraHablar : LevelChangeListener
         GetComponent<Renderer>().enabled = false;
         mSprite.animationEventDelegate = null;
         GameData.UnsetVariable(mLockThrowPapers);
+        if ( mvCallback != null )
+        {
+            MultiplexedAnimation.Callback callback = mvCallback;
+            mvCallback = null;
+            callback();
+        }
     }
 
     public void BoliCallback ( tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int id )
@@ -260,6 +266,12 @@ public class TaquilleraHablar : LevelChangeListener
         // locked in this file.
         GameData.SetVariable(mBettyPuzzleSolved);
         InputManager.FreeLock();
+        if ( mvCallback != null )
+        {
+            MultiplexedAnimation.Callback callback = mvCallback;
+            mvCallback = null;
+            callback();
+        }
 
         while ( mSprite.Playing )
         {
