@@ -40,8 +40,7 @@ public class TextManager
     {
         if (sInstance == null)
         {
-            // Only this lazy path loads the phrases. ChangeLanguage neither reloads them nor calls
-            // ReadAll.
+            // Load the phrases on first use. ChangeLanguage also reloads them through ReadAll.
             sInstance = new TextManager(SystemLanguage.English);
             sInstance.ReadAll();
         }
@@ -55,6 +54,7 @@ public class TextManager
         if (sInstance == null)
         {
             sInstance = new TextManager(lang);
+            sInstance.ReadAll();
             return;
         }
 
@@ -66,6 +66,7 @@ public class TextManager
         }
 
         sInstance.SetLanguage(lang);
+        sInstance.ReadAll();
     }
 
     //--------------------------------------------------------------------------
@@ -75,6 +76,7 @@ public class TextManager
         if (sInstance == null)
         {
             sInstance = new TextManager();
+            sInstance.ReadAll();
         }
         return sInstance.GetLanguageString();
     }
