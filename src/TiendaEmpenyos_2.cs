@@ -78,9 +78,10 @@ public class TiendaEmpenyos_2 : MonoBehaviour {
 	
 	public void CancelPending(MessageInfo.MessageParameters parameters){
 		// Stops the conversation loop and any clock wait; the rest only runs if a phrase has been
-		// spoken, and only then is the caller's callback invoked.
+		// spoken, and the caller's callback is invoked in either case.
 		StopAllCoroutines();
 		if(mvAudioSource == null){
+			parameters.mCallback();
 			return;
 		}
 		
