@@ -145,6 +145,7 @@ public class TouchscreenInputManager : InputManager
               else
               {
                 mvRightButtonState = true;
+                mvWasRightButton = true;
 
                 // Need to cancel dragging
                 // Make sure nothing is down and that nothing will be down until a new tap happens
