@@ -178,6 +178,7 @@ public class VideoPlayer : MonoBehaviour
         {
             if (mvVideo != video)
             {
+                StopAllCoroutines();
                 if (mvCallback != null)
                 {
                     mvCallback();
@@ -194,6 +195,7 @@ public class VideoPlayer : MonoBehaviour
             {
                 if (restart == true)
                 {
+                    StopAllCoroutines();
                     if (mvCallback != null)
                     {
                         mvCallback();
@@ -255,13 +257,15 @@ public class VideoPlayer : MonoBehaviour
             }
         }
 
-        if (mvCallback != null)
-        {
-            mvCallback();
-        }
+        VideoCallback callback = mvCallback;
 
         // Cleared so a later finish or stop cannot call the same callback again.
         mvCallback = null;
+
+        if (callback != null)
+        {
+            callback();
+        }
         GetComponent<Renderer>().enabled = false;
     }
 
