@@ -161,8 +161,8 @@ public class XMLTextReader
 			level  = int.Parse( stringId.Substring(1, 2 ) );
 
             // For example, 910035 has digits 2 to 5 equal to "1003", so its level becomes
-            // kInventoryLevel. A level of 10 needs at least five digits, or Substring throws.
-            if (level == 10)
+            // kInventoryLevel. Digits 2 to 5 are only checked when the id has at least five digits.
+            if (level == 10 && stringId.Length > 4)
             {
                 if (stringId.Substring(1, 4) == kInventoryLevel.ToString())
                 {
@@ -290,9 +290,9 @@ public class XMLTextReader
                         else if (reader.LocalName == "transicion")
                         {
                             reader.Read();
-                            // float.Parse uses the current culture, so a decimal point may
-                            // misparse under some locales.
-                            phrase.mTransition = float.Parse(reader.Value);
+                            // float.Parse uses the invariant culture, so a decimal point parses
+                            // the same under every locale.
+                            phrase.mTransition = float.Parse(reader.Value, System.Globalization.CultureInfo.InvariantCulture);
                         }
                         else if (reader.LocalName == "emocion")
                         {
