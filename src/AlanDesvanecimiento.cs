@@ -49,10 +49,11 @@ public class AlanDesvanecimiento : MonoBehaviour {
 		AlanKO.SetStatus(true);
 		AlanKO.SetVisibility(true);
 		AlanKOAnimation.Play();
-		mCallback();
-		// Cleared after use so a stray second completion would throw instead of repeating the
+		MultiplexedAnimation.Callback callback = mCallback;
+		// Cleared before the call, so a stray second completion would throw instead of repeating the
 		// callback.
 		mCallback = null;
+		callback();
 
 	}
 	/// <summary>

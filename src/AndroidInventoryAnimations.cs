@@ -65,8 +65,9 @@ public class AndroidInventoryAnimations : MonoBehaviour
 		this.HideHintsBackground();
 		if (this.mvCallback != null)
 		{
-			this.mvCallback();
+			AndroidInventoryAnimations.AnimationEndCallback callback = this.mvCallback;
 			this.mvCallback = null;
+			callback();
 		}
 		yield break;
 	}
@@ -90,8 +91,9 @@ public class AndroidInventoryAnimations : MonoBehaviour
 		}
 		if (this.mvCallback != null)
 		{
-			this.mvCallback();
+			AndroidInventoryAnimations.AnimationEndCallback callback = this.mvCallback;
 			this.mvCallback = null;
+			callback();
 		}
 		yield break;
 	}
@@ -115,8 +117,9 @@ public class AndroidInventoryAnimations : MonoBehaviour
 		}
 		if (this.mvCallback != null)
 		{
-			this.mvCallback();
+			AndroidInventoryAnimations.AnimationEndCallback callback = this.mvCallback;
 			this.mvCallback = null;
+			callback();
 		}
 		yield break;
 	}
@@ -140,8 +143,9 @@ public class AndroidInventoryAnimations : MonoBehaviour
 		}
 		if (this.mvCallback != null)
 		{
-			this.mvCallback();
+			AndroidInventoryAnimations.AnimationEndCallback callback = this.mvCallback;
 			this.mvCallback = null;
+			callback();
 		}
 		yield break;
 	}
@@ -165,8 +169,9 @@ public class AndroidInventoryAnimations : MonoBehaviour
 		}
 		if (this.mvCallback != null)
 		{
-			this.mvCallback();
+			AndroidInventoryAnimations.AnimationEndCallback callback = this.mvCallback;
 			this.mvCallback = null;
+			callback();
 		}
 		yield break;
 	}

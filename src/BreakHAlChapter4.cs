@@ -68,8 +68,9 @@ public class BreakHAlChapter4 : MonoBehaviour {
 		// The event delegate is left attached and only the completion delegate is cleared.
 		mRandal.animationCompleteDelegate = null;
 		
-		mCallback();
+		MultiplexedAnimation.Callback callback = mCallback;
 		mCallback = null;
+		callback();
 	}
 
 	public void SetCloseUpCamera(MessageInfo.MessageParameters parameters) {
@@ -96,8 +97,9 @@ public class BreakHAlChapter4 : MonoBehaviour {
 	}
 
 	public void EndZoom() {
-		mvCallback();
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 		GameData.SetVariable("PlayDaisyBell");
 		SoundReference.Play("DaisyBell");
 		// Control returns to the main camera only after the zoom has eased back.

@@ -46,9 +46,10 @@ public class CalleMattCine4 : MonoBehaviour
 		IZonesManager.SetZoneStatus("DoorMetro2_4", false);
 		GameData.SetVariable("bloqueoPlacaMurray");
 
-		mCallback();
+		MultiplexedAnimation.Callback callback = mCallback;
 		// Cleared so that a stray completion cannot run the previous caller's callback again.
 		mCallback = null;
+		callback();
 	}
 	
 	public void FinishPickupRandal()
@@ -115,7 +116,8 @@ public class CalleMattCine4 : MonoBehaviour
 		IZonesManager.SetZoneStatus("DoorMetro2_4", true);
 		GameData.UnsetVariable("bloqueoPlacaMurray");
 
-		mCallback();
+		MultiplexedAnimation.Callback callback = mCallback;
 		mCallback = null;
+		callback();
 	}
 }

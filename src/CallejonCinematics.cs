@@ -107,8 +107,9 @@ public class CallejonCinematics : MonoBehaviour
 		{
 			yield return null;
 		}
-		mvCallback();
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 	}
 
 	public void SustoComplete(tk2dAnimatedSprite sprite, int id)

@@ -67,8 +67,9 @@ public class CallejonMattCinematicas4 : MonoBehaviour
         }
         SoundReference.Stop("PasosVagabundo");
         mVagabundoSale.gameObject.SetActive(false);
-        mvCallback();
+        MultiplexedAnimation.Callback callback = mvCallback;
         mvCallback = null;
+        callback();
     }
 
     public void BuscarAnillo(MessageInfo.MessageParameters parameters)
@@ -107,8 +108,9 @@ public class CallejonMattCinematicas4 : MonoBehaviour
         lTmpZone.transform.position -= new Vector3(0.0f, 0.0f, 1000.0f);
         lTmpZone.transform.localScale = mLadronCajasScale;
         mLadronCajas.GetComponent<Renderer>().enabled = false;
-        mvCallback();
+        MultiplexedAnimation.Callback callback = mvCallback;
         mvCallback = null;
+        callback();
     }
 
     public void RandalAndar(MessageInfo.MessageParameters parameters)
@@ -126,8 +128,9 @@ public class CallejonMattCinematicas4 : MonoBehaviour
     public void RandalDestinationReached(bool cancelled)
     {
         IZonesManager.SetZoneStatus("portal_callejonconvencion_callematt_4", true);
-        mvCallback();
+        MultiplexedAnimation.Callback callback = mvCallback;
         mvCallback = null;
+        callback();
     }
 
     public void RandalRebuscar(MessageInfo.MessageParameters parameters)
@@ -154,8 +157,9 @@ public class CallejonMattCinematicas4 : MonoBehaviour
     {
         mRandalCajas.GetComponent<Renderer>().enabled = false;
         CharacterController2D.GetCharacter().SetVisiblity(true);
-        mvCallback();
+        MultiplexedAnimation.Callback callback = mvCallback;
         mvCallback = null;
+        callback();
     }
 
     /// <summary>

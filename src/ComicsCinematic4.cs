@@ -64,9 +64,10 @@ public class ComicsCinematic4 : MonoBehaviour
     public void ExtintorFinish(tk2dAnimatedSprite sprite, int id)
     {
         mRandalExtintor.GetComponent<Renderer>().enabled = false;
-        mCallback();
-        // Cleared after the call so a stray completion cannot call it twice.
+        MultiplexedAnimation.Callback callback = mCallback;
+        // Cleared before the call so a stray completion cannot call it twice.
         mCallback = null;
+        callback();
     }
 
     public void RunCharlieShowsClaws(MessageInfo.MessageParameters parameters)

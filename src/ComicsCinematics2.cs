@@ -66,8 +66,9 @@ public class ComicsCinematics2 : MonoBehaviour
         yield return new WaitForSeconds(0.2f);
         SecondaryCamera.sInstance.FadeIn(0.49f);
         yield return new WaitForSeconds(0.5f);
-        mvCallback();
+        MultiplexedAnimation.Callback callback = mvCallback;
         mvCallback = null;
+        callback();
     }
 
     public void FixDoorColliderForNightChange(MessageInfo.MessageParameters parameters)

@@ -70,9 +70,10 @@ public class ConvencionRinconAnimations : MonoBehaviour
 		SoundReference.Play(mCisterna);
 		CharacterController2D.GetCharacter().FastPuppetSwitch(true);
 		yield return new WaitForSeconds(1.0f);
-		// Cleared after the call so a stale callback is not kept past this step.
-		mvCallback();
+		// Cleared before the call so a stale callback is not kept past this step.
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 	}
 
 	public void RunCharlieShowsClaws(MessageInfo.MessageParameters parameters)

@@ -88,8 +88,9 @@ public class DocControl : MonoBehaviour
 		IZonesManager.SetZoneVisibility("Doc Brown_Plutonio3",true);
 		IZonesManager.SetZoneStatus("Doc Brown_Plutonio3",true);
 		
-		mvCallback();
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 	}
 	
 	public void DocDarPlutonio(MessageParameters parameters)
@@ -135,7 +136,8 @@ public class DocControl : MonoBehaviour
 		// Area 7 is enabled once the handover completes.
 		ForbiddenAreasManager.sInstance.ChangeAreaStatus(7, true);
 		
-		mvCallback();
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 	}
 }

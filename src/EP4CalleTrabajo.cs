@@ -80,8 +80,9 @@ public class EP4CalleTrabajo : MonoBehaviour
 		// arrives second.
 		if(mvFinishedAnimations == 2)
 		{
-			mvCallback();
+			MultiplexedAnimation.Callback callback = mvCallback;
 			mvCallback = null;
+			callback();
 		}
 	}
 
@@ -100,8 +101,9 @@ public class EP4CalleTrabajo : MonoBehaviour
 	
 	public void PlacaAnimationComplete(tk2dAnimatedSprite sprite, int id)
 	{
-		mvCallback();
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 	}
 
 	public void RandalGuardaPlaca(MessageInfo.MessageParameters parameters)
@@ -122,7 +124,8 @@ public class EP4CalleTrabajo : MonoBehaviour
 		mRandalPlaca.GetComponent<Renderer>().enabled = false;
 		CharacterController2D.GetCharacter().SetVisiblity(true);
 		
-		mvCallback();
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 	}
 }

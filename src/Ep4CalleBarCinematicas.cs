@@ -74,9 +74,10 @@ public class Ep4CalleBarCinematicas : MonoBehaviour
         mRandalStandingSprite.GetComponent<Renderer>().enabled = false;
         CharacterController2D.GetCharacter().SetVisiblity(true);
         CharacterController2D.GetCharacter().SetStatus(true);
-        // Callback is invoked before being cleared, so it must have been set by the entry method.
-        mvCallback();
+        // Callback is cleared before it is invoked; it must have been set by the entry method.
+        MultiplexedAnimation.Callback callback = mvCallback;
         mvCallback = null;
+        callback();
     }
 
     /// <summary>
@@ -107,8 +108,9 @@ public class Ep4CalleBarCinematicas : MonoBehaviour
     {
         mRandalBoxSprite.animationCompleteDelegate = null;
         mRandalBoxSprite.GetComponent<Renderer>().enabled = false;
-        mvCallback();
+        MultiplexedAnimation.Callback callback = mvCallback;
         mvCallback = null;
+        callback();
     }
 
     /// <summary>
@@ -152,8 +154,9 @@ public class Ep4CalleBarCinematicas : MonoBehaviour
         IZonesManager.SetZoneStatus("Travis_42", true);
         CharacterController2D.GetCharacter().SetVisiblity(true);
         CharacterController2D.GetCharacter().SetStatus(true);
-        mvCallback();
+        MultiplexedAnimation.Callback callback = mvCallback;
         mvCallback = null;
+        callback();
     }
 
     /// <summary>
@@ -245,8 +248,9 @@ public class Ep4CalleBarCinematicas : MonoBehaviour
         // mvRandalPipeAnimationEnd set above.
         if (!mIsEpisode4)
         {
-            mvCallback();
+            MultiplexedAnimation.Callback callback = mvCallback;
             mvCallback = null;
+            callback();
         }
     }
 
@@ -273,7 +277,8 @@ public class Ep4CalleBarCinematicas : MonoBehaviour
             IZonesManager.SetZoneVisibility("Travis_42", false);
             IZonesManager.SetZoneStatus("Travis_42", false);
         }
-        mvCallback();
+        MultiplexedAnimation.Callback callback = mvCallback;
         mvCallback = null;
+        callback();
     }
 }

@@ -183,9 +183,10 @@ public class EpilogoAnimations : MonoBehaviour {
     }
 
     public void CreditsEnd() {
-        mvCallback.Invoke();
-        // Cleared after the call so the callback is not invoked twice.
+        MultiplexedAnimation.Callback callback = mvCallback;
+        // Cleared before the call so the callback is not invoked twice.
         mvCallback = null;
+        callback.Invoke();
     }
 
     public void EndPhraseCallback()

@@ -99,8 +99,9 @@ public class EscupitajosPrueba : MonoBehaviour
     {
         // Releasing the caller before pushing CINEMATIC input means the event does not wait for
         // the outcome, which is reported through the win, lose or per-case events.
-        mvCallback0();
+        MultiplexedAnimation.Callback callback = mvCallback0;
         mvCallback0 = null;
+        callback();
         // Every ending path (RunEndEscupitajosTest or the Escupe*End handlers) pops this input
         // mode, so each outcome must reach exactly one of them.
         InputManager.Push(InputManager.Mode.CINEMATIC);

@@ -54,8 +54,9 @@ public class FogonMecanismo :  MonoBehaviour {
 		// Inventory is disabled again after the fade, in case something enabled it during the
 		// transition.
 		Inventory.SetInstanceStatus(false);
-		mvCallback();
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 	}
 	
 	public void ReturnMainCamera(MessageInfo.MessageParameters parameters) {
@@ -118,8 +119,9 @@ public class FogonMecanismo :  MonoBehaviour {
 			ResetKitchenFireMechanism();
 		}
 		
-		mvCallback();
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 
 	}
 	
@@ -129,8 +131,9 @@ public class FogonMecanismo :  MonoBehaviour {
 		ResetKitchenFireMechanism();
 		// Records a failed attempt; MakeSoup grants achievement 18 only while this flag is unset.
 		GameData.SetVariable("JailKitchenHeaterFail");
-		mvCallback();
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 	}
 	
 	public void ResetKitchenFireMechanism() {

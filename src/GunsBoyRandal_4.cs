@@ -953,9 +953,10 @@ public class GunsBoyRandal_4 : MonoBehaviour
 	{
 		SoundReference.Play("Coger");
 		CharacterController2D.GetCharacter().FastPuppetSwitch(true, IEvent.EventMode.NORMAL, null);
-		mvPlacaCallback();
-		// Cleared after use so that a second pickup completion cannot re-notify a caller that has
+		MultiplexedAnimation.Callback callback = mvPlacaCallback;
+		// Cleared before the call so that a second pickup completion cannot re-notify a caller that has
 		// already finished.
 		mvPlacaCallback = null;
+		callback();
 	}
 }

@@ -103,8 +103,9 @@ public class HALAnimation : MonoBehaviour
         CharacterController2D.GetCharacter().transform.position = mvPosition;
         CharacterController2D.GetCharacter().SetStatus(true);
         mRandal.animationCompleteDelegate = null;
-        mvCallback();
+        MultiplexedAnimation.Callback callback = mvCallback;
         mvCallback = null;
+        callback();
     }
 
     private void ApagarHAL(MessageInfo.MessageParameters parameters)

@@ -621,9 +621,10 @@ public class HoleAnimations : MonoBehaviour {
 		mPelotaAnim.GetComponent<Renderer>().enabled=false;
 		IZonesManager.SetZoneVisibility("PelotaAgujero_6",true);
 		IZonesManager.SetZoneStatus("PelotaAgujero_6",true);
-		mvCallback();
-		// Cleared after the call so a second completion cannot invoke the callback again.
+		MultiplexedAnimation.Callback callback = mvCallback;
+		// Cleared before the call so a second completion cannot invoke the callback again.
 		mvCallback=null;
+		callback();
 	}
 
 // -----------------------------------------
@@ -679,8 +680,9 @@ public class HoleAnimations : MonoBehaviour {
 		Inventory.GetInstance().CarryObject(543,null);
 		// The puppet switch turned off before PickUp is turned back on after the pickup.
 		CharacterController2D.GetCharacter().FastPuppetSwitch(true,IEvent.EventMode.NORMAL,null);
-		mvCallback3();
+		MultiplexedAnimation.Callback callback = mvCallback3;
 		mvCallback3=null;
+		callback();
 	}
 
 	public void JabonPickSound() {

@@ -671,9 +671,10 @@ public class HuertoAnims : MonoBehaviour {
 		IZonesManager.SetZoneStatus("abrevaderoConHojas_6", false);
 		mSmokeSprite.GetComponent<Renderer>().enabled = false;
 		
-		mvCallback.Invoke();
-		// Cleared after use, so a second completion without a new BurnLeaves would throw.
+		MultiplexedAnimation.Callback callback = mvCallback;
+		// Cleared before the call, so a second completion without a new BurnLeaves would throw.
 		mvCallback = null;
+		callback.Invoke();
 	}
 	
 	private IEnumerator WaitForFrame() {
@@ -1016,11 +1017,12 @@ public class HuertoAnims : MonoBehaviour {
 	}
 		
 	/// <summary>
-	/// The stored callback is cleared after the call, so a second video callback would throw.
+	/// The stored callback is cleared before the call, so a second video callback would throw.
 	/// </summary>
 	public void VideoCallback() {
-		mvVideoCallback();
+		MultiplexedAnimation.Callback callback = mvVideoCallback;
 		mvVideoCallback = null;
+		callback();
 		SecondaryCamera.sInstance.FadeOut(0.5f);
 	}
 

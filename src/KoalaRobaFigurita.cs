@@ -32,8 +32,9 @@ public class KoalaRobaFigurita : AnimationClass
 			// The guard stops the callback running twice if the clip completes again.
 			return;
 		}
-		mpCallback();
+		CharacterCinematicControl.Callback callback = mpCallback;
 		mpCallback = null;
+		callback();
 	}
 
     public void EventsCallback(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int nr)

@@ -48,9 +48,11 @@ public class MortimersSecurityButtonsCamera : AnimationClass
 			Cursor.SetCurrentCursor(false);
 		}
 		
-		// The field is cleared after the call, so a second return without a new PlayAnimationClass
-		// fails on null.
-		mpCallback();
-		mpCallback = null;		
+		// Skipped if called again before the next PlayAnimationClass, since the callback is cleared
+		// when used.
+		CharacterCinematicControl.Callback callback = mpCallback;
+		mpCallback = null;
+		if (callback != null)
+			callback();
 	}
 }

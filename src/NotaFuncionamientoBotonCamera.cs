@@ -45,8 +45,9 @@ public class NotaFuncionamientoBotonCamera : MonoBehaviour {
 
 		// Inventory is disabled again before the caller resumes.
 		Inventory.SetInstanceStatus(false);
-		mvCallback();
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 	}
 
 	public void ReturnMainCamera(MessageInfo.MessageParameters parameters) {

@@ -25,8 +25,9 @@ public class PawnShopCinematics : MonoBehaviour
 		// One frame passes after the switch back so the caller resumes with the puppet state
 		// applied.
 		yield return null;
-		mvCallback();
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 		yield break;
 	}
 	

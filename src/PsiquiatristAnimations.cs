@@ -81,8 +81,9 @@ public class PsiquiatristAnimations : MonoBehaviour {
 		if(mCallback == null)
 			return;
 		
-		mCallback.Invoke();
+		MultiplexedAnimation.Callback callback = mCallback;
 		mCallback = null;
+		callback.Invoke();
 		PsiquiatraAnimations.animationCompleteDelegate = null;
 	}
 
@@ -118,8 +119,9 @@ public class PsiquiatristAnimations : MonoBehaviour {
 		IZonesManager.SetZoneVisibility("Dr Johnson_3", true);
 		IZonesManager.SetZoneStatus("Dr Johnson_3", true);
 		
-		mCallback.Invoke();
+		MultiplexedAnimation.Callback callback = mCallback;
 		mCallback = null;
+		callback.Invoke();
 		PsiquiatraAnimations.animationCompleteDelegate = null;
 
 		// After the last image, holding item 367 finishes the test and changes level; otherwise a
@@ -199,8 +201,9 @@ public class PsiquiatristAnimations : MonoBehaviour {
 		
 		// One more frame wait before resuming the caller.
 		yield return null;
-		mCallback.Invoke();
+		MultiplexedAnimation.Callback callback = mCallback;
 		mCallback = null;
+		callback.Invoke();
 		PsiquiatraAnimations.animationCompleteDelegate = null;
 		
 	}

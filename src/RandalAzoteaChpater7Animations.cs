@@ -477,8 +477,9 @@ public class RandalAzoteaChpater7Animations : MonoBehaviour
         VortexAnimation.animationCompleteDelegate = null;
         VortexAnimation.Play("PortalBucle");
         SoundReference.Play("Portal");
-        mvCallback();
+        MultiplexedAnimation.Callback callback = mvCallback;
         mvCallback = null;
+        callback();
     }
 
     /// <summary>

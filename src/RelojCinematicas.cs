@@ -173,8 +173,9 @@ public class RelojCinematicas : MonoBehaviour
 	{
 		if (mvCallback != null)
 		{
-			mvCallback();
+			MultiplexedAnimation.Callback callback = mvCallback;
 			mvCallback = null;
+			callback();
 		}
 		
 		yield return new WaitForSeconds(mWaitSeconds);

@@ -32,10 +32,11 @@ public class RorschachTest : AnimationClass {
 		ChangeNPCsToScene();
 		// Restores the lock that PlayAnimationClass freed.
 		InputManager.SuperLock ("Theater");
-		// Skipped if called again before the next test, since the callback is cleared after use.
-		if (mpCallback != null)
-			mpCallback();
+		// Skipped if called again before the next test, since the callback is cleared when used.
+		CharacterCinematicControl.Callback callback = mpCallback;
 		mpCallback = null;
+		if (callback != null)
+			callback();
 	}
 	
 	void ChangeNPCsToCinematic()

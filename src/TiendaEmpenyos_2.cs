@@ -127,8 +127,9 @@ public class TiendaEmpenyos_2 : MonoBehaviour {
 		// A callback stored by BolaFloja or SecuenciaLatas is released here, two seconds after the
 		// conversation restarts, and is cleared so it fires only once.
 		if(mvCallback != null){
-			mvCallback();
+			MultiplexedAnimation.Callback callback = mvCallback;
 			mvCallback = null;
+			callback();
 		}
 		
 		Vector2 phraseParams = Vector2.zero;
@@ -235,8 +236,9 @@ public class TiendaEmpenyos_2 : MonoBehaviour {
 		IZonesManager.SetZoneVisibility("bolaBlancaBillar_2", true);
 		
 		//Fin callback
-		mvCallback();
+		MultiplexedAnimation.Callback callback = mvCallback;
 		mvCallback = null;
+		callback();
 	}
 
 
