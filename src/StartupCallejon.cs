@@ -45,9 +45,7 @@ public class StartupCallejon : MonoBehaviour {
         {
             Debug.Log("Error finding phrase");
         }
-        // If the phrase is missing this line still dereferences p, so the log above is followed by
-        // an exception.
-        mTextPrefab.text = p.mText;
+        mTextPrefab.text = p != null ? p.mText : string.Empty;
         mTextPrefab.Commit();
         
         mSoundSystem.Unlock();

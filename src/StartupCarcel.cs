@@ -67,7 +67,7 @@ public class StartupCarcel : MonoBehaviour {
         {
             Debug.Log("Error finding phrase");
         }
-        mTextPrefab.text = p.mText;
+        mTextPrefab.text = p != null ? p.mText : string.Empty;
         mTextPrefab.Commit();
 
         mSoundSystem.Unlock();
