@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Parses the tab-separated index: a single-field line starts the next merged file, others are
@@ -35,8 +36,8 @@ public class AudioSplitInfoReader {
 		// e.g. 2.5 and 4.0 give 1.5.
 		string filename = parts[0].Substring(0, parts[0].IndexOf('.'));
 		info.AddEntry(currentMergedAudioIndex, filename, 
-                      float.Parse(parts[1]), (float.Parse(parts[2]) - 
-                                              float.Parse(parts[1])));
+                      float.Parse(parts[1], CultureInfo.InvariantCulture), (float.Parse(parts[2], CultureInfo.InvariantCulture) - 
+                                              float.Parse(parts[1], CultureInfo.InvariantCulture)));
 	}
 
 	private string[] GetTextLines() {
