@@ -103,6 +103,25 @@ public class EventTests : EngineTest
 		Assert.Equal(1, calls);
 	}
 
+	// An event's next step starts inside the callback of the step before it; when both steps belong to one scene
+	// script, the second step's callback is still called when its clip ends.
+	[Fact]
+	public void TwoStepsInARowOfOneSceneScriptBothCallBack()
+	{
+		CharacterController2D.sInstance = new GameObject("Randal").AddComponent<CharacterController2D>();
+		EP4CalleTrabajo street = new GameObject("CalleTrabajo").AddComponent<EP4CalleTrabajo>();
+		street.mRandalPlacaAnim = "Placa";
+		street.mRandalPlaca = Sprite("RandalPlaca", "Placa", 2);
+		street.mRandalPlaca.gameObject.AddComponent<MeshRenderer>();
+		tk2dSpriteAnimationClip show = street.mRandalPlaca.anim.clips[0];
+		street.mRandalPlaca.anim.clips = new[] { show, new tk2dSpriteAnimationClip { name = "PlacaInv", fps = show.fps, frames = show.frames, wrapMode = show.wrapMode } };
+		bool ended = false;
+		Assert.True(Persistence.GetEvent(150).ExecuteActions(IEvent.EventMode.NORMAL, delegate(bool c) { ended = true; }));
+
+		Assert.True(EngineHost.RunUntil(() => ended, 20));
+		Assert.True(GameData.IsSetVariable("PlacaGuardada"));
+	}
+
 	// Job 10: an event opens a dialogue tree showing only its active options; a click on a row chooses that option,
 	// whose own event runs, the event goes on, and the tree remembers the choice by its absolute index.
 	[Fact]
