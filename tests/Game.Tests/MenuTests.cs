@@ -205,6 +205,19 @@ public class MenuTests : EngineTest
 		Assert.DoesNotContain(0, GameData.GetCarriedObjects());
 	}
 
+	// A level change that fades out and cuts straight in gives the input back in the new level.
+	[Fact]
+	public void ALevelChangeWithAnInstantFadeInGivesTheInputBack()
+	{
+		MenuRig.Register(mDataPath);
+		MenuRig.OpenMenu();
+		MenuRig.StartNewGame();
+		GameData.ChangeLevel(MenuRig.kGameLevel, false, null, 0f, new Vector2(0.5f, 0f));
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MenuRig.kGameLevel, 300));
+		EngineHost.RunSeconds(1f);
+		Assert.False(InputManager.IsLocked(int.MaxValue));
+	}
+
 	// Issue 14: once closed, the menu is gone; the key loads it again from its prefab.
 	[Fact]
 	public void TheInGameMenuOpensOnTheMenuKeyOverAGameAndTheSameKeyClosesIt()
