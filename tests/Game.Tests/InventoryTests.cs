@@ -277,11 +277,15 @@ public class InventoryTests : EngineTest
 	}
 
 	// Issue 19: a click on an item released on its own slot opens its verb menu (LOOK alone); looking says the item's
-	// look phrase.
+	// look phrase. An event of the item that the book's events don't hold adds no verb.
 	[Fact]
 	public void LookingAtAnItemThroughItsVerbMenuSaysItsLookPhrase()
 	{
-		StartLevel(Frames(kKey, 1), delegate { mInventory.mInventoryObjects[kKey - 1].mLookTextID = 7500001; });
+		StartLevel(Frames(kKey, 1), delegate
+		{
+			mInventory.mInventoryObjects[kKey - 1].mLookTextID = 7500001;
+			mInventory.mInventoryObjects[kKey - 1].mEventsID = new int[] { 9999 };
+		});
 		OpenBook();
 
 		EngineHost.Click(FrameOnScreen(1), 0);
