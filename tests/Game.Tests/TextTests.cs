@@ -54,5 +54,10 @@ public class TextTests : EngineTest
 		Assert.Equal("it", LanguageManager.SGetAudioLanguageString());
 		left.Execute();
 		Assert.Equal("German", text.text);
+
+		// A stored language that is not voiced starts them at the first voiced one.
+		GameConfiguration.SetString("audioLanguage", "fr");
+		controller.Startup();
+		Assert.Equal("English", text.text);
 	}
 }
