@@ -122,6 +122,15 @@ public class EventTests : EngineTest
 		Assert.True(GameData.IsSetVariable("PlacaGuardada"));
 	}
 
+	// A scene script's step cancelled before it did anything still calls back, so the event goes on.
+	[Fact]
+	public void AConversationCancelledBeforeItsFirstLineLetsTheEventGoOn()
+	{
+		new GameObject("TiendaEmpenyos_2").AddComponent<TiendaEmpenyos_2>();
+		Persistence.GetEvent(151).ExecuteActions();
+		Assert.True(GameData.IsSetVariable("ConversacionCancelada"));
+	}
+
 	// Job 10: an event opens a dialogue tree showing only its active options; a click on a row chooses that option,
 	// whose own event runs, the event goes on, and the tree remembers the choice by its absolute index.
 	[Fact]
