@@ -2,7 +2,7 @@ using Steamworks;
 using UnityEngine;
 using Xunit;
 
-// Job 16: achievements reach the Steam client through the SteamManager that the first screen holds.
+// Achievements reach the Steam client through the SteamManager that the first screen holds.
 public class AchievementTests : EngineTest
 {
 	[Fact]

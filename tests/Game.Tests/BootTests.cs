@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 and 2: the boot screen and the intro, built as the start builds them.
+// The boot screen and the intro, built as the start builds them.
 public class BootTests : EngineTest
 {
 	string ConfigText() { return File.ReadAllText(Path.Combine(mDataPath, GameConfiguration.kFileName)); }
@@ -59,7 +59,7 @@ public class BootTests : EngineTest
 		Assert.True(EngineHost.RunUntil(BootChain.MenuIsUp, 2000));
 	}
 
-	// Issue 20: the first-run screen stores the control mode, so the next start goes straight to the menu.
+	// The first-run screen stores the control mode, so the next start goes straight to the menu.
 	[Fact]
 	public void TheFirstRunStoresTheControlModeAndTheNextRunGoesStraightToTheMenu()
 	{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 17: the debug level loader jumps to a level with its story flags set, and the demo start
+// The debug level loader jumps to a level with its story flags set, and the demo start
 // screen loads the bundled demo save.
 public class DebugScreenTests : EngineTest
 {
@@ -63,7 +63,7 @@ public class DebugScreenTests : EngineTest
 		EngineHost.Click(new Vector3(640, 360, 0), 0);
 
 		Assert.True(EngineHost.RunUntil(delegate { return Application.loadedLevelName == "despertador"; }, 30));
-		// Issue 14: the save carries its episode as the game's own saves do.
+		// The save carries its episode as the game's own saves do.
 		Assert.True(EngineHost.RunUntil(delegate { return !GameData.GetInstance().IsLoadGameLock(); }, 30));
 		Assert.Equal(0, GameData.GetMondayNumber());
 	}

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The event engine (jobs 10 and 15): events of Data/EventTests/events/evtest.xml run from zones, scene scripts,
+// The event engine: events of Data/EventTests/events/evtest.xml run from zones, scene scripts,
 // puppets, dialogue trees and the cinematics theater, as the game's own scripts join them.
 public class EventTests : EngineTest
 {
@@ -59,7 +59,7 @@ public class EventTests : EngineTest
 		return zone;
 	}
 
-	// Job 10 and issue 9: looking at a zone runs its event, whose scene script plays its clip; the clip's end calls
+	// Looking at a zone runs its event, whose scene script plays its clip; the clip's end calls
 	// the handler back, and the event goes on to its next action and ends.
 	[Fact]
 	public void AZoneEventRunsASceneScriptWhoseClipEndGoesOnToTheNextAction()
@@ -80,7 +80,7 @@ public class EventTests : EngineTest
 		Assert.True(GameData.IsSetVariable("LadronEnMostrador"));
 	}
 
-	// Issue 9: a puppet's script, played through the character manager, calls its end callback when its clip ends.
+	// A puppet's script, played through the character manager, calls its end callback when its clip ends.
 	[Fact]
 	public void APuppetScriptPlayedByNameCallsBackWhenItsClipEnds()
 	{
@@ -131,7 +131,7 @@ public class EventTests : EngineTest
 		Assert.True(GameData.IsSetVariable("ConversacionCancelada"));
 	}
 
-	// Job 10: an event opens a dialogue tree showing only its active options; a click on a row chooses that option,
+	// An event opens a dialogue tree showing only its active options; a click on a row chooses that option,
 	// whose own event runs, the event goes on, and the tree remembers the choice by its absolute index.
 	[Fact]
 	public void ADialogueTreeShowsItsActiveOptionsAndGoesOnWithTheOneClicked()
@@ -205,7 +205,7 @@ public class EventTests : EngineTest
 	// The verb menu's buttons stand in a column of 120 by 40 pixels, 16 pixels right of the click that opened it.
 	internal static Vector3 VerbButton(Vector3 click, int index) { return click + new Vector3(16 + 60, -20 - 40 * index, 0); }
 
-	// Issue 19: in classic mode a click on a zone opens the verb menu with a button for each verb it answers (LOOK,
+	// In classic mode a click on a zone opens the verb menu with a button for each verb it answers (LOOK,
 	// TALK). A click off the menu closes it and runs nothing; a verb runs that verb's event and the callback set by a
 	// scene gets the zone.
 	[Fact]
@@ -230,7 +230,7 @@ public class EventTests : EngineTest
 		Assert.False(InputManager.IsLocked(100));
 	}
 
-	// Issue 19: in casual mode a click acts at once, so a zone that takes no plain click opens the verb menu.
+	// In casual mode a click acts at once, so a zone that takes no plain click opens the verb menu.
 	[Fact]
 	public void InCasualModeAZoneWithOnlyVerbsOpensTheVerbMenu()
 	{
@@ -300,7 +300,7 @@ public class EventTests : EngineTest
 		Assert.True(EngineHost.RunUntil(() => GameData.IsSetVariable("FraseDicha"), 30));
 	}
 
-	// Issue 10: a zone destroyed with the scene it belonged to doesn't hide a live zone of the same id.
+	// A zone destroyed with the scene it belonged to doesn't hide a live zone of the same id.
 	[Fact]
 	public void GetZoneFindsTheLiveZoneAmongDestroyedOnes()
 	{
@@ -340,7 +340,7 @@ public class EventTests : EngineTest
 		new GameObject("GameManager").AddComponent<GameManager>();
 	}
 
-	// Issue 13: the level's start starts its theater, also after the theater of an earlier level is gone. Issue 10:
+	// The level's start starts its theater, also after the theater of an earlier level is gone, and
 	// a theater animation that ends as soon as it starts calls back the run that started it, not a later one.
 	[Fact]
 	public void TheaterCallsBackTheRunOfAnAnimationThatEndsAtOnce()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 8: the hints book reads the missions of the current week (the save's "Monday") from pistas_<language>.
+// The hints book reads the missions of the current week (the save's "Monday") from pistas_<language>.
 public class HintTests : EngineTest
 {
 	static void StartGame(int week)

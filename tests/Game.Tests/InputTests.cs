@@ -5,7 +5,7 @@ using LogData;
 using UnityEngine;
 using Xunit;
 
-// Job 14: the input layer (InputManager's stack and locks, the device managers, the temporary
+// The input layer (InputManager's stack and locks, the device managers, the temporary
 // swaps, the debug log) and the cursor's hover label.
 public class InputTests : EngineTest
 {
@@ -113,7 +113,7 @@ public class InputTests : EngineTest
 		Assert.Empty(EngineHost.Labels);
 	}
 
-	// Issue 14: a zone's aid marker is a copy of the aid gizmo prefab; it shows while the aid key is held, and only
+	// A zone's aid marker is a copy of the aid gizmo prefab; it shows while the aid key is held, and only
 	// while the menu's aid option is on.
 	[Fact]
 	public void TheAidKeyShowsTheZonesMarkerWhileHeldWithTheAidOptionOn()

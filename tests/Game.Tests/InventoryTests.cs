@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Job 9 and issue 10: items are carried by the event engine, combined and expanded in the open
+// Items are carried by the event engine, combined and expanded in the open
 // book through their inventory events, and an item is dropped on a zone through DropModeController.
 // The level is built as a scene would hold it (camera, player, HUD camera with the book, its frames
 // and its items) and run by GameManager, the level's game loop.
@@ -276,7 +276,7 @@ public class InventoryTests : EngineTest
 		Assert.Equal(3, FrameOf(kKey));
 	}
 
-	// Issue 19: a click on an item released on its own slot opens its verb menu (LOOK alone); looking says the item's
+	// A click on an item released on its own slot opens its verb menu (LOOK alone); looking says the item's
 	// look phrase. An event of the item that the book's events don't hold adds no verb.
 	[Fact]
 	public void LookingAtAnItemThroughItsVerbMenuSaysItsLookPhrase()
@@ -293,7 +293,7 @@ public class InventoryTests : EngineTest
 		Assert.True(EngineHost.RunUntil(delegate { return Array.IndexOf(EngineHost.Labels, "An old key.") >= 0; }, 10));
 	}
 
-	// Issue 19: a pickable answers USE whatever its events answer, so in classic mode its verb menu offers it, and
+	// A pickable answers USE whatever its events answer, so in classic mode its verb menu offers it, and
 	// using it picks the object up.
 	[Fact]
 	public void UsingAPickableThroughItsVerbMenuCarriesItsObject()
@@ -376,7 +376,7 @@ public class InventoryTests : EngineTest
 		EngineHost.Frame();
 	}
 
-	// Issue 13: a press on the hose runs its event, whose drop action starts the hose's drop mode; a
+	// A press on the hose runs its event, whose drop action starts the hose's drop mode; a
 	// release off every zone cancels the mode, which puts the hose back, and the event goes on.
 	[Fact]
 	public void APressOnTheHoseRunsItsDropModeAndTheEventGoesOnWhenItEnds()
@@ -393,7 +393,7 @@ public class InventoryTests : EngineTest
 		Assert.True(GameData.IsSetVariable("MangueraSoltada"));
 	}
 
-	// Issue 14: in the fourth week, the newspapers of the two weeks before, not yet collected, lie in the level as
+	// In the fourth week, the newspapers of the two weeks before, not yet collected, lie in the level as
 	// zones of their weeks, copies of the newspaper prefab.
 	[Fact]
 	public void TheNewspapersOfPastWeeksNotYetCollectedLieInTheLevel()
@@ -416,7 +416,7 @@ public class InventoryTests : EngineTest
 		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<NewspaperPickable>().Length);
 	}
 
-	// Issue 10: a release on an accepted zone selects it, and the drop script ends the mode; the same
+	// A release on an accepted zone selects it, and the drop script ends the mode; the same
 	// release no longer also cancels it (which ended the mode twice and put the hose back).
 	[Fact]
 	public void AHoseReleasedOnTheClockIsSelectedOnce()

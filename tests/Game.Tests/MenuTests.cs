@@ -127,8 +127,8 @@ static class MenuRig
 	}
 }
 
-// Job 3 (issue 7): the menu's options reach the configuration file and come back at the next start;
-// the in-game menu opens on its key over a game; the credits. Job 4: the menu's new game. Issue 14: the
+// The menu's options reach the configuration file and come back at the next start;
+// the in-game menu opens on its key over a game; the credits; the menu's new game. The
 // widgets are the menu prefab's.
 public class MenuTests : EngineTest
 {
@@ -158,7 +158,7 @@ public class MenuTests : EngineTest
 		MenuRig.Click(MenuRig.Widget<Transform>("options/Back"));
 		Assert.Equal("base", MenuController.GetPosition());
 		Assert.Contains("ScrollInventory=1", ConfigText());
-		// Issue 14: the control mode is kept under the key that the cursor and the menu read.
+		// The control mode is kept under the key that the cursor and the menu read.
 		Assert.Contains("CasualCursorActive=0", ConfigText());
 
 		MenuRig.Restart(mDataPath);
@@ -170,7 +170,7 @@ public class MenuTests : EngineTest
 		Assert.Equal(MenuRig.Widget<Transform>("options/Classic").position, MenuRig.Widget<Transform>("options/ControlMode").position);
 	}
 
-	// Issue 14: a new game over a running game carries nothing of it.
+	// A new game over a running game carries nothing of it.
 	[Fact]
 	public void NewGameGoesToTheFirstLevelAndOverARunningGameOnlyOnceConfirmed()
 	{
@@ -218,7 +218,7 @@ public class MenuTests : EngineTest
 		Assert.False(InputManager.IsLocked(int.MaxValue));
 	}
 
-	// Issue 14: once closed, the menu is gone; the key loads it again from its prefab.
+	// Once closed, the menu is gone; the key loads it again from its prefab.
 	[Fact]
 	public void TheInGameMenuOpensOnTheMenuKeyOverAGameAndTheSameKeyClosesIt()
 	{
@@ -243,7 +243,7 @@ public class MenuTests : EngineTest
 		}
 	}
 
-	// Issue 20: each time the in-game menu opens, the saves page and its page buttons start from the first page.
+	// Each time the in-game menu opens, the saves page and its page buttons start from the first page.
 	[Fact]
 	public void NextShowsTheSecondPageOfSavesEachTimeTheInGameMenuOpens()
 	{
@@ -268,7 +268,7 @@ public class MenuTests : EngineTest
 		}
 	}
 
-	// Issue 14: the credits roll over the menu, which takes no clicks until a click brings it back.
+	// The credits roll over the menu, which takes no clicks until a click brings it back.
 	[Fact]
 	public void TheCreditsRollOverTheMenuUntilAClick()
 	{

@@ -3,8 +3,8 @@ using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
-// Job 5 (issue 7): games saved from a slot of the menu over a game are listed, load back, are erased;
-// job 6: a save of episode 3 or later loads only through the episode store. The menu is the prefab's.
+// Games saved from a slot of the menu over a game are listed, load back, are erased;
+// a save of episode 3 or later loads only through the episode store. The menu is the prefab's.
 public class SaveGameTests : EngineTest
 {
 	SavedGameButton mSlot, mSecondSlot;
@@ -154,7 +154,7 @@ public class SaveGameTests : EngineTest
 		Assert.Equal(MenuRig.kShopLevel, Application.loadedLevelName);
 		Assert.True(Object.FindObjectOfType<Canvas>().enabled);
 
-		// Issue 14: the store's way back leaves the menu scene's own menu only, which answers the clicks.
+		// The store's way back leaves the menu scene's own menu only, which answers the clicks.
 		Object.FindObjectOfType<Soomla.Store.Example.GeneralEpisodeStoreGUI>().BackToMenu();
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MenuController.kMenuLevel, 10));
 		EngineHost.Frame();

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Job 12: music and effects at the configured volumes, music events, effect fades and voice sections.
+// Music and effects at the configured volumes, music events, effect fades and voice sections.
 public class SoundTests : EngineTest
 {
 	readonly string mGameResources = EngineHost.ResourcesPath;

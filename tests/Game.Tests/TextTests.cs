@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 7: phrases, menu texts and the language list, read from the game's data in Resources/.
+// Phrases, menu texts and the language list, read from the game's data in Resources/.
 public class TextTests : EngineTest
 {
 	[Fact]

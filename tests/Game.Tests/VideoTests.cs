@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 13: there are no video files here, and a video that can't play hands on to what follows it.
+// There are no video files here, and a video that can't play hands on to what follows it.
 public class VideoTests : EngineTest
 {
 	internal static SecondaryCamera NewSecondaryCamera()

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Job 11 and issue 6: the player walks where the floor is clicked, around the level's forbidden
+// The player walks where the floor is clicked, around the level's forbidden
 // areas, and a click on an NPC runs his talk event; the camera follows. The level is built as a
 // scene would hold it and run by GameManager, the level's game loop.
 public class WalkTests : EngineTest
@@ -154,7 +154,7 @@ public class WalkTests : EngineTest
 		Assert.True(body.transform.localScale.x < 0f, "the player faces Ned, on his left");
 		Assert.True(EngineHost.RunUntil(delegate { return !mPlayer.IsInTalkMode() && walking.enabled; }, 10));
 
-		// Issue 13: the scene script leaves the player as a puppet and calls back twice, as the player's clip and
+		// The scene script leaves the player as a puppet and calls back twice, as the player's clip and
 		// Ned's own end; the event's switch back to walking runs once.
 		bool ended = false;
 		Assert.True(Persistence.GetEvent(101).ExecuteActions(IEvent.EventMode.NORMAL, delegate(bool c) { ended = true; }));
@@ -222,7 +222,7 @@ public class WalkTests : EngineTest
 		Assert.Equal(2000f - camera.orthographicSize * camera.aspect, camera.transform.position.x, 2);
 	}
 
-	// Issue 13: the zooming camera's startup reads the player, whom the level's start sets up first; he then walks.
+	// The zooming camera's startup reads the player, whom the level's start sets up first; he then walks.
 	[Fact]
 	public void TheZoomingCameraStartsAfterThePlayerWhoThenWalks()
 	{
@@ -234,7 +234,7 @@ public class WalkTests : EngineTest
 		Assert.True(WalkUntil(delegate { return At(target); }));
 	}
 
-	// Issue 10: a random idle pose can be the last of the NPC's list (the int Range excludes its maximum).
+	// A random idle pose can be the last of the NPC's list (the int Range excludes its maximum).
 	[Fact]
 	public void AnNPCsRandomIdleCanPlayTheLastPose()
 	{
