@@ -167,15 +167,15 @@ public class CallejonBarIntroScript : MonoBehaviour
 		Cursor.SetInstanceStatus(status: false);
 		CharacterController2D.sInstance.SetStatus(status: false);
 		InputManager.Lock(1);
-		((Component)mMattBrocha).gameObject.SetActive(value: false);
-		((Component)mMattGiro).GetComponent<Renderer>().enabled = false;
+		mMattBrocha.gameObject.SetActive(value: false);
+		mMattGiro.GetComponent<Renderer>().enabled = false;
 		mMattTalk.mBodyParts.mPupilControl.NewSpeaker(mRandalEyes);
-		Vector3 position = ((Component)mMattTalk).transform.position;
+		Vector3 position = mMattTalk.transform.position;
 		mvMattTalkZPosition = position.z;
 		// Pushes Matt's talking puppet far back on z so it stays out of view; the original z is
 		// kept so MattGiroCoroutine can restore it.
 		position.z = 3000f;
-		((Component)mMattTalk).transform.position = position;
+		mMattTalk.transform.position = position;
 		yield return new WaitForSeconds(1f);
 		yield return StartCoroutine("PlayRandal", -104101);
 		yield return new WaitForSeconds(0.5f);
@@ -184,8 +184,8 @@ public class CallejonBarIntroScript : MonoBehaviour
 
 	public void MattLevantarse(MessageInfo.MessageParameters parameters)
 	{
-		((Component)mMattVomit).gameObject.SetActive(value: false);
-		((Component)mMattGiro).GetComponent<Renderer>().enabled = true;
+		mMattVomit.gameObject.SetActive(value: false);
+		mMattGiro.GetComponent<Renderer>().enabled = true;
 		// The delegate is cleared again in GiroEndCallback so it fires only once for this clip.
 		mMattGiro.animationCompleteDelegate = GiroEndCallback;
 		mMattGiro.Play("Giro");
@@ -200,10 +200,10 @@ public class CallejonBarIntroScript : MonoBehaviour
 
 	private IEnumerator MattGiroCoroutine()
 	{
-		((Component)mMattGiro).gameObject.SetActive(value: false);
-		Vector3 position = ((Component)mMattTalk).transform.position;
+		mMattGiro.gameObject.SetActive(value: false);
+		Vector3 position = mMattTalk.transform.position;
 		position.z = mvMattTalkZPosition;
-		((Component)mMattTalk).transform.position = position;
+		mMattTalk.transform.position = position;
 		yield return null;
 		CinematicInterface.PlayParameters parameters = default(CinematicInterface.PlayParameters);
 		parameters.text = "A";
@@ -275,17 +275,17 @@ public class CallejonBarIntroScript : MonoBehaviour
 
 	private IEnumerator MattStartWalkCoroutine()
 	{
-		((Component)mMattTalk).transform.position = new Vector3(-1500f, -550f, 2000f);
-		((Component)mMattBrocha).gameObject.SetActive(value: true);
+		mMattTalk.transform.position = new Vector3(-1500f, -550f, 2000f);
+		mMattBrocha.gameObject.SetActive(value: true);
 		float seconds = mMattBrocha.Move(null);
-		((Component)mMattBrocha).GetComponent<tk2dAnimatedSprite>().Play();
+		mMattBrocha.GetComponent<tk2dAnimatedSprite>().Play();
 		mMattCarteraBrocha.Play();
 		SoundReference.Play("pasosMatt", null);
 		// The wallet drop starts at 76% of the walk duration, e.g. at 3.8 s of a 5 s move.
 		yield return new WaitForSeconds(seconds * 0.76f);
 		mMattCarteraBrocha.animationCompleteDelegate = CarteraCaeCallback;
 		mMattCarteraBrocha.Play("CarteraCae");
-		((Component)mMattCarteraBrocha).transform.parent = null;
+		mMattCarteraBrocha.transform.parent = null;
 	}
 
 	public void CarteraCaeCallback(tk2dAnimatedSprite sprite, int id)
@@ -311,8 +311,8 @@ public class CallejonBarIntroScript : MonoBehaviour
 
 	private void AlterWalletZones()
 	{
-		((Component)mMattBrocha).gameObject.SetActive(value: false);
-		((Component)mMattCarteraBrocha).gameObject.SetActive(value: false);
+		mMattBrocha.gameObject.SetActive(value: false);
+		mMattCarteraBrocha.gameObject.SetActive(value: false);
 		IZonesManager.SetZoneVisibility("cartera_matt_intro_suelo", visibility: true);
 		IZonesManager.SetZoneStatus("cartera_matt_intro_suelo", status: true);
 	}
@@ -324,18 +324,18 @@ public class CallejonBarIntroScript : MonoBehaviour
 		{
 			mMattCarteraCae.animationCompleteDelegate = null;
 		}
-		((Component)mMattPuerta).gameObject.SetActive(value: true);
-		((Component)mMattPuerta).GetComponent<tk2dAnimatedSprite>().Play();
-		((Component)mMattPuerta).GetComponent<tk2dAnimatedSprite>().animationCompleteDelegate = MattDesaparece;
-		((Component)mRandalNPC).transform.position = ((Component)mRandalNPC).transform.position + new Vector3(0f, 0f, 1000f);
-		((Component)mRandalMira).gameObject.SetActive(value: true);
+		mMattPuerta.gameObject.SetActive(value: true);
+		mMattPuerta.GetComponent<tk2dAnimatedSprite>().Play();
+		mMattPuerta.GetComponent<tk2dAnimatedSprite>().animationCompleteDelegate = MattDesaparece;
+		mRandalNPC.transform.position = mRandalNPC.transform.position + new Vector3(0f, 0f, 1000f);
+		mRandalMira.gameObject.SetActive(value: true);
 		mRandalMira.Play();
 		StartCoroutine("CarteraSueloCallbackCt");
 	}
 
 	public void MattDesaparece(tk2dAnimatedSprite sprite, int id)
 	{
-		((Component)mMattPuerta).gameObject.SetActive(value: false);
+		mMattPuerta.gameObject.SetActive(value: false);
 	}
 
 	private IEnumerator CarteraSueloCallbackCt()
@@ -343,7 +343,7 @@ public class CallejonBarIntroScript : MonoBehaviour
 		yield return StartCoroutine("PlayRandalNoSkip", -104145);
 		if (mMattCarteraCae != null)
 		{
-			((Component)mMattCarteraCae).gameObject.SetActive(value: false);
+			mMattCarteraCae.gameObject.SetActive(value: false);
 		}
 		StartCoroutine("AlterRandalMiraZonesCoroutine");
 		VideoPlayer.PlayVideo("RobaCartera", CarteraDCallback, 0f, true);
@@ -360,9 +360,9 @@ public class CallejonBarIntroScript : MonoBehaviour
 
 	private void AlterRandalMiraZones()
 	{
-		((Component)mRandalMira).gameObject.SetActive(value: false);
-		((Component)mRandalMiraArriba).gameObject.SetActive(value: true);
-		((Component)mMattPuerta).gameObject.SetActive(value: false);
+		mRandalMira.gameObject.SetActive(value: false);
+		mRandalMiraArriba.gameObject.SetActive(value: true);
+		mMattPuerta.gameObject.SetActive(value: false);
 		IZonesManager.SetZoneVisibility("cartera_matt_intro_suelo", visibility: false);
 		IZonesManager.SetZoneStatus("cartera_matt_intro_suelo", status: false);
 	}
@@ -390,7 +390,7 @@ public class CallejonBarIntroScript : MonoBehaviour
 		yield return new WaitForSeconds(2f);
 		SoundReference.Play("burroA", null);
 		yield return new WaitForSeconds(3.5f);
-		((Component)mMattTalk).transform.position = new Vector3(-1500f, -1550f, 2000f);
+		mMattTalk.transform.position = new Vector3(-1500f, -1550f, 2000f);
 		yield return new WaitForSeconds(mMattTalk.Talk(-104146, null));
 		yield return new WaitForSeconds(mMattTalk.Talk(-104147, null));
 		yield return new WaitForSeconds(mSally.Talk(-104148, null));

@@ -95,7 +95,7 @@ public class CallejonCinematics : MonoBehaviour
 			{
 				mvSustoExecuted = true;
 				CharacterController2D.GetCharacter().SetVisiblity(show: false);
-				((Component)mRandalSusto).GetComponent<Renderer>().enabled = true;
+				mRandalSusto.GetComponent<Renderer>().enabled = true;
 				mRandalSusto.animationCompleteDelegate = SustoComplete;
 				SoundReference.Play("Randal susto");
 				mRandalSusto.Play();
@@ -115,7 +115,7 @@ public class CallejonCinematics : MonoBehaviour
 	public void SustoComplete(tk2dAnimatedSprite sprite, int id)
 	{
 		CharacterController2D.GetCharacter().SetVisiblity(show: true);
-		((Component)mRandalSusto).GetComponent<Renderer>().enabled = false;
+		mRandalSusto.GetComponent<Renderer>().enabled = false;
 		mvSustoAnimComplete = true;
 	}
 
@@ -124,8 +124,8 @@ public class CallejonCinematics : MonoBehaviour
 		mvCallback = parameters.mCallback;
 		IZonesManager.SetZoneVisibility("Rod_7", visibility: false);
 		IZonesManager.SetZoneStatus("Rod_7", status: false);
-		((Component)mRodSprite).gameObject.SetActive(value: true);
-		((Component)mRodSprite).GetComponent<Renderer>().enabled = true;
+		mRodSprite.gameObject.SetActive(value: true);
+		mRodSprite.GetComponent<Renderer>().enabled = true;
 		mRodSprite.animationCompleteDelegate = BigoteEnd;
 		mRodSprite.animationEventDelegate = BigoteEvent;
 		mRodSprite.Play();
@@ -171,8 +171,8 @@ public class CallejonCinematics : MonoBehaviour
 	{
 		IZonesManager.SetZoneVisibility("Rod_7", visibility: true);
 		IZonesManager.SetZoneStatus("Rod_7", status: true);
-		((Component)mRodSprite).GetComponent<Renderer>().enabled = false;
-		((Component)mRodSprite).gameObject.SetActive(value: false);
+		mRodSprite.GetComponent<Renderer>().enabled = false;
+		mRodSprite.gameObject.SetActive(value: false);
 		if (mvExecutionControl)
 		{
 			mvCallback();
@@ -187,8 +187,8 @@ public class CallejonCinematics : MonoBehaviour
 	{
 		mvCallback = parameters.mCallback;
 		CharacterController2D.GetCharacter().SetRendererStatus(status: false);
-		((Component)mRandalCaeSprite).gameObject.SetActive(value: true);
-		((Component)mRandalCaeSprite).GetComponent<Renderer>().enabled = true;
+		mRandalCaeSprite.gameObject.SetActive(value: true);
+		mRandalCaeSprite.GetComponent<Renderer>().enabled = true;
 		mRandalCaeSprite.animationEventDelegate = RandalCaidoEvent;
 		mRandalCaeSprite.animationCompleteDelegate = RandalCaido;
 		mRandalCaeSprite.Play();
@@ -206,8 +206,8 @@ public class CallejonCinematics : MonoBehaviour
 	public void RandalCaido(tk2dAnimatedSprite sprite, int id)
 	{
 		CharacterController2D.GetCharacter().SetRendererStatus(status: true);
-		((Component)mRandalCaeSprite).GetComponent<Renderer>().enabled = false;
-		((Component)mRandalCaeSprite).gameObject.SetActive(value: false);
+		mRandalCaeSprite.GetComponent<Renderer>().enabled = false;
+		mRandalCaeSprite.gameObject.SetActive(value: false);
 		mvCallback();
 	}
 }

@@ -214,7 +214,7 @@ public class EscenaCorchazo : MonoBehaviour
 		this.mRandalP1.SetVisibility(true);
 		// The scripted dialogue for this step begins only after Randal's intro animation, once the
 		// character that replaces the sprite is visible.
-		Persistence.GetEvent(80166301).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.FinishedEvent0), (InteractiveZone)null);
+		Persistence.GetEvent(80166301).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.FinishedEvent0), null);
 	}
 
 	public void ApuntaARandal0(MessageInfo.MessageParameters parameters)
@@ -271,7 +271,7 @@ public class EscenaCorchazo : MonoBehaviour
 	public void FinishedEvent0(bool cancelled)
 	{
 		this.mvGlobalCallback();
-		Persistence.GetEvent(80166401).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.FinishedEvent1), (InteractiveZone)null);
+		Persistence.GetEvent(80166401).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.FinishedEvent1), null);
 	}
 
 	private void FinishedEvent1(bool cancelled)

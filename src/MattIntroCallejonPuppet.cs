@@ -34,11 +34,11 @@ public class MattIntroCallejonPuppet : CustomCinematicAnimation
 		}
 		else if (parameters.vector1.z == 1f)
 		{
-			((Component)mBodyParts.mBody).GetComponent<tk2dAnimatedSprite>().Play(mBodyAnim);
+			mBodyParts.mBody.GetComponent<tk2dAnimatedSprite>().Play(mBodyAnim);
 		}
 		else if (parameters.vector1.z == 2f)
 		{
-			((Component)mBodyParts.mBody).GetComponent<tk2dAnimatedSprite>().Play(mBodyAnim + "Inv");
+			mBodyParts.mBody.GetComponent<tk2dAnimatedSprite>().Play(mBodyAnim + "Inv");
 		}
 		if (mParameters.vector2.x != 0f)
 		{
@@ -51,14 +51,14 @@ public class MattIntroCallejonPuppet : CustomCinematicAnimation
 		// equals 1.
 		if (mParameters.vector1.y != 0f)
 		{
-			PlayKeyframes(mKeyframeData, ((Component)mBodyParts.mArmsControl).GetComponent<tk2dAnimatedSprite>(), mParameters.vector1.y != 1f);
+			PlayKeyframes(mKeyframeData, mBodyParts.mArmsControl.GetComponent<tk2dAnimatedSprite>(), mParameters.vector1.y != 1f);
 		}
 	}
 
 	private IEnumerator DelayedPlay()
 	{
 		yield return new WaitForSeconds(0.16666667f);
-		((Component)mBodyParts.mBody).GetComponent<tk2dAnimatedSprite>().Play(mBodyAnim + "Inv");
+		mBodyParts.mBody.GetComponent<tk2dAnimatedSprite>().Play(mBodyAnim + "Inv");
 	}
 
 	public void AnimationEventDelegate(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int clipId)
@@ -66,7 +66,7 @@ public class MattIntroCallejonPuppet : CustomCinematicAnimation
 		// A frame with eventInt 1 starts the keyframes, with eventFloat 1 as the flag.
 		if (frame.eventInt == 1)
 		{
-			PlayKeyframes(mKeyframeData, ((Component)mBodyParts.mArmsControl).GetComponent<tk2dAnimatedSprite>(), frame.eventFloat == 1f);
+			PlayKeyframes(mKeyframeData, mBodyParts.mArmsControl.GetComponent<tk2dAnimatedSprite>(), frame.eventFloat == 1f);
 		}
 	}
 
