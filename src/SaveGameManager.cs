@@ -555,11 +555,11 @@ public class SaveGameManager
             Texture2D fileTexture = new Texture2D(1, 1, TextureFormat.ETC_RGB4, false);
             fileTexture.hideFlags = HideFlags.HideAndDontSave;
             fileTexture.LoadImage(fileData);
-            // Images wider or taller than 128 are scaled down to 128x128; Resize alone does not
-            // scale the pixels.
-            if (fileTexture.width > 128 || fileTexture.height > 128)
+            // Images wider or taller than a thumbnail are scaled down to the thumbnail's square;
+            // Resize alone does not scale the pixels.
+            if (fileTexture.width > SaveGameWriter.kScreenshotHeight || fileTexture.height > SaveGameWriter.kScreenshotHeight)
             {
-                TextureScale.Bilinear(fileTexture, 128, 128);
+                TextureScale.Bilinear(fileTexture, SaveGameWriter.kScreenshotHeight, SaveGameWriter.kScreenshotHeight);
             }
             textureList.Add(fileTexture);
         }
