@@ -265,8 +265,11 @@ public class InventoryObject {
             return mask;
 
         for (int i = 0; i < mEventsID.Length; i++)
-            if (Persistence.GetInventoryEvent(mEventsID[i]) != null)
-                mask |= Persistence.GetInventoryEvent(mEventsID[i]).GetActionsMask(-1);
+        {
+            IEvent evt = Persistence.GetInventoryEvent(mEventsID[i]);
+            if (evt != null)
+                mask |= evt.GetActionsMask(-1);
+        }
 
         return mask;
     }
