@@ -222,6 +222,14 @@ public class TaquilleraHablar : LevelChangeListener
         GetComponent<Renderer>().enabled = false;
         mSprite.animationEventDelegate = null;
         GameData.UnsetVariable(mLockThrowPapers);
+        CallBackCaller();
+    }
+
+    /// <summary>
+    /// Hands control back to the event that started PlayTaquillera, once.
+    /// </summary>
+    void CallBackCaller ()
+    {
         if ( mvCallback != null )
         {
             MultiplexedAnimation.Callback callback = mvCallback;
@@ -266,12 +274,7 @@ public class TaquilleraHablar : LevelChangeListener
         // locked in this file.
         GameData.SetVariable(mBettyPuzzleSolved);
         InputManager.FreeLock();
-        if ( mvCallback != null )
-        {
-            MultiplexedAnimation.Callback callback = mvCallback;
-            mvCallback = null;
-            callback();
-        }
+        CallBackCaller();
 
         while ( mSprite.Playing )
         {
