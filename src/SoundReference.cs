@@ -52,6 +52,11 @@ public class SoundReference : MonoBehaviour
 		/// first.
 		/// </summary>
 		public AudioCallback mCallback = null;
+		/// <summary>
+		/// Counts the plays and stops, so the timing coroutines of an earlier play see that they
+		/// are out of date and end.
+		/// </summary>
+		[NonSerialized] public int mPlayNumber = 0;
 	}
 
 	public struct CallbackCoroutineParams
@@ -328,6 +333,7 @@ public class SoundReference : MonoBehaviour
 		// Restarting at zero keeps a replayed clip from resuming mid-way.
 		soundConfig.mAudioSource.time	 	= 0.0f;
 		soundConfig.mCallback				= callback;
+		soundConfig.mPlayNumber++;
 
 		if (soundConfig.mStartDelay > 0.0f)
 		{
@@ -344,7 +350,9 @@ public class SoundReference : MonoBehaviour
 	/// </summary>
 	private IEnumerator StartDelay( SoundConfigs soundConfig )
 	{
+		int play = soundConfig.mPlayNumber;
 		yield return new WaitForSeconds(soundConfig.mStartDelay);
+		if (play != soundConfig.mPlayNumber) yield break;
 
 		StartCoroutine("FadeIn", soundConfig);
 	}
@@ -364,12 +372,14 @@ public class SoundReference : MonoBehaviour
 		// gives 0.3 per second.
 		float speed = soundConfig.Volume / soundConfig.mFadeIn;
 		soundConfig.mAudioSource.volume = 0f;
+		int play = soundConfig.mPlayNumber;
 		
 		while (soundConfig.mAudioSource.volume < Mathf.Min(1f, soundConfig.Volume))
 		{
 			soundConfig.mAudioSource.volume += speed * Time.deltaTime;
 
 			yield return null;
+			if (play != soundConfig.mPlayNumber) yield break;
 		}
 
 		soundConfig.mAudioSource.volume = soundConfig.Volume;
@@ -397,11 +407,13 @@ public class SoundReference : MonoBehaviour
 			
 		// Waits so that the fade-out ends at mLength (or the clip length); e.g. length 5, fade-in
 		// 1, fade-out 1 waits 3 seconds.
+		int play = soundConfig.mPlayNumber;
 		if (soundConfig.mLength > 0)
 		{
 			yield return new WaitForSeconds(soundConfig.mLength - 
 			                                (soundConfig.mFadeIn +
 			                                 soundConfig.mFadeOut));
+			if (play != soundConfig.mPlayNumber) yield break;
 
 			StartCoroutine("FadeOut", soundConfig);
 
@@ -411,6 +423,7 @@ public class SoundReference : MonoBehaviour
 		yield return new WaitForSeconds(soundConfig.mClip.length - 
 		                                (soundConfig.mFadeIn + 
 		                                 soundConfig.mFadeOut));
+		if (play != soundConfig.mPlayNumber) yield break;
 
 		StartCoroutine("FadeOut", soundConfig);
 	}
@@ -428,12 +441,14 @@ public class SoundReference : MonoBehaviour
 		// Speed comes from the current volume so the fade always takes mFadeOut seconds whatever
 		// level it starts from.
 		float speed = soundConfig.mAudioSource.volume / soundConfig.mFadeOut;
+		int play = soundConfig.mPlayNumber;
 
 		while (soundConfig.mAudioSource.volume > 0f)
 		{
 			soundConfig.mAudioSource.volume -= speed * Time.deltaTime;
 
 			yield return null;
+			if (play != soundConfig.mPlayNumber) yield break;
 		}
 
 		soundConfig.mAudioSource.volume = 0f;
@@ -457,6 +472,7 @@ public class SoundReference : MonoBehaviour
 		SoundConfigs soundConfig = _GetConfig( code );
 		if( soundConfig == null || soundConfig.mAudioSource == null )
 			return;
+		soundConfig.mPlayNumber++;
 		soundConfig.mAudioSource.Stop();
 	}
 	

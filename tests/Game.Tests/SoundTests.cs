@@ -109,6 +109,36 @@ public class SoundTests : EngineTest
 	}
 
 	[Fact]
+	public void AnEffectPlayedAgainOrStoppedIsTimedOnlyByItsLastPlay()
+	{
+		AudioSource knock = NewEffect("knock", 2f, 0f, 0f);
+		int first = 0, second = 0, stopped = 0;
+		SoundReference.Play("knock", delegate { first++; });
+		EngineHost.RunSeconds(1f);
+		SoundReference.Play("knock", delegate { second++; });
+		EngineHost.RunSeconds(1.5f);
+		Assert.True(knock.isPlaying);
+		Assert.Equal(0, first + second);
+		Assert.True(EngineHost.RunUntil(() => second == 1, 60));
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(0, first);
+		Assert.Equal(1, second);
+
+		SoundReference.Play("knock", delegate { stopped++; });
+		SoundReference.Stop("knock");
+		EngineHost.RunSeconds(3f);
+		Assert.Equal(0, stopped);
+
+		// Stopped while it waits on its start delay, it never starts.
+		SoundReference.GetConfig("knock").mStartDelay = 1f;
+		SoundReference.Play("knock");
+		EngineHost.RunSeconds(0.5f);
+		SoundReference.Stop("knock");
+		EngineHost.RunSeconds(1f);
+		Assert.False(knock.isPlaying);
+	}
+
+	[Fact]
 	public void AVoicesSectionComesFromTheIndexOfTheCurrentAudioLanguage()
 	{
 		// The languages are the game's; the merged voice files' indexes are test data.
