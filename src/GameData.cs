@@ -276,8 +276,9 @@ public class GameData : MonoBehaviour
 		Portal.sLastUsedPortal = null;
 		SoundSystem.sInstance.LevelChanged();
 
-		// Callback ids restart from 0 for every level, so ids handed out before the change no
-		// longer refer to anything.
+		// Callback ids restart from 0 for every level, so the callbacks still pending from before
+		// the change are stopped with their ids.
+		StopCoroutine("DelayedCallbackExecution");
 		RestartCallbacks();
 
 		ActionManager.SetSkipLockStatus(0, false);

@@ -218,6 +218,26 @@ public class MenuTests : EngineTest
 		Assert.False(InputManager.IsLocked(int.MaxValue));
 	}
 
+	// Delayed callbacks belong to their level: one still pending at a change never runs, and one
+	// added in the new level can be cancelled.
+	[Fact]
+	public void ALevelChangeStopsThePendingDelayedCallbacks()
+	{
+		MenuRig.Register(mDataPath);
+		MenuRig.OpenMenu();
+		MenuRig.StartNewGame();
+		bool old = false, fresh = false;
+		GameData.AddDelayedCallback(delegate { old = true; }, 3f);
+		GameData.ChangeLevel(MenuRig.kGameLevel, false, null, 0f, new Vector2(0.5f, 0f));
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MenuRig.kGameLevel, 300));
+		int id = GameData.AddDelayedCallback(delegate { fresh = true; }, 10f);
+		EngineHost.RunSeconds(5f);
+		GameData.RemoveDelayedCallback(id);
+		EngineHost.RunSeconds(10f);
+		Assert.False(old);
+		Assert.False(fresh);
+	}
+
 	// Once closed, the menu is gone; the key loads it again from its prefab.
 	[Fact]
 	public void TheInGameMenuOpensOnTheMenuKeyOverAGameAndTheSameKeyClosesIt()
