@@ -196,11 +196,10 @@ public class Inventory : MonoBehaviour {
 		mvMinRect = new Rect(lMinPos.x, lMinPos.y, Mathf.Abs(lMaxPos.x - lMinPos.x), Mathf.Abs(lMaxPos.y - lMinPos.y));
 		mvMaxRect = new Rect(lMinPos.x, lMinPos.y, Mathf.Abs(lMaxPos.x - lMinPos.x), Mathf.Abs(lMaxPos.y - lMinPos.y));
 		
-		// Hover strip along the bottom-left of the screen; the percentage field is multiplied
-		// straight into the screen height, so 5 means five screen heights unless it is set below
-		// 1.
+		// Hover strip along the bottom-left of the screen, as high as the percentage field says of
+		// the screen height.
 		mvInventoryShowArea = new Rect(0, 0,
-									   Screen.width * 0.5f, mInventoryShowAreaSizeInPercentage * Screen.height);
+									   Screen.width * 0.5f, mInventoryShowAreaSizeInPercentage * 0.01f * Screen.height);
 		if (Mathf.Abs(mCamera.aspect - 1.7777778f) > 0.01f)
 		{
 			// On non-16:9 screens the strip grows by half the height difference against 16:9,

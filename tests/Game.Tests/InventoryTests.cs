@@ -236,6 +236,24 @@ public class InventoryTests : EngineTest
 		EngineHost.Frame();
 	}
 
+	// The hover strip is the bottom five percent of the screen's left half.
+	[Fact]
+	public void TheClosedBooksIconStaysOnScreenOnlyWithThePointerOnTheBottomStrip()
+	{
+		StartLevel(Frames(), null);
+		float[] pointerHeights = { 360f, 20f };
+		float[] iconHeights = { -450f, -300f };
+		for (int i = 0; i < pointerHeights.Length; i++)
+		{
+			OpenBook();
+			EngineHost.SetMousePosition(new Vector3(20f, pointerHeights[i], 0f));
+			EngineHost.KeyPress(KeyCode.I);
+			Assert.True(EngineHost.RunUntil(() => !Inventory.IsOpen(), 200));
+			EngineHost.RunSeconds(2f);
+			Assert.Equal(iconHeights[i], mInventory.transform.position.y, 1);
+		}
+	}
+
 	[Fact]
 	public void AnItemPickedUpByAnEventCombinesWithAnotherInTheBook()
 	{
