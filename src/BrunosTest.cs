@@ -28,6 +28,8 @@ public class BrunosTest : MonoBehaviour
 	private bool mvLuckTestVariableValue = false;
 	
 	private MultiplexedAnimation.Callback mvCallback = null;
+	// The hand-overs end when both Bruno's clip and RotateRandal have ended; the last one calls back.
+	private int mvPendingEnds = 0;
 
 	public void RunCheckBrunoTests(MessageInfo.MessageParameters parameters)
 	{
@@ -80,6 +82,7 @@ public class BrunosTest : MonoBehaviour
     public void RunRandalGivesMeasureTapeToBruno( MessageInfo.MessageParameters parameters )
     {
     	mvCallback = parameters.mCallback;
+    	mvPendingEnds = 2;
     	
     	CharacterController2D.GetCharacter().FastPuppetSwitch(false, IEvent.EventMode.NORMAL, null);
 	    // The player's renderer is hidden because the combined sprite draws the player in the
@@ -98,7 +101,7 @@ public class BrunosTest : MonoBehaviour
 	public void RandalGivesMeasureTapeToBrunoAnimationEventCallback( tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int id )
 	{
 		// The "brunoMetro" frame event starts Bruno's own receiving animation, so two sprites play
-		// at once. Both end callbacks invoke mvCallback, so the caller is notified twice.
+		// at once.
 		if( frame.eventInfo.Equals( "brunoMetro" ) )
 		{
 			BrunoReceivesMeasureTape();
@@ -142,12 +145,14 @@ public class BrunosTest : MonoBehaviour
     	mBrunoNPC.SetStatus( true );
         mBrunoNPC.SetVisibility( true );
         
-    	mvCallback();
+    	if( --mvPendingEnds == 0 )
+    		mvCallback();
     }
     
 	public void RunRandalGivesLuckSoupToBruno( MessageInfo.MessageParameters parameters )
     {
     	mvCallback = parameters.mCallback;
+    	mvPendingEnds = 2;
     	
     	CharacterController2D.GetCharacter().FastPuppetSwitch(false, IEvent.EventMode.NORMAL, null);
 		CharacterController2D.GetCharacter().SetRendererStatus(false);
@@ -220,7 +225,8 @@ public class BrunosTest : MonoBehaviour
     	mBrunoNPC.SetStatus( true );
         mBrunoNPC.SetVisibility( true );
         
-    	mvCallback();
+    	if( --mvPendingEnds == 0 )
+    		mvCallback();
     }
     
 	private IEnumerator RotateRandal()
@@ -233,7 +239,8 @@ public class BrunosTest : MonoBehaviour
 
 		CharacterController2D.GetCharacter().FastPuppetSwitch( true, IEvent.EventMode.NORMAL, null );
         
-		mvCallback();
+		if( --mvPendingEnds == 0 )
+			mvCallback();
 	}
     
     public void VideoRocky( MessageInfo.MessageParameters parameters )

@@ -122,6 +122,54 @@ public class EventTests : EngineTest
 		Assert.True(GameData.IsSetVariable("PlacaGuardada"));
 	}
 
+	// Randal hands Bruno the tape, then the soup: Bruno's clip starts at a frame of Randal's, and each
+	// hand-over calls back once, when both clips have ended.
+	[Fact]
+	public void BrunosHandOversCallBackOnceWhenBothClipsHaveEnded()
+	{
+		GameObject player = new GameObject("Randal");
+		CharacterController2D randal = player.AddComponent<CharacterController2D>();
+		randal.mAnimatedSprite = Sprite("RandalWalk", "Idle", 1);
+		randal.mAnimatedSprite.transform.parent = player.transform;
+		randal.mAnimatedSprite.gameObject.AddComponent<MeshRenderer>();
+		GameObject cinematic = new GameObject("RandalCinematic");
+		cinematic.transform.parent = player.transform;
+		cinematic.AddComponent<tk2dAnimatedSprite>();
+		cinematic.AddComponent<MeshRenderer>();
+		randal.mCinematicControl = cinematic.AddComponent<CharacterCinematicControl>();
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		new GameObject("GameManager").AddComponent<GameManager>();
+		EngineHost.Frame();
+
+		BrunosTest bruno = new GameObject("BrunosTest").AddComponent<BrunosTest>();
+		bruno.mBrunoNPC = Zone("Bruno");
+		bruno.mRandalGivesMeasureTapeAnimationName = "Metro";
+		bruno.mRandalGivesLuckPotionAnimationName = "Sopa";
+		bruno.mBrunoReceivesMeasureTapeAnimationName = "RecibeMetro";
+		bruno.mBrunoReceivesLuckSoupAnimationName = "RecibeSopa";
+		bruno.mBrunoRandalAnimatedSprite = Sprite("BrunoRandal", "Metro", 4);
+		bruno.mBrunoAnimatedSprite = Sprite("Bruno", "RecibeMetro", 6);
+		foreach (tk2dAnimatedSprite sprite in new[] { bruno.mBrunoRandalAnimatedSprite, bruno.mBrunoAnimatedSprite })
+		{
+			sprite.gameObject.AddComponent<MeshRenderer>();
+			tk2dSpriteAnimationClip clip = sprite.anim.clips[0];
+			sprite.anim.clips = new[] { clip, new tk2dSpriteAnimationClip { name = clip.name.Replace("Metro", "Sopa"), fps = clip.fps, frames = clip.frames, wrapMode = clip.wrapMode } };
+		}
+		bruno.mBrunoRandalAnimatedSprite.anim.clips[0].frames[1].eventInfo = "brunoMetro";
+		bruno.mBrunoRandalAnimatedSprite.anim.clips[1].frames = new[] { new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame { eventInfo = "brunoBrebaje" }, new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame() };
+
+		int calls = 0;
+		MessageInfo.MessageParameters parameters = new MessageInfo.MessageParameters(null, delegate { calls++; });
+		bruno.RunRandalGivesMeasureTapeToBruno(parameters);
+		EngineHost.RunSeconds(2f);
+		Assert.Equal(1, calls);
+		bruno.RunRandalGivesLuckSoupToBruno(parameters);
+		EngineHost.RunSeconds(2f);
+		Assert.Equal(2, calls);
+	}
+
 	// A scene script's step cancelled before it did anything still calls back, so the event goes on.
 	[Fact]
 	public void AConversationCancelledBeforeItsFirstLineLetsTheEventGoOn()
