@@ -110,8 +110,9 @@ public class Inventory : MonoBehaviour {
 		
 		mvFirstPosition = mvTransform.position;
 		// Values were laid out for 16:9; other aspects scale x positions by aspect / (16/9), for
-		// example 4:3 gives 0.75.
-		if (Mathf.Abs(mCamera.aspect - 1.7777778f) > 0.01f)
+		// example 4:3 gives 0.75. They scale in place, so only the first Startup does it: loading
+		// a saved game starts the level's managers again.
+		if (mvInventoryContents == null && Mathf.Abs(mCamera.aspect - 1.7777778f) > 0.01f)
 		{
 			SetNon_16_9_AspectAdjustments();
 		}
@@ -187,7 +188,9 @@ public class Inventory : MonoBehaviour {
 			lScale = lAdjustedScreenWidth/lScreenHeight;
 		}
 
-		mInventoryContents.localScale *= lScale;
+		// Scaled in place, so only at the first Startup, before the contents are made.
+		if (mvInventoryContents == null)
+			mInventoryContents.localScale *= lScale;
 		
 		lMaxPos = mCamera.WorldToScreenPoint(mMaxCornerReference.transform.position);
 		lMinPos = mCamera.WorldToScreenPoint(mMinCornerReference.transform.position);

@@ -254,6 +254,30 @@ public class InventoryTests : EngineTest
 		}
 	}
 
+	// Loading a saved game starts the level's managers again (GameData.LoadGameTimedC); on a 4:3
+	// screen the book keeps the places and the size that its first start gave it.
+	[Fact]
+	public void AGameLoadedOnA4To3ScreenKeepsTheBooksPlacesAndSize()
+	{
+		Screen.SetResolution(1024, 768, false);
+		// The HUD camera draws the letterbox stripes of a 4:3 screen.
+		StartLevel(Frames(), delegate
+		{
+			tk2dSpriteCollection stripes = new GameObject("Stripes").AddComponent<tk2dSpriteCollection>();
+			stripes.spriteCollection = stripes.gameObject.AddComponent<tk2dSpriteCollectionData>();
+			stripes.spriteCollection.spriteDefinitions = new[] { SpriteDefinition(SecondaryCamera.kTexture, 1) };
+			mHudCamera.GetComponent<SecondaryCamera>().collection = stripes;
+		});
+		Vector3 inScreen = mInventory.mInScreenIconPosition, hidden = mInventory.mHidedIconPosition;
+		Vector3 contents = mInventory.mInventoryContents.localScale;
+		Assert.Equal(-420f, inScreen.x, 1);
+
+		GameManager.sInstance.Startup();
+		Assert.Equal(inScreen, mInventory.mInScreenIconPosition);
+		Assert.Equal(hidden, mInventory.mHidedIconPosition);
+		Assert.Equal(contents, mInventory.mInventoryContents.localScale);
+	}
+
 	[Fact]
 	public void AnItemPickedUpByAnEventCombinesWithAnotherInTheBook()
 	{
